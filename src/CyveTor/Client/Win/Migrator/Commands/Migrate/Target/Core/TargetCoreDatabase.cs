@@ -1,0 +1,124 @@
+using CyveTor.Client.Win.Migrator.Commands.Migrate.Source;
+using CyveTor.Client.Win.Migrator.Infrastructure;
+using Newtonsoft.Json;
+using Shared.Storage.DocumentDb;
+using Shared.Storage.Databases;
+using Shared.Storage.Databases.Sql.Timelines;
+using Shared.Storage.Databases.Sql.Timelines.Dto;
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace CyveTor.Client.Win.Migrator.Commands.Migrate.Target.Core
+{
+    public partial class TargetCoreDatabase
+    {
+        private readonly SqlDocumentDatabase sqlDocumentDatabase;
+        private readonly ISqlTimelineDatabaseProvider sqlTimelineDatabaseProvider;
+
+        public async Task<SqlChangeLog> GetChangeLogAsync(IDatabaseTransaction transaction, string changeLogKey, CancellationToken cancellationToken)
+        {
+            var documents = await this.sqlDocumentDatabase.GetAsync<ChangeLogDto>(transaction, DocumentQuery.All.WithKeys(changeLogKey), cancellationToken)
+                .ConfigureAwait(false);
+            // A key with no document gives null. More than one match throws rather than picking
+            // one.
+            var changeLogDto = documents.SingleOrDefault();
+            return changeLogDto;
+        }
+
+        public async Task<SqlChangeLog> UpdateChangeLogAsync(IDatabaseTransaction transaction, SqlChangeLog changeLog, CancellationToken cancellationToken)
+        {
+            return await this.sqlDocumentDatabase.UpdateAsync<ChangeLogDto>(transaction, changeLog, cancellationToken)
+                .ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// Writes an environment record holding only the given id.
+        /// </summary>
+        public Task CreateEnvironmentDocumentAsync(IDatabaseTransaction transaction, string environmentId, CancellationToken cancellationToken)
+        {
+            var document = new TextPair
+            {
+                EnvironmentId = environmentId,
+            };
+
+            return this.sqlDocumentDatabase.CreateAsync(transaction, document, cancellationToken);
+        }
+
+        public Task<ViewTimeline> CreateViewTimelineAsync(IDatabaseTransaction transaction, SourceTimeline sourceTimeline, string timelineKey, MigrationInfo migrationInfo, CancellationToken cancellationToken)
+        {
+            // Timelines that should not be carried over yield a null result and nothing is
+            // written. Callers must skip the follow-on content and change rows for them.
+            if (!IsTimelineToBeMigrated(sourceTimeline, timelineKey, migrationInfo, out var color, out var contentKey, out var name, out var timelineData))
+            {
+                return Task.FromResult<ViewTimeline>(null);
+            }
+
+            var viewTimeline = new ViewTimeline()
+            {
+                Key = sourceTimeline.Key,
+                Color = color,
+                Name = name,
+                Kind = sourceTimeline.Kind,
+                AppKey = string.IsNullOrEmpty(sourceTimeline.AppKey) ? null : sourceTimeline.AppKey,
+                UploadedFrom = sourceTimeline.UploadedFrom,
+                Size = sourceTimeline.Size,
+                ContentKey = contentKey,
+                LastWriteTimeUtc = sourceTimeline.LastChangeDateUtc,
+                CustomOptions = timelineData
+            };
+            return this.sqlDocumentDatabase.CreateAsync(transaction, viewTimeline, cancellationToken);
+        }
+
+        public Task CreateContentRowAsync(IDatabaseTransaction transaction, string changeLogKey, int contentId, byte[] content, CancellationToken cancellationToken)
+        {
+            // Content rows go into the per-change-log table, and an upsert replaces any existing
+            // row with the same content id, so rerunning the step does not duplicate content.
+            var table = sqlTimelineDatabaseProvider.GetTimelineTable(changeLogKey);
+            return transaction.UpsertAsync(table, new[]
+            {
+                DbRow.Create(
+                    contentId,
+                    content)
+            }, cancellationToken);
+        }
+
+        /// <summary>
+        /// Appends one change row for the content row written by CreateContentRowAsync, into the
+        /// changes table named from the change log key. Sequence is the caller's running counter,
+        /// so calling twice with the same values writes two rows.
+        /// </summary>
+        public Task CreateChangeRowAsync(IDatabaseTransaction transaction, string changeLogkey, int lastSequence, int contentId, CancellationToken cancellationToken)
+        {
+            var query = $"insert into {SqlTimelineTableNames.GetChangesTableName(changeLogkey)} (Sequence, ContentId) values (@Sequence, @ContentId)";
+            return transaction.WriteAsync(query, new DbQueryParameter[]
+            {
+                DbQueryParameter.Create("Sequence", lastSequence),
+                DbQueryParameter.Create("contentId", contentId),
+            }, cancellationToken);
+        }
+
+        public async Task SetSequenceAsync(IDatabaseTransaction transaction, string name, int value, CancellationToken cancellationToken)
+        {
+            var updateQuery = $"update Sequence set Value = @Value where Name = @Name";
+            var updatedRows = await transaction.WriteAsync(updateQuery, new DbQueryParameter[]
+            {
+                DbQueryParameter.Create("Name", name),
+                DbQueryParameter.Create("Value", value),
+            }, cancellationToken).ConfigureAwait(false);
+            // A non-zero count means the counter row already existed and now holds the new value.
+            // Zero means no row has that name, so one is inserted, which makes the method an
+            // upsert run in the caller's transaction.
+            if (updatedRows != 0)
+                return;
+
+            var insertQuery = $"insert into Sequence (Name, Value) values (@Name, @Value)";
+            await transaction.WriteAsync(insertQuery, new DbQueryParameter[]
+            {
+                DbQueryParameter.Create("Name", name),
+                DbQueryParameter.Create("Value", value),
+            }, cancellationToken).ConfigureAwait(false);
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System.Linq;
+using System.Threading;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.ActiveTag;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.ActiveTag;
+
+/// <summary>
+/// Each method returns null when the source has no saved value, so callers must treat null as
+/// nothing to migrate.
+/// </summary>
+internal class LastTagMapper {
+    public static LastActiveTagController GetLastActiveTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
+        SourceLastActiveTagController lastActiveTagController;
+
+        // The do-while(false) body runs exactly once; it only scopes the load.
+        do {
+            lastActiveTagController = SourceActiveTagLoader.Load(sourceDatabaseReader, ct);
+        }
+        while(false);
+
+        // A missing source controller yields null rather than an empty controller.
+        return lastActiveTagController != null ?
+            LastActiveTagBuilder.Build(ActiveTagNameExtractor.Extract(lastActiveTagController))
+            : null;
+    }
+
+    /// <summary>
+    /// Returns the last stopwatch tag with its name and duration, or null when none was saved.
+    /// </summary>
+    public static LastStopwatchTag GetLastStopwatchTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
+        SourceLastStopwatchTag lastStopwatchTag;
+
+        do {
+            lastStopwatchTag = SourceStopwatchTagLoader.Load(sourceDatabaseReader, ct);
+        }
+        while(false);
+
+        return lastStopwatchTag != null ?
+            StopwatchTagBuilder.Build(
+                StopwatchTagNameExtractor.Extract(lastStopwatchTag),
+                StopwatchTagDurationExtractor.Extract(lastStopwatchTag))
+            : null;
+    }
+
+    /// <summary>
+    /// Every stored key and value pair becomes one duration pair, keeping the source order.
+    /// </summary>
+    public static LastTimerDurations GetLastTimerDurations(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
+        SourceLastTimerDurations lastTimerDurations;
+
+        do {
+            lastTimerDurations = SourceTimerDurationsLoader.Load(sourceDatabaseReader, ct);
+        }
+        while(false);
+
+#pragma warning disable format
+
+        // An empty pair list still builds a durations object; only a missing source record gives
+        // null.
+        return lastTimerDurations != null ?
+            TimerDurationsBuilder.Build(
+                TimerDurationsPairsExtractor.Extract(lastTimerDurations)
+                    .Select(durationKeyValues => DurationPairBuilder.Build(
+                        DurationKeyExtractor.Extract(durationKeyValues),
+                        DurationValueExtractor.Extract(durationKeyValues)))
+                    .ToList())
+            : null;
+    }
+
+    /// <summary>
+    /// The work tag and the break tag are each paired with their own value before building.
+    /// </summary>
+    public static LastPomodoroTag GetLastPomodoroTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
+        SourceLastPomodoroTag lastPomodoroTag;
+
+        do {
+            lastPomodoroTag = SourcePomodoroTagLoader.Load(sourceDatabaseReader, ct);
+        }
+        while (false);
+
+        return lastPomodoroTag != null ?
+            PomodoroTagBuilder.Build(
+                TagPairBuilder.Build(
+                    PomodoroWorkTagExtractor.Extract(lastPomodoroTag),
+                    PomodoroWorkTagValueExtractor.Extract(lastPomodoroTag)),
+                TagPairBuilder.Build(
+                    PomodoroBreakTagExtractor.Extract(lastPomodoroTag),
+                    PomodoroBreakTagValueExtractor.Extract(lastPomodoroTag)))
+            : null;
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace ManicTime.Client.Win.Migrator.Commands
+{
+    public static class CommandArgumentHelper
+    {
+        /// <summary>
+        /// Overload that only validates; the value is accepted with no setter action.
+        /// </summary>
+        public static bool TryParse(string arg, string value, string key, Func<string, bool> set)
+        {
+            return TryParse(arg, value, key, set, v => { });
+        }
+
+        public static bool TryParse(string arg, string value, string key, Func<string, bool> isValid, Action<string> set)
+        {
+            // The key match ignores case, and a null value is always rejected before the validator
+            // runs.
+            if (arg.Equals(key, StringComparison.InvariantCultureIgnoreCase) && value != null && isValid(value) == true)
+            {
+                set(value);
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

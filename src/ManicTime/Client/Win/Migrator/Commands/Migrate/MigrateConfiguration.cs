@@ -1,0 +1,21 @@
+using Finkit.ManicTime.Shared.StorageConfiguration;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate
+{
+    /// <summary>
+    /// Immutable settings that the startup service registers in the container for the services that
+    /// run after it.
+    /// </summary>
+    public class MigrateConfiguration
+    {
+        public string SourceDatabasePath { get; }
+
+        public string DatabasePassword { get; }
+
+        public MigrateConfiguration(string sourceDatabasePath, string databasePassword)
+        {
+            SourceDatabasePath = sourceDatabasePath;
+            DatabasePassword = databasePassword;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
+using System.Collections.Generic;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate
+{
+    /// <summary>
+    /// Holds source-to-target id mappings built up during migration; both maps start empty.
+    /// </summary>
+    public class MigrationInfo
+    {
+        public MigrationInfo()
+        {
+            timelineMap = new Dictionary<int, ViewTimeline>();
+            serverIdMap = new Dictionary<int, string>();
+        }
+
+        /// <summary>
+        /// Map of source server id to target server id.
+        /// </summary>
+        public Dictionary<int, string> SourceServerIdToTargetServerIdMap
+        {
+            get
+            {
+                return serverIdMap;
+            }
+        }
+
+        /// <summary>
+        /// Null when no primary source server has been set.
+        /// </summary>
+        public int? PrimarySourceServerId
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// Map of source timeline id to target viewable timeline.
+        /// </summary>
+        public Dictionary<int, ViewTimeline> SourceTimelineIdToTargetTimelineMap
+        {
+            get
+            {
+                return timelineMap;
+            }
+        }
+
+        /// <summary>
+        /// Accepts null to clear the primary server.
+        /// </summary>
+        public void SetPrimaryServer(int? primarySourceServerId)
+        {
+            PrimarySourceServerId = primarySourceServerId;
+        }
+
+        private readonly Dictionary<int, string> serverIdMap;
+        private readonly Dictionary<int, ViewTimeline> timelineMap;
+    }
+}

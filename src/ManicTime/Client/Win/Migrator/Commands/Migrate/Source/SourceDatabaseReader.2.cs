@@ -1,0 +1,450 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlServerCe;
+using System.Threading;
+using Oblatix.ManicTime.Shared.Database;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.ActiveTag;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.FreshBooks;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.QuickBooksExport;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.RecentSearch;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Server;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.TagSource;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
+using Newtonsoft.Json;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
+{
+    public partial class SourceDatabaseReader
+    {
+        /// <summary>
+        /// Returns null when the query yields no value, for example an empty table. Otherwise it
+        /// returns the deserialized JSON of the first value.
+        /// </summary>
+        public SourceLastPomodoroTag GetLastPomodoroTag(CancellationToken cancellationToken)
+        {
+            using (Logger.Performance("GetLastPomodoroTag"))
+            {
+                SourceLastPomodoroTag result = null;
+                string sql = TargetCoreDatabase.SelectJsonFromUserTag;
+                string json;
+                // The connection is disposed before deserializing, so JSON parsing never holds the
+                // database open.
+                using (var connection = OpenConnection(cancellationToken))
+                {
+                    // Checked again after opening, because the open itself may take long enough
+                    // for cancellation to arrive.
+                    cancellationToken.ThrowIfCancellationRequested();
+                    json = connection.ExecuteScalar<string>(sql);
+                }
+                if (null != json)
+                {
+                    result = JsonConvert.DeserializeObject<SourceLastPomodoroTag>(json, JsonService.CamelCaseSettings);
+                }
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Same pattern as GetLastPomodoroTag: a null scalar yields a null result, and otherwise
+        /// the JSON is read with camel-case settings.
+        /// </summary>
+        public SourceRecentSearches GetRecentSearches(CancellationToken cancellationToken)
+        {
+            using (Logger.Performance("GetRecentSearches"))
+            {
+                SourceRecentSearches result = null;
+                string sql = TargetCoreDatabase.SelectJsonFromUserSearch;
+                string json;
+                using (var connection = OpenConnection(cancellationToken))
+                {
+                    cancellationToken.ThrowIfCancellationRequested();
+                    json = connection.ExecuteScalar<string>(sql);
+                }
+                if (null != json)
+                {
+                    result = JsonConvert.DeserializeObject<SourceRecentSearches>(json, JsonService.CamelCaseSettings);
+                }
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Only the first row's Value is read; any further rows are ignored. A missing value
+        /// returns null.
+        /// </summary>
+        public SourceQuickBooksExportSettings GetQuickBooksExportSettings(CancellationToken cancellationToken)
+        {
+            using (Logger.Performance("GetQuickBooksExportSettings"))
+            {
+                SourceQuickBooksExportSettings result = null;
+                const string sql = "SELECT Value FROM QUICK_BOOKS_CONNECTION_SETTINGS";
+                string json;
+                using (var connection = OpenConnection(cancellationToken))
+                {
+                    cancellationToken.ThrowIfCancellationRequested();
+                    json = connection.ExecuteScalar<string>(sql);
+                }
+                if (null != json)
+                {
+                    result = JsonConvert.DeserializeObject<SourceQuickBooksExportSettings>(json, JsonService.CamelCaseSettings);
+                }
+                return result; 
+            }
+        }
+
+        /// <summary>
+        /// This is an iterator. Nothing, not even opening the connection, happens until the caller
+        /// starts enumerating. The connection and reader then stay open until enumeration finishes
+        /// or the enumerator is disposed. Cancellation is checked only before the query runs, not
+        /// between rows, so a long enumeration keeps going after the token is cancelled.
+        /// </summary>
+        public IEnumerable<SourceTagSourceInstanceDocument> GetTagSourceInstanceDocuments(CancellationToken cancellationToken)
+        {
+            // ManualEventDuration is selected as a literal NULL. Every document read here
+            // therefore carries a null manual event duration, and GetDoubleOrNull must accept a
+            // DBNull column.
+            const string sql =
+                "SELECT " +
+                " Data," +
+                " ParameterData, " +
+                " Status, " +
+                " StatusTime, " +
+                " LastUpdatedTime, " +
+                " LastAvailableTime, " +
+                " LastSuccessTime, " +
+                " FetchedFromTimestamp, " +
+                " FetchedToTimestamp, " +
+                " OccupiedFromTimestamp, " +
+                " OccupiedToTimestamp, " +
+                " DateTimeFromTimestamp, " +
+                " DateTimeToTimestamp, " +
+                " NULL AS ManualEventDuration " +
+                "FROM " +
+                " TagSourceInstance";
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        // Values are looked up by column name through GetOrdinal. Renaming a
+                        // SELECT column without changing the matching lookup throws at read time.
+                        // Columns read with GetString or GetInt32 must not be NULL; the OrNull
+                        // helpers are used where a NULL is expected.
+                        yield return new SourceTagSourceInstanceDocument(
+                            data: reader.GetString(reader.GetOrdinal("Data")),
+                            parameterData: reader.GetString(reader.GetOrdinal("ParameterData")),
+                            status: reader.GetInt32(reader.GetOrdinal("Status")),
+                            statusTime: reader.GetDateTestOrNull(reader.GetOrdinal("StatusTime")),
+                            lastUpdatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastUpdatedTime")),
+                            lastAvailableTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastAvailableTime")),
+                            lastSuccessTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastSuccessTime")),
+                            fetchedFromTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("FetchedFromTimestamp")),
+                            fetchedToTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("FetchedToTimestamp")),
+                            occupiedFromTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("OccupiedFromTimestamp")),
+                            occupiedToTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("OccupiedToTimestamp")),
+                            dateTimeFromTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("DateTimeFromTimestamp")),
+                            dateTimeToTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("DateTimeToTimestamp")),
+                            manualEventDuration: reader.GetDoubleOrNull(reader.GetOrdinal("ManualEventDuration"))
+                        );
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// This is a deferred iterator like the other multi-row readers. The connection opens on
+        /// first enumeration and is released when the enumerator is disposed.
+        /// </summary>
+        public IEnumerable<SourceTagSourceInstanceCacheDocument> GetTagSourceInstanceCacheDocuments(CancellationToken cancellationToken)
+        {
+            const string sql =
+                "SELECT " +
+                " StatusTime, " +
+                " LastAvailableTime, " +
+                " LastUpdatedTime, " +
+                " LastSuccessTime, " +
+                " Data " +
+                "FROM " +
+                " TagSourceInstanceCache";
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        yield return new SourceTagSourceInstanceCacheDocument(
+                            statusTime: reader.GetDateTestOrNull(reader.GetOrdinal("StatusTime")), 
+                            lastAvailableTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastAvailableTime")),
+                            lastUpdatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastUpdatedTime")), 
+                            lastSuccessTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastSuccessTime")), 
+                            data: reader.GetString(reader.GetOrdinal("Data"))
+                        );
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The aliases (AuthenticationOptionsJson, Addresses, PluginOptionsJson) are the names
+        /// looked up below. The alias and the GetOrdinal string must change together.
+        /// </summary>
+        public IEnumerable<SourceServer> GetServers(CancellationToken cancellationToken)
+        {
+            string sql =
+                "SELECT" +
+                " Id," +
+                " PublicAddress," +
+                " InternalAddress," +
+                " Token," +
+                " Status," +
+                " LastAvailableTime," +
+                " CreatedTime," +
+                " UpdatedTime," +
+                " ConnectJsonMap as AuthenticationOptionsJson," +
+                " ReserveAddressList as Addresses," +
+                " Tenants, " +
+                " Options as PluginOptionsJson," +
+                " Version " +
+                "FROM" +
+                " ServerItem";
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        // Id, Token, PublicAddress, Status and Version are read with non-null
+                        // getters, so a NULL in any of them fails the whole enumeration at that
+                        // row.
+                        yield return new SourceServer(
+                            id: reader.GetGuid(reader.GetOrdinal("Id")),
+                            publicAddress: reader.GetString(reader.GetOrdinal("PublicAddress")),
+                            internalAddress: reader.GetStringOrNull(reader.GetOrdinal("InternalAddress")),
+                            token: reader.GetGuid(reader.GetOrdinal("Token")),
+                            status: reader.GetInt32(reader.GetOrdinal("Status")),
+                            lastAvailableTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastAvailableTime")),
+                            createdTime: reader.GetDateTestOrNull(reader.GetOrdinal("CreatedTime")),
+                            updatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("UpdatedTime")),
+                            authenticationOptionsJson: reader.GetStringOrNull(reader.GetOrdinal("AuthenticationOptionsJson")),
+                            addresses: reader.GetStringOrNull(reader.GetOrdinal("Addresses")),
+                            tenants: reader.GetStringOrNull(reader.GetOrdinal("Tenants")),
+                            pluginOptionsJson: reader.GetStringOrNull(reader.GetOrdinal("PluginOptionsJson")),
+                            version: reader.GetInt32(reader.GetOrdinal("Version"))
+                        );
+                    }
+                }
+            }
+        }
+
+        public IEnumerable<SourceServerDocument> GetServerDocuments(CancellationToken cancellationToken)
+        {
+            const string sql =
+                "SELECT" +
+                " GlobalId," +
+                " Hash," +
+                " SentBytesCount," +
+                " ReceivedBytesCount," +
+                " SynchronizedReceivedDateTime," +
+                " SynchronizedSentDateTime," +
+                " Version " +
+                "FROM" +
+                " ServerDocument";
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        // The byte counts are read as Int64, so the columns must hold 64-bit
+                        // integers. The two synchronization times may be NULL.
+                        yield return new SourceServerDocument(
+                            globalId: reader.GetGuid(reader.GetOrdinal("GlobalId")),
+                            hash: reader.GetGuid(reader.GetOrdinal("Hash")),
+                            sentBytesCount: reader.GetInt64(reader.GetOrdinal("SentBytesCount")),
+                            receivedBytesCount: reader.GetInt64(reader.GetOrdinal("ReceivedBytesCount")),
+                            synchronizedReceivedDateTime: reader.GetDateTestOrNull(reader.GetOrdinal("SynchronizedReceivedDateTime")),
+                            synchronizedSentDateTime: reader.GetDateTestOrNull(reader.GetOrdinal("SynchronizedSentDateTime")),
+                            version: reader.GetInt32(reader.GetOrdinal("Version"))
+                        );
+                    }
+                }
+            }
+        }
+
+        public IEnumerable<SourceTimelineShare> GetTimelineShares(CancellationToken cancellationToken)
+        {
+            const string sql =
+                "SELECT" +
+                " Id," +
+                " TimelineId," +
+                " UserId," +
+                " TenantId," +
+                " TimelineName," +
+                " UserName," +
+                " TenantName," +
+                " Status," +
+                " CreatedTime," +
+                " UpdatedTime," +
+                " ParentId," +
+                " PublicToken," +
+                " UsernameSearchQuery," +
+                " TypeOfShare," +
+                " SynchronizedUpdatedTime," +
+                " Version " +
+                "FROM" +
+                " TimelineShare";
+
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        // ParentId is the only Guid here allowed to be NULL. The three name
+                        // columns are read with GetString and must be present in every row.
+                        yield return new SourceTimelineShare(
+                            id: reader.GetGuid(reader.GetOrdinal("Id")),
+                            timelineId: reader.GetGuid(reader.GetOrdinal("TimelineId")),
+                            userId: reader.GetGuid(reader.GetOrdinal("UserId")),
+                            tenantId: reader.GetGuid(reader.GetOrdinal("TenantId")),
+                            timelineName: reader.GetString(reader.GetOrdinal("TimelineName")),
+                            userName: reader.GetString(reader.GetOrdinal("UserName")),
+                            tenantName: reader.GetString(reader.GetOrdinal("TenantName")),
+                            status: reader.GetInt32(reader.GetOrdinal("Status")),
+                            createdTime: reader.GetDateTestOrNull(reader.GetOrdinal("CreatedTime")),
+                            updatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("UpdatedTime")),
+                            parentId: reader.GetGuidOrNull(reader.GetOrdinal("ParentId")),
+                            publicToken: reader.GetStringOrNull(reader.GetOrdinal("PublicToken")),
+                            usernameSearchQuery: reader.GetStringOrNull(reader.GetOrdinal("UsernameSearchQuery")),
+                            typeOfShare: reader.GetInt32(reader.GetOrdinal("TypeOfShare")), 
+                            synchronizedUpdatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("SynchronizedUpdatedTime")),
+                            version: reader.GetInt32(reader.GetOrdinal("Version"))
+                        );
+                    }
+                }
+            }
+        }
+
+        public IEnumerable<SourceFreshBooksDailyTimeEntryPerProjectDocument> GetFreshBooksDailyTimeEntryPerProjectDocuments(CancellationToken cancellationToken)
+        {
+            const string sql =
+                "SELECT " +
+                " Date," +
+                " DailyDurationSpentOnTimeEntriesAssignedToProject " +
+                "FROM " +
+                " Plugin_FreshBooks_DailyTimeEntryPerProjectEntry";
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        // Neither column is read with a null-tolerant getter, so a NULL Date or
+                        // duration throws for that row.
+                        yield return new SourceFreshBooksDailyTimeEntryPerProjectDocument(
+                            date: reader.GetDate(reader.GetOrdinal("Date")),
+                            dailyDurationSpentOnTimeEntriesAssignedToProject: reader.GetDouble(reader.GetOrdinal("DailyDurationSpentOnTimeEntriesAssignedToProject")) 
+                        );
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unlike the other readers, this one reads columns by position, not by name. The order of
+        /// the SELECT list must stay exactly Id, ServerId, GlobalId, Name, Deleted, OwnerUserName,
+        /// CreatedTime, UpdatedTime, EntityLastModifiedTimestamp, EntityLastModifiedClient.
+        /// Inserting or reordering a column silently shifts every value after it into the wrong
+        /// argument.
+        /// </summary>
+        public IEnumerable<SourceTimeline> GetTimelines(CancellationToken cancellationToken)
+        {
+            const string sql =
+                "SELECT " +
+                " Timelines.Id, " +
+                " Timelines.ServerId, " +
+                " Timelines.GlobalId, " +
+                " Timelines.Name, " +
+                " Timelines.Deleted, " +
+                " Timelines.OwnerUserName, " +
+                " Timelines.CreatedTime, " +
+                " Timelines.UpdatedTime, " +
+                " Timelines.EntityLastModifiedTimestamp, " +
+                " Timelines.EntityLastModifiedClient" + 
+                " FROM Timelines";
+            using (var connection = OpenConnection(cancellationToken))
+            using (var command = connection.CreateCommand(sql))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        // Name and OwnerUserName use GetStringOrDefault, so a NULL yields the
+                        // helper's default instead of throwing. Deleted must be non-null.
+                        yield return new SourceTimeline(
+                            id : reader.GetInt64(0),
+                            serverId : reader.GetNullOrInt64(1),
+                            globalId : reader.GetNullOrGuid(2),
+                            name: reader.GetStringOrDefault(3),
+                            deleted: reader.GetBoolean(4),
+                            ownerUserName: reader.GetStringOrDefault(5),
+                            createdTime: reader.GetNullOrDateTime(6),
+                            updatedTime: reader.GetNullOrDateTime(7),
+                            entityLastModifiedTimestamp: reader.GetNullOrDateTime(8),
+                            entityLastModifiedClient: reader.GetNullOrGuid(9)
+                        );
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the highest value stored for the named sequence. For rows 5 and 9 it returns 9.
+        /// COALESCE turns "no matching row" into 0, so an unknown name yields 0 rather than null.
+        /// </summary>
+        public int? GetSequenceValue(string sequenceName, CancellationToken cancellationToken)
+        {
+            using (Logger.Performance($"GetSequenceValue('{sequenceName}')"))
+            {
+                // The name is passed as a parameter, not spliced into the SQL. Only the log label
+                // interpolates it.
+                var sql = $"SELECT COALESCE(MAX(value), 0) FROM sequence_table WHERE sequence_name = @sequence_name";
+                using (var connection = OpenConnection(cancellationToken))
+                {
+                    cancellationToken.ThrowIfCancellationRequested();
+                    return connection.ExecuteScalar<int?>(sql, new KeyValuePair<string, object>("@sequence_name", sequenceName));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns an already opened connection. The caller owns it and must dispose it.
+        /// Cancellation is checked before the connection object is created, so a cancelled token
+        /// never opens one.
+        /// </summary>
+        private SqlCeConnection OpenConnection(CancellationToken cancellationToken)
+        {
+            using (Logger.Performance("GetOpenConnection"))
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                var connection = new SqlCeConnection(connectionString);
+                connection.Open();
+                return connection;
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
+{
+    public class SourceDbGroupStatisticsGroup
+    {
+        public int GroupStatisticsGroupId { get; set; }
+        /// <summary>
+        /// Links back to SourceDbGroupStatistics.GroupStatisticsId.
+        /// </summary>
+        public int GroupStatisticsId { get; set; }
+        /// <summary>
+        /// Either GroupId or FolderId may be null; both are nullable columns.
+        /// </summary>
+        public int? GroupId { get; set; }
+        public int? FolderId { get; set; }
+    }
+}

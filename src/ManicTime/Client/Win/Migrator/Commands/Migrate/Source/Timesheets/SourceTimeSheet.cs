@@ -1,0 +1,26 @@
+using Finkit.ManicTime.Shared.TimeSheet;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Timesheets
+{
+    public class SourceTimeSheet
+    {
+        public SourceDateRangeViewSave DateRangeViewSave { get; set; }
+        /// <summary>
+        /// Total type comes from the shared timesheet assembly, so its values must match that enum.
+        /// </summary>
+        public TotalType TotalByViewSave { get; set; }
+        public SourceColumnsViewSave ColumnsViewSave { get; set; }
+        public SourceTimelineSelectViewSave TimelineSelectViewSave { get; set; }
+        /// <summary>
+        /// Nested view settings may each be null when an older save lacks them.
+        /// </summary>
+        public SourceRoundViewSave RoundViewSave { get; set; }
+        public string Filter { get; set; }
+        public bool UseTimeFormat { get; set; }
+        public string Name { get; set; }
+        /// <summary>
+        /// Name and its translation key are both kept; either may be empty.
+        /// </summary>
+        public string NameTranslationKey { get; set; }
+    }
+}

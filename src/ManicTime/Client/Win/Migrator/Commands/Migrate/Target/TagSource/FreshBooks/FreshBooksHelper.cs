@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.FreshBooks;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.TagSource;
+using Newtonsoft.Json;
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshBooks
+{
+    /// <summary>
+    /// Converts an invoicing-service tag source instance, folding the separate daily per-project
+    /// documents into its settings.
+    /// </summary>
+    public static class FreshBooksHelper
+    { 
+        public static SourceTagSourceInstanceDocument MigrateDocument(SourceTagSourceInstanceDocument document, SourceDatabaseReader sourceDatabaseReader, CancellationToken cancellationToken)
+        {
+            SourceFreshBooksTagSourceSettings sourceFreshBooksTagSourceSettings =
+                (SourceFreshBooksTagSourceSettings)SettingsDeserializer.Deserialize(document.Settings, typeof(SourceFreshBooksTagSourceSettings));
+
+            // Reads every daily document in the source store, not only those tied to this
+            // instance. Each migrated instance of this kind therefore receives the full set.
+            IEnumerable<SourceFreshBooksDailyTimeEntryPerProjectDocument> sourceDocuments =
+                sourceDatabaseReader.GetFreshBooksDailyTimeEntryPerProjectDocuments(cancellationToken);
+
+            // Copies the credentials, project list, sync window, rounding and grouping options one
+            // by one. Any setting added to the source type must be copied here as well, or it is
+            // lost.
+            FreshBooksTagSourceSettings freshBooksTagSourceSettings1 = new FreshBooksTagSourceSettings();
+            freshBooksTagSourceSettings1.FreshBooksOAuthCredentials = sourceFreshBooksTagSourceSettings.FreshBooksOAuthCredentials;
+            freshBooksTagSourceSettings1.ProjectModelItems = sourceFreshBooksTagSourceSettings.ProjectModelItems;
+            freshBooksTagSourceSettings1.LastWorkUpdateFrom = sourceFreshBooksTagSourceSettings.LastWorkUpdateFrom;
+            freshBooksTagSourceSettings1.LastWorkUpdateTo = sourceFreshBooksTagSourceSettings.LastWorkUpdateTo;
+            freshBooksTagSourceSettings1.EnableRounding = sourceFreshBooksTagSourceSettings.EnableRounding;
+            freshBooksTagSourceSettings1.NeverRoundToZero = sourceFreshBooksTagSourceSettings.NeverRoundToZero;
+            freshBooksTagSourceSettings1.RoundingPrecisionInMinutes = sourceFreshBooksTagSourceSettings.RoundingPrecisionInMinutes;
+            freshBooksTagSourceSettings1.RoundingOption = sourceFreshBooksTagSourceSettings.RoundingOption;
+            freshBooksTagSourceSettings1.GroupByOption = sourceFreshBooksTagSourceSettings.GroupByOption;
+            FreshBooksTagSourceSettings freshBooksTagSourceSettings2 = freshBooksTagSourceSettings1;
+
+            freshBooksTagSourceSettings2.Documents = sourceDocuments
+                .Select(sourceDocument => new FreshBooksDailyTimeEntryPerProjectDocument
+                {
+                    PluginOwnedTimeEntryIds = sourceDocument.PluginOwnedTimeEntryIds,
+                    Index = MessageFormatter.Format(sourceDocument.Date, StringLookup.Get(28264), sourceDocument.ProjectId)
+                })
+                .ToArray();
+            // The source instance is changed in place and returned. Its old settings are fully
+            // replaced by the serialized target settings.
+            document.Settings = SettingsSerializer.Serialize(freshBooksTagSourceSettings2, JsonSettingsProvider.GetSettings());
+            return document;
+        }
+    }
+}

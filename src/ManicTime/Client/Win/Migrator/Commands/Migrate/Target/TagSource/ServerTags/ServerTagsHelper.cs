@@ -1,0 +1,30 @@
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.TagSource;
+using Newtonsoft.Json;
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.ServerTags
+{
+    /// <summary>
+    /// Converts a server-tag source instance to the target settings layout.
+    /// </summary>
+    public static class ServerTagsHelper
+    { 
+        public static SourceTagSourceInstanceDocument MigrateDocument(SourceTagSourceInstanceDocument document, MigrationInfo migrationInfo)
+        {
+            SourceServerTagSourceSettings sourceServerTagSourceSettings = 
+                (SourceServerTagSourceSettings)SettingsDeserializer.Deserialize(document.Settings, typeof(SourceServerTagSourceSettings));
+
+            // A null result means the instance is dropped. Only sources whose settings version
+            // equals the migration's version number are kept.
+            if (migrationInfo.VersionNumber != sourceServerTagSourceSettings.VersionNumber)
+            {
+                return null;
+            }
+
+            // The new settings are built from an empty string, so nothing from the old settings is
+            // carried over.
+            ServerTagSourceSettings serverTagSourceSettings = new ServerTagSourceSettings(string.Empty);
+            document.Settings = SettingsSerializer.Serialize(serverTagSourceSettings, JsonSettingsProvider.GetSettings());
+
+            return document;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Oblatix.ManicTime.Shared.Tags.Labels;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.PinnedTags;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.PinnedTags;
+
+internal class PinnedTagMapper {
+    /// <summary>
+    /// Maps every saved pin in source order; null means no pins were stored, unlike an empty array.
+    /// </summary>
+    public static PinnedTag[] GetPinnedTags(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
+        SourcePinnedTag[] sourcePinnedTags;
+        
+        do {
+            sourcePinnedTags = SourcePinnedTagsLoader.Load(sourceDatabaseReader, ct);
+        }
+        while(false);
+
+#pragma warning disable format
+
+        return sourcePinnedTags != null ? sourcePinnedTags.Select(GetTarget).ToArray() : null;
+    }
+
+    /// <summary>
+    /// Builds one target pin, adding the billable label after the copied labels.
+    /// </summary>
+    static PinnedTag GetTarget(SourcePinnedTag pinnedTag) {
+        List<string> tags = PinnedTagLabelsExtractor.Extract(pinnedTag).ToList();
+        if (PinnedTagBillableChecker.IsBillable(pinnedTag))
+            tags.Add(TagLabels.Billable);
+        PinnedTag pin = new PinnedTag();
+        pin.Tags = TagsListConverter.Convert(tags);
+        // An empty note is stored as null, so the target never holds an empty note string.
+        pin.Notes = NullChecker.IsNullOrEmpty(SourcePinnedNotesReader.Read(pinnedTag)) ? null : SourcePinnedNotesReader.Read(pinnedTag);
+        pin.PinIndex = SourcePinnedIndexReader.Read(pinnedTag);
+        return pin;
+    }
+}
