@@ -1,4 +1,4 @@
-using Finkit.ManicTime.Shared.StorageConfiguration;
+using Oblatix.ManicTime.Shared.StorageConfiguration;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate
 {

@@ -1,5 +1,5 @@
 using System;
-using Finkit.ManicTime.Shared;
+using Oblatix.ManicTime.Shared;
 
 namespace ManicTime.Client.Win.Migrator.Infrastructure.ConsoleWriting
 {

@@ -1,4 +1,4 @@
-using Finkit.ManicTime.Shared.Storage;
+using Oblatix.ManicTime.Shared.Storage;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.FreshBooks;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Finkit.ManicTime.Shared.TimeSheet;
+using Oblatix.ManicTime.Shared.TimeSheet;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Timesheets {
     /// <summary>

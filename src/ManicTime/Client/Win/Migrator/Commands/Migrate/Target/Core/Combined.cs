@@ -7,7 +7,7 @@ using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.Moves;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.GoogleCalendar;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ServerTimeline;
-using ManicTime.Shared.Extensions;
+using Oblatix.ManicTime.Shared.Extensions;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ExchangeConversationHistoryCalls.Dto;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ExchangeConversationHistoryCalls;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ExchangeCalendar.Dto;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Finkit.ManicTime.Shared.Core;
-using Finkit.ManicTime.Shared.Helpers;
-using Finkit.ManicTime.Shared.StartupServices;
+using Oblatix.ManicTime.Shared.Core;
+using Oblatix.ManicTime.Shared.Helpers;
+using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
 using Shared.Storage;
 using Shared.Storage.Databases;
@@ -13,6 +13,8 @@ using Shared.Storage.Databases.Sql.Timelines;
 using Shared.Storage.Timelines.ChangeLogs;
 using Shared.Storage.Timelines.ChangeLogs.Indexes.EntityKey;
 using Timeline = Shared.Storage.Timelines.Timeline;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
 
 partial class MigrationStartupService : IStartupService
 {

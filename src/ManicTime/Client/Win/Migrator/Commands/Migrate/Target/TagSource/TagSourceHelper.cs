@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
 using System.Threading;
-using CyveTor.Client.Win.Migrator.Commands.Migrate.Source;
-using CyveTor.Client.Win.Migrator.Commands.Migrate.Source.TagSource;
-using CyveTor.Client.Win.Migrator.Infrastructure;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.TagSource;
+using ManicTime.Client.Win.Migrator.Infrastructure;
 
-namespace CyveTor.Client.Win.Migrator.Commands.Migrate.Target.TagSource
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
 {
     public static class TagSourceHelper
     {

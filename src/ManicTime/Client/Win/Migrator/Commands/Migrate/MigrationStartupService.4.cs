@@ -1,4 +1,4 @@
-using Finkit.ManicTime.Shared.StartupServices;
+using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.ActiveTag;
@@ -14,6 +14,8 @@ using Shared.Storage.Timesheets;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
 
 internal partial class MigrationStartupService : IStartupService {
     /// <summary>

@@ -1,5 +1,5 @@
-using CyveTor.Client.Win.Migrator.Commands.Migrate.Source;
-using CyveTor.Client.Win.Migrator.Infrastructure;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Infrastructure;
 using Newtonsoft.Json;
 using Shared.Storage.DocumentDb;
 using Shared.Storage.Databases;
@@ -10,7 +10,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace CyveTor.Client.Win.Migrator.Commands.Migrate.Target.Core
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
 {
     public partial class TargetCoreDatabase
     {

@@ -15,6 +15,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
+
 partial class MigrationStartupService : IStartupService
 {
     /// <summary>

@@ -12,6 +12,8 @@ using Shared.Storage;
 using Shared.Storage.Timelines.ChangeLogs;
 using Shared.Storage.Timelines.ChangeLogs.Schema;
 
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
+
 internal partial class MigrationStartupService : IStartupService
 {
     /// <summary>

@@ -1,5 +1,4 @@
-using Oblatix.CyveTor.Shared.Extensions;
-using CyveTor.Client.Win.Migrator.Extensions;
+using Oblatix.ManicTime.Shared.Extensions;
 using Newtonsoft.Json;
 using Shared.Storage.DocumentDb;
 using System;
@@ -7,7 +6,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace CyveTor.Client.Win.Migrator.Commands.Migrate.Target.Statistics
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Statistics
 {
     public class StatisticsDatabase
     {

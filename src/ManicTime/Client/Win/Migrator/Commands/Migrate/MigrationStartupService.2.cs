@@ -10,6 +10,8 @@ using Shared.Storage;
 using Shared.Storage.Timelines.ChangeLogs;
 using Shared.Storage.Timelines.ChangeLogs.Indexes.EntityKey;
 using Shared.Storage.Timelines.ChangeLogs.Schema;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
 #endregion
 
 
