@@ -14,13 +14,13 @@ internal class LastTagMapper {
 
         // The do-while(false) body runs exactly once; it only scopes the load.
         do {
-            lastActiveTagController = SourceActiveTagLoader.Load(sourceDatabaseReader, ct);
+            lastActiveTagController = sourceDatabaseReader.GetLastActiveTagController(ct);
         }
         while(false);
 
         // A missing source controller yields null rather than an empty controller.
         return lastActiveTagController != null ?
-            LastActiveTagBuilder.Build(ActiveTagNameExtractor.Extract(lastActiveTagController))
+            new LastActiveTagController(lastActiveTagController.Name)
             : null;
     }
 
@@ -31,14 +31,14 @@ internal class LastTagMapper {
         SourceLastStopwatchTag lastStopwatchTag;
 
         do {
-            lastStopwatchTag = SourceStopwatchTagLoader.Load(sourceDatabaseReader, ct);
+            lastStopwatchTag = sourceDatabaseReader.GetLastStopwatchTag(ct);
         }
         while(false);
 
         return lastStopwatchTag != null ?
-            StopwatchTagBuilder.Build(
-                StopwatchTagNameExtractor.Extract(lastStopwatchTag),
-                StopwatchTagDurationExtractor.Extract(lastStopwatchTag))
+            new LastStopwatchTag(
+                lastStopwatchTag.Tags,
+                lastStopwatchTag.Notes)
             : null;
     }
 
@@ -49,7 +49,7 @@ internal class LastTagMapper {
         SourceLastTimerDurations lastTimerDurations;
 
         do {
-            lastTimerDurations = SourceTimerDurationsLoader.Load(sourceDatabaseReader, ct);
+            lastTimerDurations = sourceDatabaseReader.GetLastTimerDurations(ct);
         }
         while(false);
 
@@ -58,11 +58,11 @@ internal class LastTagMapper {
         // An empty pair list still builds a durations object; only a missing source record gives
         // null.
         return lastTimerDurations != null ?
-            TimerDurationsBuilder.Build(
-                TimerDurationsPairsExtractor.Extract(lastTimerDurations)
-                    .Select(durationKeyValues => DurationPairBuilder.Build(
-                        DurationKeyExtractor.Extract(durationKeyValues),
-                        DurationValueExtractor.Extract(durationKeyValues)))
+            new LastTimerDurations(
+                lastTimerDurations.DurationList
+                    .Select(durationKeyValues => new LastDurationKeyValuePair(
+                        durationKeyValues.Key,
+                        durationKeyValues.Value))
                     .ToList())
             : null;
     }
@@ -74,18 +74,18 @@ internal class LastTagMapper {
         SourceLastPomodoroTag lastPomodoroTag;
 
         do {
-            lastPomodoroTag = SourcePomodoroTagLoader.Load(sourceDatabaseReader, ct);
+            lastPomodoroTag = sourceDatabaseReader.GetLastPomodoroTag(ct);
         }
         while (false);
 
         return lastPomodoroTag != null ?
-            PomodoroTagBuilder.Build(
-                TagPairBuilder.Build(
-                    PomodoroWorkTagExtractor.Extract(lastPomodoroTag),
-                    PomodoroWorkTagValueExtractor.Extract(lastPomodoroTag)),
-                TagPairBuilder.Build(
-                    PomodoroBreakTagExtractor.Extract(lastPomodoroTag),
-                    PomodoroBreakTagValueExtractor.Extract(lastPomodoroTag)))
+            new LastPomodoroTag(
+                new TagNoteCombination(
+                    lastPomodoroTag.WorkTag?.Tags,
+                    lastPomodoroTag.WorkTag?.Notes),
+                new TagNoteCombination(
+                    lastPomodoroTag.BreakTag?.Tags,
+                    lastPomodoroTag.BreakTag?.Notes))
             : null;
     }
 }

@@ -14,7 +14,7 @@ internal class PinnedTagMapper {
         SourcePinnedTag[] sourcePinnedTags;
         
         do {
-            sourcePinnedTags = SourcePinnedTagsLoader.Load(sourceDatabaseReader, ct);
+            sourcePinnedTags = sourceDatabaseReader.GetPinnedTags(ct);
         }
         while(false);
 
@@ -27,14 +27,14 @@ internal class PinnedTagMapper {
     /// Builds one target pin, adding the billable label after the copied labels.
     /// </summary>
     static PinnedTag GetTarget(SourcePinnedTag pinnedTag) {
-        List<string> tags = PinnedTagLabelsExtractor.Extract(pinnedTag).ToList();
-        if (PinnedTagBillableChecker.IsBillable(pinnedTag))
+        List<string> tags = pinnedTag.Tags.ToList();
+        if (pinnedTag.IsBillable)
             tags.Add(TagLabels.Billable);
         PinnedTag pin = new PinnedTag();
-        pin.Tags = TagsListConverter.Convert(tags);
+        pin.Tags = tags.ToArray();
         // An empty note is stored as null, so the target never holds an empty note string.
-        pin.Notes = NullChecker.IsNullOrEmpty(SourcePinnedNotesReader.Read(pinnedTag)) ? null : SourcePinnedNotesReader.Read(pinnedTag);
-        pin.PinIndex = SourcePinnedIndexReader.Read(pinnedTag);
+        pin.Notes = string.IsNullOrEmpty(pinnedTag.Notes) ? null : pinnedTag.Notes;
+        pin.PinIndex = pinnedTag.Index;
         return pin;
     }
 }

@@ -10,7 +10,7 @@ internal class QuickBooksSettingsMigrator
     public static Shared.Storage.QuickBooksSettings.QuickBooksSettings Migrate(SourceDatabaseReader sourceReader,
         CancellationToken cancellationToken)
     {
-        SourceQuickBooksExportSettings sourceSettings = sourceReader.ReadQuickBooksExportSettings(cancellationToken);
+        SourceQuickBooksExportSettings sourceSettings = sourceReader.GetQuickBooksExportSettings(cancellationToken);
 
         if (sourceSettings == null)
             return null;

@@ -16,31 +16,31 @@ internal class RecentSearchMigrator
     public static RecentSearches MigrateRecentSearches(SourceDatabaseReader sourceReader, MigrationInfo migrationInfo,
         CancellationToken cancellationToken)
     {
-        SourceRecentSearches sourceRecentSearches = sourceReader.ReadRecentSearches(cancellationToken);
+        SourceRecentSearches sourceRecentSearches = sourceReader.GetRecentSearches(cancellationToken);
 
         // A null source means nothing to migrate, so the caller gets null rather than an empty
         // collection.
         if (sourceRecentSearches == null)
             return null;
 
-        var result = sourceRecentSearches.ToArray().Select(x => ConvertRecentSearch(x, migrationInfo));
+        var result = sourceRecentSearches.Searches.ToArray().Select(x => ConvertRecentSearch(x, migrationInfo));
 
         // Searches whose view is missing come back null from ConvertRecentSearch and are dropped
         // here, so the result may be shorter than the source, or empty.
-        return TargetCollections.RecentSearches(result.Where(x => x != null).ToArray());
+        return new RecentSearches(result.Where(x => x != null).ToArray());
     }
 
     private static RecentSearch ConvertRecentSearch(SourceRecentSearch sourceRecentSearch,
         MigrationInfo migrationInfo)
     {
         // A view id absent from ViewsById yields null, which marks the search for removal.
-        var viewTimeline = migrationInfo.ViewsById.GetValueOrDefault(sourceRecentSearch.ViewId);
+        var viewTimeline = migrationInfo.SourceTimelineIdToTargetTimelineMap.GetValueOrDefault(sourceRecentSearch.TimelineId);
 
         if (viewTimeline != null)
         {
-            return TargetRecentSearch.Create(
-                SourcePropertyProvider.SourceViewTimeline(sourceRecentSearch),
-                TargetViewTimeline.Any(viewTimeline)
+            return new RecentSearch(
+                sourceRecentSearch.SearchText,
+                viewTimeline.TimelineKey
                 );
         }
 

@@ -13,12 +13,12 @@ class TagShortcutConverter
   public static TagShortcut[] ConvertTagShortcuts(SourceDatabaseReader sourceDatabaseReader, CancellationToken cancellationToken)
   {
     return sourceDatabaseReader
-      .ReadTagShortcuts(cancellationToken).Select(sourceTagShortcut
+      .GetTagShortcuts(cancellationToken).Select(sourceTagShortcut
         => new TagShortcut
         {
           Key = sourceTagShortcut.Key,
           Notes = sourceTagShortcut.Notes,
-          Tags = sourceTagShortcut.Tags
+          Tags = sourceTagShortcut.TagGroups
         }).ToArray();
   }
 }

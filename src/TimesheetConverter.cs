@@ -17,7 +17,7 @@ static class TimesheetConverter
   public static Timesheet[] ConvertTimesheets(SourceDatabaseReader sourceDatabaseReader, MigrationInfo info, CancellationToken cancellationToken)
   {
     return sourceDatabaseReader
-      .ReadTimesheets(cancellationToken).Select(timesheet
+      .GetTimesheets(cancellationToken).Select(timesheet
         => ConvertTimesheet(timesheet,
           info)).ToArray();
   }
@@ -29,8 +29,8 @@ static class TimesheetConverter
     // When no date range view was saved, the search range becomes -1 and the length and offset
     // become null.
     ts.InitialSearchRange = (int?)sourceTimeSheet.DateRangeViewSave?.DateRangeType ?? -1;
-    ts.InitialRangeLength = sourceTimeSheet.DateRangeViewSave?.InitialRangeLength.ToString();
-    ts.InitialRangeOffset = sourceTimeSheet.DateRangeViewSave?.InitialRangeOffset.ToString();
+    ts.InitialRangeLength = sourceTimeSheet.DateRangeViewSave?.From.ToString();
+    ts.InitialRangeOffset = sourceTimeSheet.DateRangeViewSave?.To.ToString();
 
     ts.GridBelowSelectedRecordsMode = (int)(sourceTimeSheet.GridBelowSelectedRecordsMode);
     ts.AppManagerTreeMode = sourceTimeSheet.ViewSettings.AppManagerTreeMode;
@@ -40,9 +40,9 @@ static class TimesheetConverter
     ts.GridDetailOptions = string.Join<int>("|", sourceTimeSheet.ViewSettings.GridDetailOptions);
     // Report entries that resolve to no timeline are dropped here, so the result can hold fewer
     // entries than the source.
-    ts.TimelineRaports = string.Join("|", GetTimeRaportsMigrationMapping(sourceTimeSheet.ReportSettings.TimelineRaports, mInfo));
+    ts.TimelineRaports = string.Join("|", GetTimeRaportsMigrationMapping(sourceTimeSheet.TimelineSelectViewSave.SelectedTimelines, mInfo));
 
-    ts.SearchText = sourceTimeSheet.FilterSettings.SearchText;
+    ts.SearchText = sourceTimeSheet.Filter;
     ts.FilteringTags = sourceTimeSheet.FilterSettings.FilteringTags;
     ts.FilteringTagsDisplayMode = (int)(sourceTimeSheet.FilterSettings.FilteringTagsDisplayMode);
     ts.ExcludedTags = sourceTimeSheet.FilterSettings.ExcludedTags;
@@ -90,7 +90,7 @@ static class TimesheetConverter
     if (!Int32.TryParse(parts[0], out var timeLineIndex))
       return false;
 
-    if (!info.TimeLineIDToTimeLineSystem.TryGetValue(timeLineIndex, out var timeLineSystem))
+    if (!info.SourceTimelineIdToTargetTimelineMap.TryGetValue(timeLineIndex, out var timeLineSystem))
       return false;
 
     var timeLineName = parts[1];
@@ -98,10 +98,10 @@ static class TimesheetConverter
 
     // A name that matches an existing timeline is refused, so the input falls through to the index
     // lookup, where a pipe-joined value never parses.
-    if (info.TimeLines.Values.Any(tl => string.Equals(tl.Name, timeLineName)))
+    if (info.SourceTimelineIdToTargetTimelineMap.Values.Any(tl => string.Equals(tl.DisplayName, timeLineName)))
       return false;
 
-    result = "<timeline-prefix>" + timeLineSystem + "<timeline-separator>" + result;
+    result = "<timeline-prefix>" + timeLineSystem.TimelineKey + "<timeline-separator>" + result;
     return true;
   }
 
@@ -113,25 +113,25 @@ static class TimesheetConverter
     if (!Int32.TryParse(input, out var timeLineIndex))
       return false;
 
-    if (!info.TimeLines.ContainsKey(timeLineIndex))
+    if (!info.SourceTimelineIdToTargetTimelineMap.ContainsKey(timeLineIndex))
       return false;
 
-    var timeLine = info.TimeLines[timeLineIndex];
+    var timeLine = info.SourceTimelineIdToTargetTimelineMap[timeLineIndex];
 
-    if (timeLine.TimelineType == "<timeline-type-a>")
+    if (timeLine.SchemaName == "<timeline-type-a>")
     {
       result = "<timeline-type-a-prefix>" + timeLine.TimelineKey;
       return true;
     }
 
-    if (timeLine.TimelineType == "<timeline-type-b>")
+    if (timeLine.SchemaName == "<timeline-type-b>")
     {
-      result = "<timeline-type-b-prefix>" + timeLine.Name;
+      result = "<timeline-type-b-prefix>" + timeLine.DisplayName;
       return true;
     }
 
     // Any type other than the two named ones is referenced by its system id.
-    result = "<timeline-prefix>" + timeLine.SystemId;
+    result = "<timeline-prefix>" + timeLine.TimelineId;
     return true;
   }
 }

@@ -4,11 +4,12 @@ using System.Threading.Tasks;
 using FileLogger;
 using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.CommandLineParsing;
+using ManicTime.Client.Win.Migrator.Commands.Migrate;
 using ManicTime.Client.Win.Migrator.Infrastructure;
 
 namespace ManicTime.Client.Win.Migrator
 {
-  public class ApplicationController
+  public class ApplicationController : IApplicationController
   {
     private readonly StartupServiceController startupServiceController;
     private readonly CommandLineParserResult commandLineParserResult;
@@ -29,7 +30,7 @@ namespace ManicTime.Client.Win.Migrator
       // Only "import" is accepted; any other command returns 1 before any service is started.
       if (this.commandLineParserResult.Command == "import")
       {
-        this.startupServiceRegistry.RegisterInstance(new StartupClientProxy());
+        this.startupServiceRegistry.RegisterInstance(new StartupClientProxy()).AddMigrateCommandStartupServices();
       }
       else
       {

@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using ManicTime.Client.Win.Migrator.Commands.Migrate;
-using ManicTime.Client.Win.Migrator.Commands.Migrate.Core;
+using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.ActiveTag;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.RecentSearch;
@@ -25,25 +25,28 @@ namespace ManicTime.Client.Win.Migrator
         {
             // Registered as a single instance, so every store resolved from this container shares
             // one document database over the same SQLite provider and sequence.
-            builder.Register(context => new SqlDocumentDatabase(context.Resolve<SqliteDocumentDatabaseProvider>(), context.Resolve<SqliteSequence>())).SingleInstance();
-            builder.RegisterType<ApplicationController>().As<IApplicationController>();
+            builder.Register(context => new SqlDocumentDatabase(context.Resolve<SqliteDocumentDatabaseProvider>(), context.Resolve<SqliteSequence>())).AsSelf().As<DocumentDatabase>().SingleInstance();
+            builder.RegisterType<ApplicationController>().As<IApplicationController>().AsSelf();
             // The string protector is what gets resolved wherever a MigrationTarget is requested.
-            builder.RegisterType<DpapiStringProtector>().As<MigrationTarget>();
+            builder.RegisterType<DpapiStringProtector>().As<MigrationTarget>().AsSelf();
 
             /* Target */
-            builder.RegisterType<TargetCoreDatabase>().As<ITargetCoreDatabase>();
-            builder.RegisterType<TimesheetDatabase>().As<ITimesheetDatabase>();
-            builder.RegisterType<StatisticsDatabase>().As<IStatisticsDatabase>();
-            builder.RegisterType<SettingsDatabase>().As<ISettingsDatabase>();
-            builder.RegisterType<QuickBooksSettingsDatabase>().As<IQuickBooksSettingsDatabase>();
-            builder.RegisterType<TagSourceInstanceDatabase>().As<ITagSourceInstanceDatabase>();
-            builder.RegisterType<TagCombinationListDatabase>().As<ITagCombinationListDatabase>();
-            builder.RegisterType<LastActiveTagDatabase>().As<ILastActiveTagDatabase>();
-            builder.RegisterType<RecentSearchesDatabase>().As<IRecentSearchesDatabase>();
-            builder.RegisterType<ProgressReport>().As<IProgressReport>();
+            builder.RegisterType<TargetCoreDatabase>().As<ITargetCoreDatabase>().AsSelf();
+            builder.RegisterType<TimesheetDatabase>().As<ITimesheetDatabase>().AsSelf();
+            builder.RegisterType<StatisticsDatabase>().As<IStatisticsDatabase>().AsSelf();
+            builder.RegisterType<SettingsDatabase>().As<ISettingsDatabase>().AsSelf();
+            builder.RegisterType<QuickBooksSettingsDatabase>().As<IQuickBooksSettingsDatabase>().AsSelf();
+            builder.RegisterType<TagSourceInstanceDatabase>().As<ITagSourceInstanceDatabase>().AsSelf();
+            builder.RegisterType<TagCombinationListDatabase>().As<ITagCombinationListDatabase>().AsSelf();
+            builder.RegisterType<LastActiveTagDatabase>().As<ILastActiveTagDatabase>().AsSelf();
+            builder.RegisterType<RecentSearchesDatabase>().As<IRecentSearchesDatabase>().AsSelf();
+            builder.RegisterType<ProgressReport>().As<IProgressReport>().AsSelf().SingleInstance();
             // Exposes the resolved GlobalAppSettings through the snapshot interface; if that
             // instance does not implement it, the cast yields null.
             builder.Register(context => context.Resolve<GlobalAppSettings>() as IGlobalAppSettingsSnapshot);
+            builder.RegisterType<GlobalAppSettings>().AsSelf().SingleInstance();
+            builder.RegisterType<StartupServiceController>().AsSelf();
+            builder.RegisterType<TempFileHandler>().AsSelf();
         }
     }
 

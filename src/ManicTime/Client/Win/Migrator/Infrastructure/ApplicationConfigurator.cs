@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Autofac;
 using Autofac.Builder;
 using FileLogger;
@@ -83,6 +84,25 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
     {
       foreach (Assembly assembly in this.assemblies)
         builder.RegisterAssemblyModules(assembly);
+    }
+
+    /// <summary>
+    /// Times a read from the source database; the calling method's name goes to the log.
+    /// </summary>
+    public static IDisposable SqlServerInfo([CallerMemberName] string caller = null)
+    {
+      return new TimingScope(caller, null);
+    }
+
+    public static class Log
+    {
+      /// <summary>
+      /// Times one migration step; the calling method's name goes to the log.
+      /// </summary>
+      public static IDisposable LogOperation([CallerMemberName] string caller = null)
+      {
+        return new TimingScope(caller, null);
+      }
     }
   }
 }

@@ -1,4 +1,4 @@
-using Oblatix.ManicTime.Shared.StorageConfiguration;
+using System.IO;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate
 {
@@ -11,6 +11,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
         public string SourceDatabasePath { get; }
 
         public string DatabasePassword { get; }
+
+        public string SourceDatabaseName => Path.GetFileName(SourceDatabasePath);
 
         public MigrateConfiguration(string sourceDatabasePath, string databasePassword)
         {

@@ -113,10 +113,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
 
             // BeginUpdate ignores cancellation so the update can always start; only the save can
             // be cancelled.
-            using (var updater = await appSettings.BeginUpdate(CancellationToken.None).ConfigureAwait(false))
+            using (var updater = await appSettings.BeginUpdateAsync(CancellationToken.None).ConfigureAwait(false))
             {
-                updater.Set("ActivityStash/DatabaseType", "Sqlite");
-                updater.Set("ActivityStash/ConnectionString", activityStashConnectionString);
+                updater.SetValue("ActivityStash/DatabaseType", "Sqlite");
+                updater.SetValue("ActivityStash/ConnectionString", activityStashConnectionString);
                 await updater.SaveAsync(cancellationToken).ConfigureAwait(false);
             }
 

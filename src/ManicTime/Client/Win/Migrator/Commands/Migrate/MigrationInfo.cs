@@ -1,5 +1,6 @@
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
+using System;
 using System.Collections.Generic;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate
@@ -53,6 +54,33 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
         {
             PrimarySourceServerId = primarySourceServerId;
         }
+
+        /// <summary>
+        /// Null until the server settings step records the last evaluated server id.
+        /// </summary>
+        public int? ServerSettingsLastEvaluatedId
+        {
+            get;
+            private set;
+        }
+
+        public void SetServerSettingsLastEvaluatedId(int? serverSettingsLastEvaluatedId)
+        {
+            ServerSettingsLastEvaluatedId = serverSettingsLastEvaluatedId;
+        }
+
+        /// <summary>
+        /// The command line carries nothing for the migration info, so both maps start empty.
+        /// </summary>
+        public static MigrationInfo CreateFromArguments()
+        {
+            return new MigrationInfo();
+        }
+
+        /// <summary>
+        /// Each source timeline with its storage timeline, in the order they were created.
+        /// </summary>
+        public List<Tuple<SourceTimeline, Shared.Storage.Timelines.Timeline>> Timelines { get; } = new List<Tuple<SourceTimeline, Shared.Storage.Timelines.Timeline>>();
 
         private readonly Dictionary<int, string> serverIdMap;
         private readonly Dictionary<int, ViewTimeline> timelineMap;

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Oblatix.ManicTime.Shared;
+using Oblatix.ManicTime.Shared.Helpers;
 using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
-using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Server;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Server;
 using ManicTime.Client.Win.Migrator.Infrastructure;
 using Shared.Storage;
 using Shared.Storage.Timelines.ChangeLogs;
@@ -24,7 +25,7 @@ internal partial class MigrationStartupService : IStartupService
     {
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
-        var lastId = this.sourceReader.GetLastEvaluatedDocumentOrComputerUsageId(cancellationToken);
+        var lastId = this.sourceReader.GetSequenceValue(DynamicSettingKeys.CoreMigratorSourceChangeLogLastEvaluatedId, cancellationToken);
         // A missing or zero id means no documents or computer-usage row has been evaluated yet, so
         // the request is left as it came in.
         if (lastId == null || lastId == 0)
@@ -51,7 +52,7 @@ internal partial class MigrationStartupService : IStartupService
         migrationInfo.SetServerSettingsLastEvaluatedId(lastEvaluatedId);
 
         // First throws when no element matches, even though the list is not empty.
-        var item = serverAppSettings.First(DelegateCache.Instance.IsServerSettingsMissing);
+        var item = serverAppSettings.First(s => s.ServerId == migrationInfo.PrimarySourceServerId);
         // Except works as a set difference, so duplicates of the chosen item and repeated entries
         // are dropped too. For example, [a, b, b, a] minus a gives [b].
         var items = serverAppSettings.Except(new[] { item }).ToArray();
@@ -77,7 +78,7 @@ internal partial class MigrationStartupService : IStartupService
             var folderKeys = new[] { DocumentFolderKeys.WebSites, DocumentFolderKeys.Files };
 
             // ToDictionary throws if two source folders share the same key.
-            folderContext.folders = this.sourceReader.GetSourceFolders(folderKeys, cancellationToken).ToDictionary(DelegateCache.Instance.FolderSortValue);
+            folderContext.folders = this.sourceReader.GetFolders(folderKeys, cancellationToken).ToDictionary(f => f.FolderId);
 
             var nonExistingFolders = folderKeys
                 .Where(folderContext.AllFoldersNamed)
@@ -101,7 +102,7 @@ internal partial class MigrationStartupService : IStartupService
                 TryMigrateFolder(
                     schemaName,
 
-                    sourceFolder.Id,
+                    sourceFolder.FolderId,
 
                     context.knownIds,
 
@@ -124,7 +125,7 @@ internal partial class MigrationStartupService : IStartupService
             var groupKeys = new[] { ComputerUsageKeys.Active, ComputerUsageKeys.Away, ComputerUsageKeys.SessionLocked, ComputerUsageKeys.PowerOff };
 
             // ToDictionary throws if two source groups share the same key.
-            groupContext.Groups = this.sourceReader.GetSourceGroups(groupKeys, cancellationToken).ToDictionary(DelegateCache.Instance.GroupSortValue);
+            groupContext.Groups = this.sourceReader.GetGroups(groupKeys, cancellationToken).ToDictionary(g => g.GroupId);
 
             var nonExistingGroups = groupKeys
                 .Where(groupContext.AllGroupsNamed)
@@ -143,8 +144,8 @@ internal partial class MigrationStartupService : IStartupService
             // Only distinct folder ids already present in the known id mapping are loaded, so each
             // is read once.
             var cachedSourceFolderIds = groupContext.Groups.Values
-                .Where(DelegateCache.Instance.GroupHasValueCheck)
-                .Select(DelegateCache.Instance.GroupOrderValue)
+                .Where(g => g.FolderId.HasValue)
+                .Select(g => g.FolderId.Value)
                 .Distinct()
                 .Where(context.ContainsId)
                 .ToArray();
@@ -153,7 +154,7 @@ internal partial class MigrationStartupService : IStartupService
             // The source reader is skipped when there is nothing to load, and the dictionary stays
             // empty.
             if (cachedSourceFolderIds.Any())
-                cachedSourceFolders.AddRange(this.sourceReader.GetSourceFolders(cachedSourceFolderIds, cancellationToken).ToDictionary(DelegateCache.Instance.FolderOrderValue));
+                cachedSourceFolders.AddRange(this.sourceReader.GetFolders(cachedSourceFolderIds, cancellationToken).ToDictionary(f => f.FolderId));
 
             foreach (var sourceGroup in groupKeys.Select(groupContext.FindGroupByName))
             {
@@ -162,7 +163,7 @@ internal partial class MigrationStartupService : IStartupService
 
                     changeLogSchema,
 
-                    sourceGroup.Id,
+                    sourceGroup.GroupId,
 
                     context.knownIds,
 
@@ -202,10 +203,10 @@ internal partial class MigrationStartupService : IStartupService
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
         var changeContext = new FolderChangeContext();
-        var sourceFolders = this.sourceReader.GetSourceTimeline(lastEvaluatedChangeLogId, cancellationToken).ToArray();
+        var sourceFolders = this.sourceReader.GetFolders(lastEvaluatedChangeLogId, cancellationToken).ToArray();
 
         changeContext.FolderIds = sourceFolders
-            .Select(DelegateCache.Instance.FolderRankValue)
+            .Select(f => f.FolderId)
             .Distinct()
             .Where(folderContext.ContainsKey)
             .ToArray();
@@ -221,11 +222,11 @@ internal partial class MigrationStartupService : IStartupService
             TryMigrateFolder(
                 timelineHash,
 
-                sourceFolder.Id,
+                sourceFolder.FolderId,
 
                 folderContext.KeysById,
 
-                sourceFolders.Where(changeContext.IsFolderIncluded).ToDictionary(DelegateCache.Instance.GetFolderId),
+                sourceFolders.Where(changeContext.IsFolderIncluded).ToDictionary(f => f.FolderId),
 
                 changes,
 
@@ -236,5 +237,66 @@ internal partial class MigrationStartupService : IStartupService
         }
 
         return changes.ToArray();
+    }
+
+    /// <summary>
+    /// Returns the highest source server id (null without servers) and the source servers, each
+    /// with its password protected for the current user.
+    /// </summary>
+    private static Tuple<int?, SourceServer[]> GetServerAppDynamicSettings(SourceDatabaseReader sourceReader, MigrationTarget migrationTarget, MigrationInfo migrationInfo, CancellationToken cancellationToken)
+    {
+        var servers = sourceReader.GetServers(cancellationToken).ToArray();
+        foreach (var server in servers)
+            server.Password = string.IsNullOrEmpty(server.Password) ? server.Password : migrationTarget.Protect(server.Password);
+
+        return Tuple.Create(servers.Any() ? servers.Max(s => s.ServerId) : (int?)null, servers);
+    }
+
+    private sealed class ChangeLogContext
+    {
+        public Dictionary<int, int> knownIds;
+
+        public bool ContainsId(int id) => knownIds.ContainsKey(id);
+    }
+
+    private sealed class DocumentFolderContext
+    {
+        public Dictionary<int, SourceFolder> folders;
+
+        /// <summary>
+        /// True when no loaded folder has the key.
+        /// </summary>
+        public bool AllFoldersNamed(string key) => !folders.Values.Any(f => f.Key == key);
+
+        public SourceFolder FindFolder(string key) => folders.Values.First(f => f.Key == key);
+    }
+
+    private sealed class ComputerUsageContext
+    {
+        public Dictionary<int, SourceGroup> Groups;
+
+        /// <summary>
+        /// True when no loaded group has the key.
+        /// </summary>
+        public bool AllGroupsNamed(string key) => !Groups.Values.Any(g => g.Key == key);
+
+        public SourceGroup FindGroupByName(string key) => Groups.Values.First(g => g.Key == key);
+    }
+
+    private sealed class FolderContext
+    {
+        public Dictionary<int, int> KeysById;
+
+        public bool ContainsKey(int id) => KeysById.ContainsKey(id);
+    }
+
+    private sealed class FolderChangeContext
+    {
+        public int[] FolderIds;
+
+        /// <summary>
+        /// Folders that already have a mapped id are left out, so each is added to the map once.
+        /// </summary>
+        public bool IsFolderIncluded(SourceFolder folder) => !FolderIds.Contains(folder.FolderId);
     }
 }

@@ -1,9 +1,11 @@
 #region
 
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Oblatix.ManicTime.Shared.Helpers;
+using Newtonsoft.Json;
 using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
 using Shared.Storage;
@@ -48,7 +50,7 @@ internal partial class MigrationStartupService : IStartupService
         {
             sourceReader
                 .ReadGroupLists(activityGroupListIds, cancellationToken)
-                .Each(groupList => sourceGroupLists.Add(groupList.Id, groupList));
+                .Each(groupList => sourceGroupLists.Add(groupList.GroupListId, groupList));
 
             var missingSourceGroupLists = activityGroupListIds
                 .Where(id => !sourceGroupLists.ContainsKey(id))
@@ -72,8 +74,8 @@ internal partial class MigrationStartupService : IStartupService
         if (activityGroupIds.Any())
         {
             sourceReader
-                .ReadGroups(activityGroupIds, cancellationToken)
-                .Each(group => sourceGroups.Add(group.Id, group));
+                .ReadGroupsWithStatements(activityGroupIds, cancellationToken)
+                .Each(group => sourceGroups.Add(group.GroupId, group));
 
             var missingSourceGroups = activityGroupIds
                 .Where(id => !sourceGroups.ContainsKey(id))
@@ -91,7 +93,8 @@ internal partial class MigrationStartupService : IStartupService
         // Folders depend on the loaded groups, so this step must follow the group read.
         var groupFolderIds = sourceGroups.Values
             .Where(g => g != null)
-            .Select(g => g.FolderId)
+            .Where(g => g.FolderId.HasValue)
+            .Select(g => g.FolderId.Value)
             .Distinct()
             .Where(id => !folderIds.ContainsKey(id))
             .ToArray();
@@ -99,8 +102,8 @@ internal partial class MigrationStartupService : IStartupService
         if (groupFolderIds.Any())
         {
             sourceReader
-                .ReadFolders(groupFolderIds, cancellationToken)
-                .Each(folder => sourceFolders.Add(folder.Id, folder));
+                .GetFolders(groupFolderIds, cancellationToken)
+                .Each(folder => sourceFolders.Add(folder.FolderId, folder));
 
             var missingSourceFolders = groupFolderIds
                 .Where(id => !sourceFolders.ContainsKey(id))
@@ -187,7 +190,7 @@ internal partial class MigrationStartupService : IStartupService
             // leave activityIds untouched.
             if (schema.Name == ChangeLogSchemas.Application.Name)
             {
-                activityIds.Add(sourceActivity.Id, activityChange.EntityId);
+                activityIds.Add(sourceActivity.ActivityId, activityChange.EntityId);
             }
         }
 
@@ -257,8 +260,8 @@ internal partial class MigrationStartupService : IStartupService
             // Removing the list from the loaded set means a second activity with the same list
             // takes the groupListIds path in the TryGetValue check above instead of emitting a
             // duplicate.
-            sourceGroupLists.Remove(sourceGroupList.Id);
-            groupListIds.Add(sourceGroupList.Id, existingId);
+            sourceGroupLists.Remove(sourceGroupList.GroupListId);
+            groupListIds.Add(sourceGroupList.GroupListId, existingId);
             return true;
         }
 
@@ -267,8 +270,8 @@ internal partial class MigrationStartupService : IStartupService
         var change = CreateEntityChange(randomSequence, EntityTypes.GroupList, changeId, values);
         changeLogs.Add(change);
         groupListKeys.Add(key, change.EntityId);
-        sourceGroupLists.Remove(sourceGroupList.Id);
-        groupListIds.Add(sourceGroupList.Id, change.EntityId);
+        sourceGroupLists.Remove(sourceGroupList.GroupListId);
+        groupListIds.Add(sourceGroupList.GroupListId, change.EntityId);
         return true;
     }
 
@@ -299,8 +302,8 @@ internal partial class MigrationStartupService : IStartupService
         changeLogs.Add(change);
         // Removing the folder after emitting it makes later references fall through to the
         // folderIds lookup, so each folder is written once.
-        sourceFolders.Remove(sourceFolder.Id);
-        folderIds.Add(sourceFolder.Id, change.EntityId);
+        sourceFolders.Remove(sourceFolder.FolderId);
+        folderIds.Add(sourceFolder.FolderId, change.EntityId);
         return true;
     }
 
@@ -322,7 +325,121 @@ internal partial class MigrationStartupService : IStartupService
     /// <summary>
     /// Key values are stored as hashes, so lookups must hash the value the same way.
     /// </summary>
-    private static string FormatValue(object value) => HashCalculator.CreateHash(value);
+    private static string FormatValue(object value) => KeyHashHelper.ComputeHashFor(value as string ?? JsonConvert.SerializeObject(value));
+
+    private static bool TryMigrateGroup(
+        string deviceId,
+        ChangeLogSchema schema,
+        int groupId,
+        Dictionary<int, int> folderIds,
+        Dictionary<int, int> groupIds,
+        Dictionary<int, string> applicationPaths,
+        Dictionary<int, SourceGroup> sourceGroups,
+        Dictionary<int, SourceFolder> sourceFolders,
+        List<Change> changeLogs,
+        Dictionary<string, int> groupKeys,
+        ref RandomSequence randomSequence,
+        ref int changeId)
+    {
+        SourceGroup sourceGroup;
+        if (!sourceGroups.TryGetValue(groupId, out sourceGroup))
+        {
+            // Same rule as for folders: true only when an earlier batch already mapped the group.
+            return groupIds.ContainsKey(groupId);
+        }
+
+        // The folder goes first, because the group's values hold the folder's new id.
+        var folderId = sourceGroup.FolderId;
+        if (folderId.HasValue && !folderIds.ContainsKey(folderId.Value) &&
+            !TryMigrateFolder(deviceId, folderId.Value, folderIds, sourceFolders, changeLogs, ref randomSequence, ref changeId))
+            return false;
+
+        var values = new ChangeValues
+        {
+            { "DeviceId", deviceId },
+            { "Name", sourceGroup.DisplayName },
+            { "Color", sourceGroup.Color },
+            { "Key", sourceGroup.Key },
+            { "FolderId", folderId.HasValue ? folderIds[folderId.Value] : (int?)null },
+            { "TextData", sourceGroup.TextData }
+        };
+        var key = values.GetValue<string>(schema.Entities[EntityTypes.Group].KeyField);
+
+        // Reuse a group that was already saved with the same key
+        if (key != null && groupKeys.ContainsKey(key))
+        {
+            sourceGroups.Remove(groupId);
+            groupIds.Add(groupId, groupKeys[key]);
+            return true;
+        }
+
+        randomSequence = randomSequence.Next();
+        ++changeId;
+        var change = CreateEntityChange(randomSequence, EntityTypes.Group, changeId, values);
+        changeLogs.Add(change);
+        if (key != null)
+            groupKeys.Add(key, change.EntityId);
+        sourceGroups.Remove(groupId);
+        groupIds.Add(groupId, change.EntityId);
+        return true;
+    }
+
+    /// <summary>
+    /// Every migrated entity is created by one change, so the change id is also its entity id.
+    /// </summary>
+    private static Change CreateEntityChange(RandomSequence randomSequence, EntityTypes entityType, int changeId, ChangeValues values)
+    {
+        return new Change(randomSequence, changeId, Change.ChangeTypeEnum.ItemCreated, entityType, changeId, DateTime.UtcNow, values);
+    }
+
+    /// <summary>
+    /// Group and group list ids are the new ids; the flat values of the text data are added, with
+    /// a related activity id mapped to its new id.
+    /// </summary>
+    private static ChangeValues CreateActivityValues(
+        string deviceId,
+        SourceActivity sourceActivity,
+        Dictionary<int, string> applicationPaths,
+        Dictionary<int, int> groupIds,
+        Dictionary<int, int> groupListIds,
+        Dictionary<int, int> activityIds)
+    {
+        var values = new ChangeValues
+        {
+            { "DeviceId", deviceId },
+            { "Name", sourceActivity.DisplayName },
+            { "StartTime", sourceActivity.StartTime },
+            { "EndTime", sourceActivity.EndTime },
+            { "GroupId", sourceActivity.GroupId.HasValue ? groupIds[sourceActivity.GroupId.Value] : (int?)null },
+            { "GroupListId", sourceActivity.GroupListId.HasValue ? groupListIds[sourceActivity.GroupListId.Value] : (int?)null }
+        };
+        foreach (var value in SourceEntityTextDataHelper.GetMappedValuesFromTextData(sourceActivity.TextData, activityIds))
+            values[value.Key] = value.Value;
+        return values;
+    }
+
+    private static ChangeValues CreateFolderValues(string deviceId, SourceFolder sourceFolder)
+    {
+        return new ChangeValues
+        {
+            { "DeviceId", deviceId },
+            { "Name", sourceFolder.DisplayName },
+            { "Color", sourceFolder.Color },
+            { "Key", sourceFolder.Key }
+        };
+    }
+
+    /// <summary>
+    /// GroupIds, the key field of group lists, holds the member groups' new ids in list order.
+    /// </summary>
+    private static ChangeValues CreateGroupListValues(SourceGroupList sourceGroupList, Dictionary<int, int> groupIds)
+    {
+        return new ChangeValues
+        {
+            { "Color", sourceGroupList.Color },
+            { "GroupIds", sourceGroupList.GroupIds.Select(id => groupIds[id]).ToArray() }
+        };
+    }
 
     #endregion
 }

@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
+using FileLogger;
 using Oblatix.ManicTime.Shared;
 using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using Oblatix.ManicTime.Shared.Extensions;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
 
@@ -16,7 +19,7 @@ partial class MigrationStartupService : IStartupService
     {
         // Orders by timeline type id first, then by parent id, so timelines of the same type are
         // grouped and processed in a stable parent order.
-        return timelines.OrderBy(x => x.Type.Id).ThenBy(x => x.ParentId);
+        return timelines.OrderBy(x => x.TypeName).ThenBy(x => x.ParentId);
     }
 
     public Task StopAsync(CancellationToken cancellationToken)
@@ -45,7 +48,7 @@ partial class MigrationStartupService : IStartupService
     {
         using (Logger.BeginScope("UNREADABLE_SCOPE", null))
         {
-            var settings = sourceReader.ReadSettings(cancellationToken);
+            var settings = sourceReader.GetDatabaseSettings(cancellationToken);
             // Without readable old settings nothing is carried over, but startup still continues
             // with the later migration steps.
             if (settings == null)
@@ -57,13 +60,13 @@ partial class MigrationStartupService : IStartupService
             // The user name is carried over only when it is set and either marked as not the
             // default, or the default flag is absent and it equals the current Windows account
             // name.
-            if (!string.IsNullOrEmpty(settings.UserName) &&
-                (settings.IsDefaultUserName == false ||
-                 (!settings.IsDefaultUserName.HasValue && string.Equals(settings.UserName, WindowsIdentity.GetCurrent().Name))))
+            if (!string.IsNullOrEmpty(settings.InstanceName) &&
+                (settings.IsDefaultInstanceName == false ||
+                 (!settings.IsDefaultInstanceName.HasValue && string.Equals(settings.InstanceName, WindowsIdentity.GetCurrent().Name))))
             {
                 using (var settingsUpdater = await globalAppSettings.BeginUpdateAsync(cancellationToken).ConfigureAwait(false))
                 {
-                    settingsUpdater.SetValue("UNREADABLE_SETTING_KEY", settings.UserName);
+                    settingsUpdater.SetValue("UNREADABLE_SETTING_KEY", settings.InstanceName);
                     await settingsUpdater.SaveAsync(cancellationToken).ConfigureAwait(false);
                 }
             }
@@ -76,5 +79,80 @@ partial class MigrationStartupService : IStartupService
                 transaction.Commit();
             }
         }
+    }
+
+    /// <summary>
+    /// Fills the server map (source server id to its address) and the primary server, the first
+    /// server by id, then writes the server settings.
+    /// </summary>
+    private async Task MigrateInfoAsync(MigrationInfo migrationInfo, CancellationToken cancellationToken)
+    {
+        var servers = sourceReader.GetServers(cancellationToken).OrderBy(s => s.ServerId).ToArray();
+        foreach (var server in servers)
+            migrationInfo.SourceServerIdToTargetServerIdMap[server.ServerId] = server.Url;
+        migrationInfo.SetPrimaryServer(servers.FirstOrDefault()?.ServerId);
+
+        var serverSettings = DynamicSettings.Empty;
+        MigrateServerSettings(migrationInfo, ref serverSettings, cancellationToken);
+        await settingsDatabase.SaveAsync(serverSettings, cancellationToken).ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Creates the storage timeline and the view timeline of every source timeline, in sorted
+    /// order, so a server timeline finds the timelines created before it.
+    /// </summary>
+    private async Task LoadTimelinesAsync(MigrationInfo migrationInfo, CancellationToken cancellationToken)
+    {
+        using (var transaction = await sqlDatabase.BeginTransactionAsync(cancellationToken).ConfigureAwait(false))
+        {
+            foreach (var sourceTimeline in SortTimelines(sourceReader.GetTimelines(cancellationToken).ToArray()))
+            {
+                var timeline = await timelineService.CreateTimelineAsync(transaction, sourceTimeline.Key, sourceTimeline.GetSchemaNameByTimelineKey(), cancellationToken).ConfigureAwait(false);
+                migrationInfo.Timelines.Add(Tuple.Create(sourceTimeline, timeline));
+
+                // A timeline that is not to be migrated gets no view timeline.
+                var viewTimeline = await targetCoreDatabase.CreateViewTimelineAsync(transaction, sourceTimeline, sourceTimeline.Key, migrationInfo, cancellationToken).ConfigureAwait(false);
+                if (viewTimeline != null)
+                    migrationInfo.SourceTimelineIdToTargetTimelineMap[sourceTimeline.TimelineId] = viewTimeline;
+            }
+            transaction.Commit();
+        }
+    }
+
+    /// <summary>
+    /// Migrates each timeline in its own transaction, with one batch per 500 activities, and
+    /// saves the entity keys of its change log.
+    /// </summary>
+    private async Task ApplyMigrationAsync(MigrationInfo migrationInfo, CancellationToken cancellationToken)
+    {
+        var batchCounts = migrationInfo.Timelines
+            .Select(t => (sourceReader.CountActivities(t.Item1.TimelineId, cancellationToken) + 499) / 500)
+            .ToArray();
+        var totalCount = batchCounts.Sum();
+        // Source activity ids are mapped across all timelines, so related activities in later
+        // timelines find their new ids.
+        var changeIdMap = new Dictionary<int, int>();
+
+        for (var i = 0; i < migrationInfo.Timelines.Count; i++)
+        {
+            using (var transaction = await sqlDatabase.BeginTransactionAsync(cancellationToken).ConfigureAwait(false))
+            {
+                var result = await MigrateTimelineAsync(migrationInfo.Timelines[i].Item2, transaction, migrationInfo.Timelines[i].Item1, changeIdMap, batchCounts[i], totalCount, cancellationToken).ConfigureAwait(false);
+                if (result != null)
+                    await changeLogEntityKeyIndex.SaveAsync(transaction, result.Item1.Name, result.Item2, cancellationToken).ConfigureAwait(false);
+                transaction.Commit();
+            }
+        }
+    }
+
+    private async Task CompleteMigrationAsync(MigrationInfo migrationInfo, CancellationToken cancellationToken)
+    {
+        await Save(migrationInfo, cancellationToken).ConfigureAwait(false);
+        progressReport.ReportCompleted();
+    }
+
+    private static void SetMigrationCompleted(bool completed)
+    {
+        MigrationResult.Completed = completed;
     }
 }

@@ -3,17 +3,18 @@ using ManicTime.Client.Win.Migrator.Commands.Migrate;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.ActiveTag;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
-using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Labels;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Plugins;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Plugins.GoogleCalendar;
-using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Plugins.Quicktasks;
+using Oblatix.ManicTime.Shared;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Statistics;
-using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Timesheets;
+using System.Collections.Generic;
 using ManicTime.Client.Win.Migrator.Infrastructure;
 using Shared.Storage.Timesheets;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using FileLogger;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
 
@@ -40,7 +41,7 @@ internal partial class MigrationStartupService : IStartupService {
             var items = StatisticsGroupsSource.Read(sourceReader, token);
             for (var i = 0; i < items.Length; i++) {
                 var item = items[i];
-                await StatisticsGroupsTarget.Save(statisticsDatabase, item, token).ConfigureAwait(false);
+                await statisticsDatabase.SaveAsync(item, token).ConfigureAwait(false);
             }
         }
     }
@@ -51,12 +52,12 @@ internal partial class MigrationStartupService : IStartupService {
 
             // Receives migrationInfo so the source read can depend on it, unlike the other readers
             // here.
-            var timesheets = TimesheetsSource.Read(sourceReader, migrationInfo, token);
+            var timesheets = TimesheetConverter.ConvertTimesheets(sourceReader, migrationInfo, token);
             // Items are saved one at a time in source order; a failure partway leaves the earlier
             // timesheets already saved in the target.
             for (var i = 0; i < timesheets.Length; i++) {
                 var timesheet = timesheets[i];
-                await TimesheetTarget.Save(timesheetDatabase, timesheet, token).ConfigureAwait(false);
+                await timesheetDatabase.SaveAsync(timesheet, token).ConfigureAwait(false);
             }
         }
     }
@@ -67,30 +68,77 @@ internal partial class MigrationStartupService : IStartupService {
 
             // Each of the four reads below may return null, meaning nothing is stored for that
             // feature; the matching save is then skipped.
-            var timesheetController = LastActiveTagController.Read(sourceReader, token);
+            var timesheetController = LastTagMapper.GetLastActiveTag(sourceReader, token);
             if (timesheetController != null) {
                 // All four values go to the same lastActiveTagDatabase, through a different target
                 // writer each.
-                await LastActiveTagControllerTarget.Save(lastActiveTagDatabase, timesheetController, token)
+                await lastActiveTagDatabase.UpdateLastActiveTagControllerAsync(timesheetController, token)
                     .ConfigureAwait(false);
             }
 
-            var stopwatchTimesheet = LastStopwatchTag.Read(sourceReader, token);
+            var stopwatchTimesheet = LastTagMapper.GetLastStopwatchTag(sourceReader, token);
             if (stopwatchTimesheet != null) {
-                await LastStopwatchTagTarget.Save(lastActiveTagDatabase, stopwatchTimesheet, token)
+                await lastActiveTagDatabase.UpdateLastStopwatchTagAsync(stopwatchTimesheet, token)
                     .ConfigureAwait(false);
             }
 
-            var timerDuration = LastTimerDurations.Read(sourceReader, token);
+            var timerDuration = LastTagMapper.GetLastTimerDurations(sourceReader, token);
             if (timerDuration != null) {
-                await LastTimerDurationsTarget.Save(lastActiveTagDatabase, timerDuration, token)
+                await lastActiveTagDatabase.UpdateLastTimerDurationsAsync(timerDuration, token)
                     .ConfigureAwait(false);
             }
 
-            var pomodoroTag = LastPomodoroTag.Read(sourceReader, token);
+            var pomodoroTag = LastTagMapper.GetLastPomodoroTag(sourceReader, token);
             if (pomodoroTag != null) {
-                await LastPomodoroTagTarget.Save(lastActiveTagDatabase, pomodoroTag, token)
+                await lastActiveTagDatabase.UpdateLastPomodoroTagAsync(pomodoroTag, token)
                     .ConfigureAwait(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Saves the tag source instances, then the caches of the saved instances, then the recent
+    /// searches, which need the migrated timelines.
+    /// </summary>
+    private async Task SaveTags(MigrationInfo migrationInfo, CancellationToken token) {
+        using (Logger.TrackMethod()) {
+            Logger.Info("Migrating tags");
+
+            // New instance id by old instance id, so each cache goes to its migrated instance.
+            var instanceIds = new Dictionary<int, int>();
+            foreach (var document in TagSourceHelper.CreateTagSourceInstanceDocuments(sourceReader, migrationInfo, token)) {
+                var saved = await tagSourceInstanceDatabase.SaveAsync(document.Item2, token).ConfigureAwait(false);
+                instanceIds.Add(document.Item1, saved.TagSourceInstanceId);
+            }
+
+            foreach (var cache in TagSourceHelper.CreateTagSourceInstanceCacheDocuments(sourceReader, instanceIds, token)) {
+                await tagCombinationListDatabase.SaveTagCombinationListAsync(cache, token).ConfigureAwait(false);
+            }
+
+            var recentSearches = RecentSearchMigrator.MigrateRecentSearches(sourceReader, migrationInfo, token);
+            if (recentSearches != null) {
+                await recentSearchesDatabase.SaveAsync(recentSearches, token).ConfigureAwait(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes the old settings, tag shortcuts and pinned tags as one settings update, then the
+    /// export settings when the source has them.
+    /// </summary>
+    private async Task SaveSettings(CancellationToken token) {
+        using (Logger.TrackMethod()) {
+            Logger.Info("Migrating settings");
+
+            var settings = DynamicSettings.Empty;
+            LoadSourceSettings(ref settings, token);
+            LoadTagShortcuts(ref settings, token);
+            LoadPinnedTags(ref settings, token);
+            await settingsDatabase.SaveAsync(settings, token).ConfigureAwait(false);
+
+            var quickBooksSettings = QuickBooksSettingsMigrator.Migrate(sourceReader, token);
+            if (quickBooksSettings != null) {
+                await quickBooksSettingsDatabase.SaveAsync(quickBooksSettings, token).ConfigureAwait(false);
             }
         }
     }

@@ -101,7 +101,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
       // The source reader is built from the configured source directory, while the SQL database
       // above is opened under the data folder; the two paths are resolved independently and need
       // not point at the same file.
-      this.sourceReader = new SourceDatabaseReader(migrateConfiguration.SourceDirectory, migrateConfiguration.SourceDatabaseName);
+      this.sourceReader = new SourceDatabaseReader(migrateConfiguration.SourceDatabasePath, migrateConfiguration.DatabasePassword);
     }
 
     /// <summary>
@@ -113,7 +113,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
       // The timing scope is disposed at the end of the method, so the measured time covers the
       // source read and the settings update.
       using var ms = new TimingScope(nameof(this.LoadTagShortcuts), null);
-      var migratingTagShortcuts = this.sourceReader.ReadTagShortcuts(cancellationToken);
+      var migratingTagShortcuts = TagShortcutConverter.ConvertTagShortcuts(this.sourceReader, cancellationToken);
       if (migratingTagShortcuts.Any())
       {
         // DynamicSettings.Set returns a new instance, so the result must be assigned back through
@@ -129,7 +129,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
     private void LoadPinnedTags(ref DynamicSettings dynamicSettings, CancellationToken cancellationToken)
     {
       using var ms = new TimingScope(nameof(this.LoadPinnedTags), null);
-      var migratingPinnedTags = this.sourceReader.ReadPinnedTags(cancellationToken);
+      var migratingPinnedTags = PinnedTagMapper.GetPinnedTags(this.sourceReader, cancellationToken);
       if (migratingPinnedTags != null)
       {
         dynamicSettings = dynamicSettings.Set(GlobalAppSettingNames.PinnedTags, migratingPinnedTags);

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ManicTime.Client.Win.Migrator.Infrastructure.ConsoleWriting;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate
 {
-    public class ProgressReport
+    public class ProgressReport : IProgressReport
     {
         readonly List<ProgressItem> itemList = new List<ProgressItem>();
         int itemCount;
@@ -34,6 +35,32 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
             return reporter;
         }
 
+        /// <summary>
+        /// A reporter for a step of known length, e.g. the bytes of a file to copy.
+        /// </summary>
+        public Action<long> CreateProgress(long totalValue, int totalPct)
+        {
+            return GetReporter(totalValue, totalPct);
+        }
+
+        /// <summary>
+        /// A reporter counted in items, e.g. batches: Report(5) of count 20 fills a quarter of
+        /// totalPct.
+        /// </summary>
+        public IProgress<int> CreateChild(int count, int totalPct)
+        {
+            return new ChildProgress(GetReporter(count, totalPct));
+        }
+
+        /// <summary>
+        /// Drops the reporters, so a later run of the same instance starts from zero.
+        /// </summary>
+        public void Dispose()
+        {
+            itemList.Clear();
+            itemCount = 0;
+        }
+
         public void ReportCompleted()
         {
             ReportCompleted(100);
@@ -47,13 +74,28 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
             {
                 this.itemCount = itemCount;
 
-                Console.WriteLine(itemCount.ToString());
+                MigratorConsoleWriter.Write(new ConsoleEntry.Progress(itemCount));
             }
         }
 
         internal class ProgressItem
         {
             public double Percent { get; set; }
+        }
+
+        private class ChildProgress : IProgress<int>
+        {
+            private readonly Action<long> reporter;
+
+            public ChildProgress(Action<long> reporter)
+            {
+                this.reporter = reporter;
+            }
+
+            public void Report(int value)
+            {
+                reporter(value);
+            }
         }
     }
 }

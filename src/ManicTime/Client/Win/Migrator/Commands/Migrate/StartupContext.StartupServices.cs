@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Oblatix.ManicTime.Shared.Core;
+using Oblatix.ManicTime.Shared.Extensions;
 using Oblatix.ManicTime.Shared.Helpers;
 using Oblatix.ManicTime.Shared.StartupServices;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
@@ -12,6 +14,7 @@ using Shared.Storage.Databases;
 using Shared.Storage.Databases.Sql.Timelines;
 using Shared.Storage.Timelines.ChangeLogs;
 using Shared.Storage.Timelines.ChangeLogs.Indexes.EntityKey;
+using Shared.Storage.Timelines.ChangeLogs.Schema;
 using Timeline = Shared.Storage.Timelines.Timeline;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
@@ -53,16 +56,21 @@ partial class MigrationStartupService : IStartupService
             Dictionary<int, int> activityIdMap2 = new Dictionary<int, int>();
             Dictionary<int, int> entityIdMap = new Dictionary<int, int>();
             Dictionary<int, string> entityNameMap = new Dictionary<int, string>();
-            context.changes = new List<Change>();
+            context.changes = new ConcurrentQueue<Change>();
             // Entity keys are matched case-insensitively.
             Dictionary<string, int> entityKeyMap = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             Dictionary<string, int> entityKeyIndex = new Dictionary<string, int>();
             context.changeCount = 0;
             context.totalBytes = 0;
             context.entityKeys = new List<EntityKeyItem>();
+            // Timelines of a schema other than the three core ones are migrated with the
+            // application schema.
+            ChangeLogSchema schema = new[] { ChangeLogSchemas.Document, ChangeLogSchemas.ComputerUsage, ChangeLogSchemas.Application }
+                .FirstOrDefault(x => x.Name == sourceTimeline.GetSchemaNameByTimelineKey()) ?? ChangeLogSchemas.Application;
+            context.schema = schema;
             Action<Change> addChange = context.EnqueueChange;
 
-            Change[] tagTaggings = GetTagTaggingChanges(sourceTimeline.Key, timeline.TimelineKey,
+            Change[] tagTaggings = ReadChangeLogsBySchema(schema.Name, schema,
                 activityIdMap, activityIdMap2, entityNameMap, entityKeyMap, cancellationToken);
             RandomSequence startSequence = tagTaggings.FirstOrDefault()?.Sequence;
             RandomSequence endSequence = tagTaggings.LastOrDefault()?.Sequence;
@@ -71,7 +79,7 @@ partial class MigrationStartupService : IStartupService
 
             // The activity-tagging changes continue from the tag-tagging changes, so they receive
             // the current end sequence and highest change id.
-            Change[] activityTaggings = GetActivityTaggingChanges(sourceTimeline.Key, sourceTimeline.Id, activityIdMap,
+            Change[] activityTaggings = ReadChangeLogsByFolder(sourceTimeline.Key, sourceTimeline.TimelineId, activityIdMap,
                 endSequence, maxChangeId, cancellationToken);
             startSequence = startSequence ?? activityTaggings.FirstOrDefault()?.Sequence;
             endSequence = activityTaggings.LastOrDefault()?.Sequence ?? endSequence;
@@ -84,7 +92,7 @@ partial class MigrationStartupService : IStartupService
             {
                 // Activities are read in batches of 500; each batch's changes are built while the
                 // previous batch's import is still running in the background.
-                foreach (SourceActivity[] activities in sourceReader.ReadActivities(sourceTimeline.Id, cancellationToken).Batch(500))
+                foreach (SourceActivity[] activities in sourceReader.GetActivities(sourceTimeline.TimelineId, cancellationToken).Batch(500))
                 {
                     // The "Read changes" timer covers only the wait for the next batch, so it is
                     // stopped here and restarted once the import task has been started.
@@ -93,7 +101,7 @@ partial class MigrationStartupService : IStartupService
 
                     using (NLogPerformanceLogger.Time("Migrate activities"))
                     {
-                        Change[] dayChanges = GetActivityChanges(sourceTimeline.Key, timeline.TimelineKey, activities,
+                        Change[] dayChanges = BuildChanges(sourceTimeline.Key, schema, activities,
                             activityIdMap, activityIdMap2, entityIdMap, entityNameMap, entityKeyMap, entityKeyIndex,
                             changeIdMap, endSequence, maxChangeId, cancellationToken);
 
@@ -137,8 +145,8 @@ partial class MigrationStartupService : IStartupService
 
             using (NLogPerformanceLogger.Time("Save changes"))
             {
-                Tuple<int, int> result = await SaveChangesAsync(transaction, context.changes, context.changeCount,
-                    context.changeLog.Id, context.changeLog.ChangeLog.Name, true, cancellationToken).ConfigureAwait(false);
+                Tuple<int, int> result = await GetIndividualItemsCount(context.changeCount, context.changes,
+                    ChangeLogWriteContext.BatchSize, true, transaction, context.changeLog.ChangeLog.Name, cancellationToken).ConfigureAwait(false);
                 context.changeCount = result.Item1;
             }
 
@@ -165,6 +173,52 @@ partial class MigrationStartupService : IStartupService
             }
 
             return Tuple.Create(context.changeLog.ChangeLog, context.entityKeys.ToArray());
+        }
+    }
+
+    private sealed class MigrationArgs
+    {
+        public IDatabaseTransaction transaction;
+        public Timeline timeline;
+        public CancellationToken cancelToken;
+        public MigrationStartupService owner;
+    }
+
+    /// <summary>
+    /// The state of one timeline's migration: changes wait in the queue until an import saves
+    /// them, and each queued change adds its entity key.
+    /// </summary>
+    private sealed class ChangeLogWriteContext
+    {
+        public const int BatchSize = 500;
+
+        public MigrationArgs context;
+        public IProgress<int> progress;
+        public SqlChangeLog changeLog;
+        public ConcurrentQueue<Change> changes;
+        public int changeCount;
+        public long totalBytes;
+        public List<EntityKeyItem> entityKeys;
+        public ChangeLogSchema schema;
+        private int importCount;
+
+        public void EnqueueChange(Change change)
+        {
+            changes.Enqueue(change);
+            var entityKey = CreateEntityKey(change, schema);
+            if (entityKey != null)
+                entityKeys.Add(entityKey);
+        }
+
+        /// <summary>
+        /// Saves the full batches queued so far; fewer than a batch stay queued.
+        /// </summary>
+        public async Task ImportChangesAsync()
+        {
+            Tuple<int, int> result = await context.owner.GetIndividualItemsCount(changeCount, changes, BatchSize, false,
+                context.transaction, changeLog.ChangeLog.Name, context.cancelToken).ConfigureAwait(false);
+            changeCount = result.Item1;
+            progress.Report(++importCount);
         }
     }
 }

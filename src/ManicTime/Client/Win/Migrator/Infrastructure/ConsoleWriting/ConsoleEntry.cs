@@ -11,6 +11,8 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure.ConsoleWriting
             
         }
 
+        public virtual string Text => string.Empty;
+
         public class Error : ConsoleEntry
         {
             public string Message { get; }
@@ -19,6 +21,8 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure.ConsoleWriting
             {
                 Message = message;
             }
+
+            public override string Text => Message;
         }
 
         public class Info : ConsoleEntry
@@ -29,6 +33,8 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure.ConsoleWriting
             {
                 Message = message;
             }
+
+            public override string Text => Message;
         }
 
         /// <summary>
@@ -42,6 +48,8 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure.ConsoleWriting
             {
                 Value = value;
             }
+
+            public override string Text => Value.ToString();
         }
     }
 }

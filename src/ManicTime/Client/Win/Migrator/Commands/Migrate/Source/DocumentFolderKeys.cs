@@ -64,7 +64,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             var key = Keys.DecodeToken(keyHash);
             if (key != null)
             {
-                return NamesToKeys.GetValueOrDefault(key);
+                return NamesToKeys.TryGetValue(key, out var name) ? name : null;
             }
 
             return null;

@@ -8,7 +8,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
     /// </summary>
     public class SourceActivity
     {
-        private readonly int _activityId;
+        private int _activityId;
         private readonly string _displayName;
         /// <summary>
         /// Group ids are nullable, so an activity with no group keeps null rather than a zero id.
@@ -19,7 +19,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         private readonly DateTimeOffset _endTime;
         private readonly string _textData;
 
-        public int ActivityId => _activityId;
+        public int ActivityId { get => _activityId; set => _activityId = value; }
 
         public string DisplayName => _displayName;
 
@@ -32,6 +32,20 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         public DateTimeOffset EndTime => _endTime;
 
         public string TextData => _textData;
+
+        public DateTimeKeyValue StartTimeKey { get; set; }
+
+        public DateTimeKeyValue EndTimeKey { get; set; }
+
+        public int FolderId { get; set; }
+
+        public int ChangeDataId { get; set; }
+
+        public int ChangeType { get; set; }
+
+        public SourceActivity()
+        {
+        }
 
         /// <summary>
         /// No check is made that the end time follows the start time; values are stored as given.

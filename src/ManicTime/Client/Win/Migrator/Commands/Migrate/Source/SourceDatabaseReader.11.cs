@@ -12,10 +12,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
         /// document, and rows are not deduplicated.
         /// </summary>
         public IEnumerable<SourceFreshBooksDailyTimeEntryPerProjectDocument> ReadFreshBooksDailyTimeEntryPerProjectDocument(CancellationToken cancellationToken) {
-            using (var connection = GetConnection(cancellationToken)) {
+            using (var connection = OpenConnection(cancellationToken)) {
                 foreach (var row in new SqlCeDataSource(connection).Execute(@"SELECT d.DataType, d.Data FROM dbo.Document d WHERE d.DataType LIKE 'Plugin.FreshBooks%'")) {
                     yield return new SourceFreshBooksDailyTimeEntryPerProjectDocument {
-                        UploadedTimeEntryIds = JsonConvert.DeserializeObject<string[]>((string)row[0]),
+                        PluginOwnedTimeEntryIds = JsonConvert.DeserializeObject<string[]>((string)row[0]),
                         UploadedForDaysTimeEntryIds = JsonConvert.DeserializeObject<Dictionary<string, string[]>>((string)row[1])
                     };
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using System.Threading;
+using FileLogger;
 using Oblatix.ManicTime.Shared.Database;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.ActiveTag;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.FreshBooks;
@@ -189,153 +190,6 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             }
         }
 
-        /// <summary>
-        /// The aliases (AuthenticationOptionsJson, Addresses, PluginOptionsJson) are the names
-        /// looked up below. The alias and the GetOrdinal string must change together.
-        /// </summary>
-        public IEnumerable<SourceServer> GetServers(CancellationToken cancellationToken)
-        {
-            string sql =
-                "SELECT" +
-                " Id," +
-                " PublicAddress," +
-                " InternalAddress," +
-                " Token," +
-                " Status," +
-                " LastAvailableTime," +
-                " CreatedTime," +
-                " UpdatedTime," +
-                " ConnectJsonMap as AuthenticationOptionsJson," +
-                " ReserveAddressList as Addresses," +
-                " Tenants, " +
-                " Options as PluginOptionsJson," +
-                " Version " +
-                "FROM" +
-                " ServerItem";
-            using (var connection = OpenConnection(cancellationToken))
-            using (var command = connection.CreateCommand(sql))
-            {
-                cancellationToken.ThrowIfCancellationRequested();
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        // Id, Token, PublicAddress, Status and Version are read with non-null
-                        // getters, so a NULL in any of them fails the whole enumeration at that
-                        // row.
-                        yield return new SourceServer(
-                            id: reader.GetGuid(reader.GetOrdinal("Id")),
-                            publicAddress: reader.GetString(reader.GetOrdinal("PublicAddress")),
-                            internalAddress: reader.GetStringOrNull(reader.GetOrdinal("InternalAddress")),
-                            token: reader.GetGuid(reader.GetOrdinal("Token")),
-                            status: reader.GetInt32(reader.GetOrdinal("Status")),
-                            lastAvailableTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastAvailableTime")),
-                            createdTime: reader.GetDateTestOrNull(reader.GetOrdinal("CreatedTime")),
-                            updatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("UpdatedTime")),
-                            authenticationOptionsJson: reader.GetStringOrNull(reader.GetOrdinal("AuthenticationOptionsJson")),
-                            addresses: reader.GetStringOrNull(reader.GetOrdinal("Addresses")),
-                            tenants: reader.GetStringOrNull(reader.GetOrdinal("Tenants")),
-                            pluginOptionsJson: reader.GetStringOrNull(reader.GetOrdinal("PluginOptionsJson")),
-                            version: reader.GetInt32(reader.GetOrdinal("Version"))
-                        );
-                    }
-                }
-            }
-        }
-
-        public IEnumerable<SourceServerDocument> GetServerDocuments(CancellationToken cancellationToken)
-        {
-            const string sql =
-                "SELECT" +
-                " GlobalId," +
-                " Hash," +
-                " SentBytesCount," +
-                " ReceivedBytesCount," +
-                " SynchronizedReceivedDateTime," +
-                " SynchronizedSentDateTime," +
-                " Version " +
-                "FROM" +
-                " ServerDocument";
-            using (var connection = OpenConnection(cancellationToken))
-            using (var command = connection.CreateCommand(sql))
-            {
-                cancellationToken.ThrowIfCancellationRequested();
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        // The byte counts are read as Int64, so the columns must hold 64-bit
-                        // integers. The two synchronization times may be NULL.
-                        yield return new SourceServerDocument(
-                            globalId: reader.GetGuid(reader.GetOrdinal("GlobalId")),
-                            hash: reader.GetGuid(reader.GetOrdinal("Hash")),
-                            sentBytesCount: reader.GetInt64(reader.GetOrdinal("SentBytesCount")),
-                            receivedBytesCount: reader.GetInt64(reader.GetOrdinal("ReceivedBytesCount")),
-                            synchronizedReceivedDateTime: reader.GetDateTestOrNull(reader.GetOrdinal("SynchronizedReceivedDateTime")),
-                            synchronizedSentDateTime: reader.GetDateTestOrNull(reader.GetOrdinal("SynchronizedSentDateTime")),
-                            version: reader.GetInt32(reader.GetOrdinal("Version"))
-                        );
-                    }
-                }
-            }
-        }
-
-        public IEnumerable<SourceTimelineShare> GetTimelineShares(CancellationToken cancellationToken)
-        {
-            const string sql =
-                "SELECT" +
-                " Id," +
-                " TimelineId," +
-                " UserId," +
-                " TenantId," +
-                " TimelineName," +
-                " UserName," +
-                " TenantName," +
-                " Status," +
-                " CreatedTime," +
-                " UpdatedTime," +
-                " ParentId," +
-                " PublicToken," +
-                " UsernameSearchQuery," +
-                " TypeOfShare," +
-                " SynchronizedUpdatedTime," +
-                " Version " +
-                "FROM" +
-                " TimelineShare";
-
-            using (var connection = OpenConnection(cancellationToken))
-            using (var command = connection.CreateCommand(sql))
-            {
-                cancellationToken.ThrowIfCancellationRequested();
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        // ParentId is the only Guid here allowed to be NULL. The three name
-                        // columns are read with GetString and must be present in every row.
-                        yield return new SourceTimelineShare(
-                            id: reader.GetGuid(reader.GetOrdinal("Id")),
-                            timelineId: reader.GetGuid(reader.GetOrdinal("TimelineId")),
-                            userId: reader.GetGuid(reader.GetOrdinal("UserId")),
-                            tenantId: reader.GetGuid(reader.GetOrdinal("TenantId")),
-                            timelineName: reader.GetString(reader.GetOrdinal("TimelineName")),
-                            userName: reader.GetString(reader.GetOrdinal("UserName")),
-                            tenantName: reader.GetString(reader.GetOrdinal("TenantName")),
-                            status: reader.GetInt32(reader.GetOrdinal("Status")),
-                            createdTime: reader.GetDateTestOrNull(reader.GetOrdinal("CreatedTime")),
-                            updatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("UpdatedTime")),
-                            parentId: reader.GetGuidOrNull(reader.GetOrdinal("ParentId")),
-                            publicToken: reader.GetStringOrNull(reader.GetOrdinal("PublicToken")),
-                            usernameSearchQuery: reader.GetStringOrNull(reader.GetOrdinal("UsernameSearchQuery")),
-                            typeOfShare: reader.GetInt32(reader.GetOrdinal("TypeOfShare")), 
-                            synchronizedUpdatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("SynchronizedUpdatedTime")),
-                            version: reader.GetInt32(reader.GetOrdinal("Version"))
-                        );
-                    }
-                }
-            }
-        }
-
         public IEnumerable<SourceFreshBooksDailyTimeEntryPerProjectDocument> GetFreshBooksDailyTimeEntryPerProjectDocuments(CancellationToken cancellationToken)
         {
             const string sql =
@@ -357,55 +211,6 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                         yield return new SourceFreshBooksDailyTimeEntryPerProjectDocument(
                             date: reader.GetDate(reader.GetOrdinal("Date")),
                             dailyDurationSpentOnTimeEntriesAssignedToProject: reader.GetDouble(reader.GetOrdinal("DailyDurationSpentOnTimeEntriesAssignedToProject")) 
-                        );
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        /// Unlike the other readers, this one reads columns by position, not by name. The order of
-        /// the SELECT list must stay exactly Id, ServerId, GlobalId, Name, Deleted, OwnerUserName,
-        /// CreatedTime, UpdatedTime, EntityLastModifiedTimestamp, EntityLastModifiedClient.
-        /// Inserting or reordering a column silently shifts every value after it into the wrong
-        /// argument.
-        /// </summary>
-        public IEnumerable<SourceTimeline> GetTimelines(CancellationToken cancellationToken)
-        {
-            const string sql =
-                "SELECT " +
-                " Timelines.Id, " +
-                " Timelines.ServerId, " +
-                " Timelines.GlobalId, " +
-                " Timelines.Name, " +
-                " Timelines.Deleted, " +
-                " Timelines.OwnerUserName, " +
-                " Timelines.CreatedTime, " +
-                " Timelines.UpdatedTime, " +
-                " Timelines.EntityLastModifiedTimestamp, " +
-                " Timelines.EntityLastModifiedClient" + 
-                " FROM Timelines";
-            using (var connection = OpenConnection(cancellationToken))
-            using (var command = connection.CreateCommand(sql))
-            {
-                cancellationToken.ThrowIfCancellationRequested();
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        // Name and OwnerUserName use GetStringOrDefault, so a NULL yields the
-                        // helper's default instead of throwing. Deleted must be non-null.
-                        yield return new SourceTimeline(
-                            id : reader.GetInt64(0),
-                            serverId : reader.GetNullOrInt64(1),
-                            globalId : reader.GetNullOrGuid(2),
-                            name: reader.GetStringOrDefault(3),
-                            deleted: reader.GetBoolean(4),
-                            ownerUserName: reader.GetStringOrDefault(5),
-                            createdTime: reader.GetNullOrDateTime(6),
-                            updatedTime: reader.GetNullOrDateTime(7),
-                            entityLastModifiedTimestamp: reader.GetNullOrDateTime(8),
-                            entityLastModifiedClient: reader.GetNullOrGuid(9)
                         );
                     }
                 }

@@ -5,6 +5,7 @@ using System.Data.SqlServerCe;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using Oblatix.ManicTime.Shared.Database;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 {
@@ -81,15 +82,15 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                             // acquisition throws, Dispose sees which resources exist and releases
                             // only those.
                             state = -1;
-                            scope = DisposableFactory.duj(StringLookup.daq(30733), null);
+                            scope = DisposableFactory.Create(StringLookup.Get(30733), null);
                             state = -3;
                             // Cancellation is checked before the connection opens, so a cancelled
                             // run never touches the database.
                             token.ThrowIfCancellationRequested();
-                            connection = ConnectionFactory.gnc(Reader, token);
+                            connection = Reader.OpenConnection(token);
                             state = -4;
-                            var query = string.Format(StringLookup.daq(30843), queryLimit);
-                            rows = CommandBuilder.gpg(connection, query, Array.Empty<KeyValuePair<string, object>>()).GetEnumerator();
+                            var query = string.Format(StringLookup.Get(30843), queryLimit);
+                            rows = connection.ExecuteQuery(query, Array.Empty<KeyValuePair<string, object>>()).GetEnumerator();
                             state = -5;
                             break;
                         case 1:
@@ -112,10 +113,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                         // Each row is read as four columns. Columns 0 and 2 go through
                         // ValueReader.gpm, and columns 1 and 3 go through JsonTextSource.gpo.
                         current = new SourceFolder(
-                            ValueReader.gpm(values[0]),
-                            JsonTextSource.gpo(values[1], null),
-                            ValueReader.gpm(values[2]),
-                            JsonTextSource.gpo(values[3], null));
+                            ValueReader.Read(values[0]),
+                            JsonTextSource.Read(values[1], null),
+                            ValueReader.Read(values[2]),
+                            JsonTextSource.Read(values[3], null));
                         state = 1;
                         handled = true;
                         return true;
@@ -282,15 +283,15 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     {
                         case 0:
                             state = -1;
-                            scope = DisposableFactory.duj(StringLookup.daq(30733), null);
+                            scope = DisposableFactory.Create(StringLookup.Get(30733), null);
                             state = -3;
                             token.ThrowIfCancellationRequested();
-                            connection = ConnectionFactory.gnc(Reader, token);
+                            connection = Reader.OpenConnection(token);
                             state = -4;
                             // The ids are joined into the query text in the order given. No
                             // parameters are passed with the command.
-                            var query = string.Concat(StringLookup.daq(31661), string.Join<int>(StringLookup.daq(27786), idFilter), StringLookup.daq(31696));
-                            rows = CommandBuilder.gpg(connection, query, Array.Empty<KeyValuePair<string, object>>()).GetEnumerator();
+                            var query = string.Concat(StringLookup.Get(31661), string.Join<int>(StringLookup.Get(27786), idFilter), StringLookup.Get(31696));
+                            rows = connection.ExecuteQuery(query, Array.Empty<KeyValuePair<string, object>>()).GetEnumerator();
                             state = -5;
                             break;
                         case 1:
@@ -306,10 +307,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                         var values = rows.Current;
                         token.ThrowIfCancellationRequested();
                         current = new SourceFolder(
-                            ValueReader.gpm(values[0]),
-                            JsonTextSource.gpo(values[1], null),
-                            ValueReader.gpm(values[2]),
-                            JsonTextSource.gpo(values[3], null));
+                            ValueReader.Read(values[0]),
+                            JsonTextSource.Read(values[1], null),
+                            ValueReader.Read(values[2]),
+                            JsonTextSource.Read(values[3], null));
                         state = 1;
                         handled = true;
                         return true;
@@ -423,12 +424,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             internal string NormalizeKeyText(string text)
             {
                 // The key text and the value text are wrapped in the same delimiter on both sides.
-                return string.Concat(StringLookup.daq(31710), text, StringLookup.daq(31710));
+                return string.Concat(StringLookup.Get(31710), text, StringLookup.Get(31710));
             }
 
             internal string NormalizeValueText(string text)
             {
-                return string.Concat(StringLookup.daq(31710), text, StringLookup.daq(31710));
+                return string.Concat(StringLookup.Get(31710), text, StringLookup.Get(31710));
             }
 
             /// <summary>
@@ -436,17 +437,17 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             /// </summary>
             internal Trio<int, int, int> CreateTriple(object[] values)
             {
-                return new Trio<int, int, int>(ValueReader.gpm(values[0]), ValueReader.gpm(values[1]), ValueReader.gpm(values[2]));
+                return new Trio<int, int, int>(ValueReader.Read(values[0]), ValueReader.Read(values[1]), ValueReader.Read(values[2]));
             }
 
             internal int TripleToId(Trio<int, int, int> triple)
             {
-                return TripleIdExtractor.gqw(triple);
+                return triple.First;
             }
 
             internal int GroupToCount(IGrouping<int, Trio<int, int, int>> group)
             {
-                return GroupCounter.gqy(group);
+                return group.Count();
             }
 
             /// <summary>
@@ -468,12 +469,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
             internal int TripleSecondKey(Trio<int, int, int> triple)
             {
-                return TripleSecondKeyExtractor.gra(triple);
+                return triple.Second;
             }
 
             internal int TripleThirdKey(Trio<int, int, int> triple)
             {
-                return TripleThirdKeyExtractor.grc(triple);
+                return triple.Third;
             }
         }
 
@@ -516,17 +517,142 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     try
                     {
                         if (currentState == -5 || currentState == 1)
-                            FolderStateReset.gre(this);
+                            ReleaseRows();
                     }
                     finally
                     {
-                        FolderRelease.grg(this);
+                        ReleaseConnection();
                     }
                 }
                 finally
                 {
-                    FolderCompletion.gri(this);
+                    ReleaseScope();
                 }
+            }
+
+            bool IEnumerator.MoveNext()
+            {
+                var handled = false;
+                try
+                {
+                    switch (state)
+                    {
+                        case 0:
+                            state = -1;
+                            reader = DisposableFactory.Create(StringLookup.Get(30733), null);
+                            state = -3;
+                            cancellationToken.ThrowIfCancellationRequested();
+                            connection = Reader.OpenConnection(cancellationToken);
+                            state = -4;
+                            // The paths are quoted by NormalizeKeyText and joined into the query
+                            // text in the order given, as the ids are in FoldersByIdsIterator.
+                            if (PathDelegateCache.LeftTextMapper == null)
+                                PathDelegateCache.LeftTextMapper = PathDelegateCache.Shared.NormalizeKeyText;
+                            var query = string.Concat(StringLookup.Get(31661), string.Join(StringLookup.Get(27786), folderPaths.Select(PathDelegateCache.LeftTextMapper)), StringLookup.Get(31696));
+                            rows = connection.ExecuteQuery(query, Array.Empty<KeyValuePair<string, object>>()).GetEnumerator();
+                            state = -5;
+                            break;
+                        case 1:
+                            state = -5;
+                            break;
+                        default:
+                            handled = true;
+                            return false;
+                    }
+
+                    if (rows.MoveNext())
+                    {
+                        var values = rows.Current;
+                        cancellationToken.ThrowIfCancellationRequested();
+                        current = new SourceFolder(
+                            ValueReader.Read(values[0]),
+                            JsonTextSource.Read(values[1], null),
+                            ValueReader.Read(values[2]),
+                            JsonTextSource.Read(values[3], null));
+                        state = 1;
+                        handled = true;
+                        return true;
+                    }
+
+                    ReleaseRows();
+                    rows = null;
+                    ReleaseConnection();
+                    connection = null;
+                    ReleaseScope();
+                    reader = null;
+                    handled = true;
+                    return false;
+                }
+                finally
+                {
+                    if (!handled)
+                        ((IDisposable)this).Dispose();
+                }
+            }
+
+            private void ReleaseScope()
+            {
+                state = -1;
+                if (reader != null)
+                    reader.Dispose();
+            }
+
+            private void ReleaseConnection()
+            {
+                state = -3;
+                if (connection != null)
+                    connection.Dispose();
+            }
+
+            private void ReleaseRows()
+            {
+                state = -4;
+                if (rows != null)
+                    rows.Dispose();
+            }
+
+            SourceFolder IEnumerator<SourceFolder>.Current
+            {
+                [DebuggerHidden]
+                get { return current; }
+            }
+
+            [DebuggerHidden]
+            void IEnumerator.Reset()
+            {
+                throw new NotSupportedException();
+            }
+
+            object IEnumerator.Current
+            {
+                [DebuggerHidden]
+                get { return current; }
+            }
+
+            [DebuggerHidden]
+            IEnumerator<SourceFolder> IEnumerable<SourceFolder>.GetEnumerator()
+            {
+                FoldersByKeysIterator enumerator;
+                if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+                {
+                    state = 0;
+                    enumerator = this;
+                }
+                else
+                {
+                    enumerator = new FoldersByKeysIterator(0);
+                    enumerator.Reader = Reader;
+                }
+
+                enumerator.folderPaths = FolderPaths;
+                enumerator.cancellationToken = ExternalCancellationToken;
+                return enumerator;
+            }
+
+            [DebuggerHidden]
+            IEnumerator IEnumerable.GetEnumerator()
+            {
+                return ((IEnumerable<SourceFolder>)this).GetEnumerator();
             }
         }
     }

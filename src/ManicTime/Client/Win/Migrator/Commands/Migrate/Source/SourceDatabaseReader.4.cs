@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using System.Linq;
 using System.Threading;
+using Oblatix.ManicTime.Shared.Database;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.GoogleCalendar;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
@@ -23,7 +24,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             using (ApplicationConfigurator.SqlServerInfo())
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                using (var connection = SqlDatabaseUtils.ConnectToDatabase(cancellationToken))
+                using (var connection = OpenConnection(cancellationToken))
                 {
                     // Each key is quoted as a SQL string literal with embedded single quotes
                     // doubled, so "a'b" becomes 'a''b'. A null key becomes '' and matches no Guid.
@@ -32,7 +33,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     var query = string.Format(
                         "select Id, FolderId, Name, Guid, StartTime, EndTime, ExternalComponentId, ExternalComponentInfo, Type, Version from [Group] where Guid in ({0})",
                         groupKeysText);
-                    foreach (var values in SqlDatabaseUtils.ExecuteQuery(connection, query))
+                    foreach (var values in connection.ExecuteQuery(query))
                     {
                         // Checked per row, so a cancelled migration stops after the row in hand.
                         // Rows already yielded stay with the caller.
@@ -61,7 +62,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             using (ApplicationConfigurator.SqlServerInfo())
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                using (var connection = SqlDatabaseUtils.ConnectToDatabase(cancellationToken))
+                using (var connection = OpenConnection(cancellationToken))
                 {
                     // Only groups with type 0 are read. The ids are ints joined without quotes, so
                     // [3, 7] gives "Id IN ( 3,7)". An empty array gives "IN ( )", which the query
@@ -69,7 +70,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     var query = string.Format(
                         "select Id, FolderId, Name, Guid, StartTime, EndTime, ExternalComponentId, ExternalComponentInfo, Type, Version from [Group] where type= 0 AND Id IN ( {0})",
                         string.Join(",", groupIds));
-                    foreach (var values in SqlDatabaseUtils.ExecuteQuery(connection, query))
+                    foreach (var values in connection.ExecuteQuery(query))
                     {
                         cancellationToken.ThrowIfCancellationRequested();
                         yield return new SourceGroup(
@@ -97,7 +98,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             using (ApplicationConfigurator.SqlServerInfo())
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                using (var connection = SqlDatabaseUtils.ConnectToDatabase(cancellationToken))
+                using (var connection = OpenConnection(cancellationToken))
                 {
                     // The paths are matched against ComponentType, not a path column, and quoted
                     // the same way as the group keys.
@@ -105,7 +106,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     var query = string.Format(
                         "select Id, [Name], ComponentId, ComponentType from Folder where ComponentType in ({0})",
                         folderTypesText);
-                    foreach (var values in SqlDatabaseUtils.ExecuteQuery(connection, query))
+                    foreach (var values in connection.ExecuteQuery(query))
                     {
                         cancellationToken.ThrowIfCancellationRequested();
                         // ComponentId is cast straight to int, so a null in that column throws

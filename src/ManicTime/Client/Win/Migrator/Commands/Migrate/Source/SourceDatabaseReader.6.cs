@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Oblatix.ManicTime.Shared.Database;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
@@ -20,8 +21,8 @@ public partial class SourceDatabaseReader
         using var scope =
             DisposableFactory.Create("ReadStatistics", null);
 
-        var connection = ConnectionFactory
-                        .CreateConnection(this, cancellationToken);
+        var connection = this
+                        .OpenConnection(cancellationToken);
 
         // The connection is disposed when iteration finishes, throws, or is abandoned through
         // Dispose.
@@ -47,7 +48,7 @@ public partial class SourceDatabaseReader
         // The gs indexes follow the SELECT column order, so reordering the query means changing
         // the reads.
         foreach (var gs in
-            CommandBuilder
+            SqlCeExtensions
                 .ExecuteQuery(
                     connection,
                     query,
@@ -75,8 +76,8 @@ public partial class SourceDatabaseReader
         using var scope =
             DisposableFactory.Create("ReadStatistics", null);
 
-        var connection = ConnectionFactory
-            .CreateConnection(this, cancellationToken);
+        var connection = this
+            .OpenConnection(cancellationToken);
 
         using var connectionDisposer =
             connection;
@@ -86,7 +87,7 @@ public partial class SourceDatabaseReader
 
         // The gs indexes 0 to 3 match the first four columns in the SELECT.
         foreach (var gs in
-            CommandBuilder
+            SqlCeExtensions
                 .ExecuteQuery(
                     connection,
                     query,

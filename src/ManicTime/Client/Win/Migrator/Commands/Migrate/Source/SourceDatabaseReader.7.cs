@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using System.Threading;
+using Oblatix.ManicTime.Shared.Database;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics;
 using ManicTime.Client.Win.Migrator.Infrastructure;
 using Shared.Storage;
@@ -25,11 +26,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
 			using (DataProfiler.Profile(nameof(LegacyGetStatisticsGroups), null))
 			{
-				using (var connection = GetConnection(cancellationToken))
+				using (var connection = OpenConnection(cancellationToken))
 				{
 					// TOP 1000 caps the result, so at most 1000 groups are yielded. The ORDER BY
 					// fixes which 1000 rows those are and keeps the output order repeatable.
-					foreach (var row in connection.ExecuteReader(@"
+					foreach (var row in connection.ExecuteQuery(@"
 SELECT TOP 1000
 	group_description.group_description_id [description_id],
 	group_description.text [description_text],
@@ -57,7 +58,7 @@ ORDER BY
 						yield return new SourceDbGroupStatisticsGroup
 						{
 							DescriptionId = Convert.ToInt64(row[0]),
-							GroupId = Convert.ToInt64(row[1]),
+							GroupId = Convert.ToInt32(row[1]),
 							Created = Convert.ToDateTime(row[2]),
 							Modified = Convert.ToDateTime(row[3])
 						};
@@ -75,9 +76,9 @@ ORDER BY
 
 			using (DataProfiler.Profile(nameof(LegacyGetStatisticsForTarget), null))
 			{
-				using (var connection = GetConnection(cancellationToken))
+				using (var connection = OpenConnection(cancellationToken))
 				{
-					foreach (var row in connection.ExecuteReader(@"
+					foreach (var row in connection.ExecuteQuery(@"
 SELECT
 	plugin_group_description.plugin_group_description_id [plugin_group_description_id],
 	plugin_group_description.enabled [enabled],

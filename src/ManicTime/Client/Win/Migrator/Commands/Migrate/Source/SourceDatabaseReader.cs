@@ -61,8 +61,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceTimeline
 					{
-						Id = reader.Read<int>("Id"),
-						Name = reader.Read<string>("Name")
+						TimelineId = reader.Read<int>("Id"),
+						DisplayName = reader.Read<string>("Name")
 					};
 					// As an iterator, this opens the connection only when enumeration starts. The
 					// connection stays open until the caller finishes the sequence or disposes the
@@ -99,15 +99,15 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceFolder
 					{
-						Id = reader.Read<int>("Id"),
-						Name = reader.Read<string>("Name"),
-						FolderKey = reader.Read<string>("FolderKey"),
+						FolderId = reader.Read<int>("Id"),
+						DisplayName = reader.Read<string>("Name"),
+						Key = reader.Read<string>("FolderKey"),
 						HasStatisticsOffset = reader.Read<bool>("HasStatisticsOffset")
 					};
 					// This scans the whole field array for each folder, so the cost grows with
 					// folders times fields. A folder with no matching fields keeps an empty
 					// FolderCustomFields list.
-					foreach (var extendedField in fields.Where(x => x.FolderId == source.Id))
+					foreach (var extendedField in fields.Where(x => x.FolderId == source.FolderId))
 					{
 						source.FolderCustomFields.Add(new SourceFolderCustomField()
 						{
@@ -158,12 +158,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceFolder
 					{
-						Id = reader.Read<int>("Id"),
-						Name = reader.Read<string>("Name"),
-						FolderKey = reader.Read<string>("FolderKey"),
+						FolderId = reader.Read<int>("Id"),
+						DisplayName = reader.Read<string>("Name"),
+						Key = reader.Read<string>("FolderKey"),
 						HasStatisticsOffset = reader.Read<bool>("HasStatisticsOffset")
 					};
-					foreach (var extendedField in fields.Where(x => x.FolderId == source.Id))
+					foreach (var extendedField in fields.Where(x => x.FolderId == source.FolderId))
 					{
 						source.FolderCustomFields.Add(new SourceFolderCustomField()
 						{
@@ -211,12 +211,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceFolder
 					{
-						Id = reader.Read<int>("Id"),
-						Name = reader.Read<string>("Name"),
-						FolderKey = reader.Read<string>("FolderKey"),
+						FolderId = reader.Read<int>("Id"),
+						DisplayName = reader.Read<string>("Name"),
+						Key = reader.Read<string>("FolderKey"),
 						HasStatisticsOffset = reader.Read<bool>("HasStatisticsOffset")
 					};
-					foreach (var extendedField in fields.Where(x => x.FolderId == source.Id))
+					foreach (var extendedField in fields.Where(x => x.FolderId == source.FolderId))
 					{
 						source.FolderCustomFields.Add(new SourceFolderCustomField()
 						{
@@ -241,9 +241,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceGroup
 					{
-						Id = reader.Read<int>("Id"),
-						Name = reader.Read<string>("Name"),
-						GroupKey = reader.Read<string>("GroupKey")
+						GroupId = reader.Read<int>("Id"),
+						DisplayName = reader.Read<string>("Name"),
+						Key = reader.Read<string>("GroupKey")
 					};
 					yield return source;
 				}
@@ -259,9 +259,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceGroup
 					{
-						Id = reader.Read<int>("Id"),
-						Name = reader.Read<string>("Name"),
-						GroupKey = reader.Read<string>("GroupKey")
+						GroupId = reader.Read<int>("Id"),
+						DisplayName = reader.Read<string>("Name"),
+						Key = reader.Read<string>("GroupKey")
 					};
 					yield return source;
 				}
@@ -277,7 +277,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceGroupList
 					{
-						Id = reader.Read<int>("Id"),
+						GroupListId = reader.Read<int>("Id"),
 						Name = reader.Read<string>("Name"),
 						GroupListKey = reader.Read<string>("GroupListKey")
 					};
@@ -310,6 +310,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceActivity
 					{
+						ActivityId = reader.Read<int>("Id"),
 						StartTimeKey = new DateTimeKeyValue
 						{
 							ZonedDateTime = reader.Read<string>("StartTime"),
@@ -348,7 +349,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceDbGroupStatistics
 					{
-						Id = reader.Read<int>("Id"),
+						GroupStatisticsId = reader.Read<int>("Id"),
 						GroupKey = reader.Read<string>("GroupKey"),
 						GroupListKey = reader.Read<string>("GroupListKey"),
 						Identity = reader.Read<string>("Identity")
@@ -366,7 +367,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceDbTopStatistics
 					{
-						Id = reader.Read<int>("Id"),
+						TopStatisticsId = reader.Read<int>("Id"),
 						ItemKey = reader.Read<string>("ItemKey"),
 						Type = reader.Read<int>("Type"),
 						AddDate = reader.Read<DateTime>("AddDate"),
@@ -385,7 +386,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var groupStatistics = new SourceDbGroupStatisticsGroup
 					{
-						Id = reader.Read<int>("Id"),
+						GroupStatisticsGroupId = reader.Read<int>("Id"),
 						Name = reader.Read<string>("Name"),
 						GroupKey = reader.Read<string>("GroupKey"),
 						GroupListKey = reader.Read<string>("GroupListKey"),
@@ -405,11 +406,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceDbStatistics
 					{
-						Id = reader.Read<int>("Id"),
+						StatisticsId = reader.Read<int>("Id"),
 						StatisticsUnionKey = reader.Read<string>("StatisticsUnionKey"),
 						ItemKey = reader.Read<string>("ItemKey"),
 						Year = reader.Read<int>("Year"),
-						IsActive = reader.Read<bool>("IsActive"),
+						IsVisible = reader.Read<bool>("IsActive"),
 						Version = reader.Read<int>("Version"),
 						Identity = reader.Read<string>("Identity")
 					};
@@ -426,7 +427,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 					cancellationToken.ThrowIfCancellationRequested();
 					var source = new SourceDbStatisticsGroup
 					{
-						Id = reader.Read<int>("Id"),
+						StatisticsGroupId = reader.Read<int>("Id"),
 						StatisticsUnionKey = reader.Read<string>("StatisticsUnionKey"),
 						Name = reader.Read<string>("Name")
 					};

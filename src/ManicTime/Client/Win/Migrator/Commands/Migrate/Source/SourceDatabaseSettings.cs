@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 {
     /// <summary>
@@ -18,6 +20,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         public string InstanceName => _instanceName;
 
         public bool? IsDefaultInstanceName => _isDefaultInstanceName;
+
+        /// <summary>
+        /// The other source settings by name, as stored.
+        /// </summary>
+        public IReadOnlyDictionary<string, string> Values { get; set; }
 
         public SourceDatabaseSettings(
             string databaseId,

@@ -1,13 +1,18 @@
+using System.Collections.Generic;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
     /// <summary>
     /// Immutable snapshot of one folder row. Key and DisplayName may be null, because the
     /// constructor accepts them without checks.
     /// </summary>
     public class SourceFolder {
-        private readonly int _folderId;
-        private readonly string _displayName;
+        private int _folderId;
+        private string _displayName;
         private readonly int _color;
-        private readonly string _key;
+        private string _key;
+
+        public SourceFolder() {
+        }
 
         public SourceFolder(int folderId, string displayName, int color, string key) {
             _folderId = folderId;
@@ -16,12 +21,16 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
             _key = key;
         }
 
-        public int FolderId => _folderId;
+        public int FolderId { get => _folderId; set => _folderId = value; }
 
-        public string DisplayName => _displayName;
+        public string DisplayName { get => _displayName; set => _displayName = value; }
 
         public int Color => _color;
 
-        public string Key => _key;
+        public string Key { get => _key; set => _key = value; }
+
+        public bool HasStatisticsOffset { get; set; }
+
+        public List<SourceFolderCustomField> FolderCustomFields { get; } = new List<SourceFolderCustomField>();
     }
 }

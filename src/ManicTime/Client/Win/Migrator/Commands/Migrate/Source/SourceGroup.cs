@@ -1,19 +1,35 @@
+using System;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
     /// <summary>
     /// Immutable snapshot of a group. The icon arrays are stored by reference, so changing their
     /// contents shows through every copy. FolderId null means no folder.
     /// </summary>
     public class SourceGroup {
-        private readonly int _groupId;
-        private readonly string _displayName;
+        private int _groupId;
+        private string _displayName;
         private readonly int _color;
         private readonly byte[] _icon16;
         private readonly byte[] _icon32;
-        private readonly int? _folderId;
+        private int? _folderId;
         private readonly string _textData;
-        private readonly string _key;
+        private string _key;
         private readonly bool _deleteWhenNotUsed;
         private readonly bool _skipColor;
+
+        public SourceGroup() {
+        }
+
+        /// <summary>
+        /// From a [Group] row: the group's Guid becomes its Key. The times, the external component
+        /// values, the type and the version are not kept.
+        /// </summary>
+        public SourceGroup(int groupId, int folderId, string displayName, Guid? guid, DateTime? startTime, DateTime? endTime, string externalComponentId, string externalComponentInfo, int? type, int? version) {
+            _groupId = groupId;
+            _folderId = folderId;
+            _displayName = displayName;
+            _key = guid?.ToString();
+        }
 
         public SourceGroup(int groupId, string displayName, int color, byte[] icon16, byte[] icon32, int? folderId, string textData, string key, bool deleteWhenNotUsed, bool skipColor) {
             _groupId = groupId;
@@ -28,9 +44,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
             _skipColor = skipColor;
         }
 
-        public int GroupId => _groupId;
+        public int GroupId { get => _groupId; set => _groupId = value; }
 
-        public string DisplayName => _displayName;
+        public string DisplayName { get => _displayName; set => _displayName = value; }
 
         public int Color => _color;
 
@@ -42,7 +58,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
 
         public string TextData => _textData;
 
-        public string Key => _key;
+        public string Key { get => _key; set => _key = value; }
 
         public bool DeleteWhenNotUsed => _deleteWhenNotUsed;
 

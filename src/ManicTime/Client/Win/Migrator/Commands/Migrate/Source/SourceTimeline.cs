@@ -1,3 +1,5 @@
+using System;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
     /// <summary>
     /// Immutable snapshot of a timeline row. The constructor stores every value as given, without
@@ -5,9 +7,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
     /// that IDs are unique.
     /// </summary>
     public class SourceTimeline {
-        private readonly int _timelineId;
+        private int _timelineId;
         private readonly string _typeName;
-        private readonly string _displayName;
+        private string _displayName;
         private readonly int _displayOrder;
         private readonly string _genericTypeName;
         private readonly string _sourceTypeName;
@@ -15,11 +17,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
         private readonly int _updateInterval;
         private readonly string _textData;
 
-        public int TimelineId => _timelineId;
+        public int TimelineId { get => _timelineId; set => _timelineId = value; }
 
         public string TypeName => _typeName;
 
-        public string DisplayName => _displayName;
+        public string DisplayName { get => _displayName; set => _displayName = value; }
 
         public int DisplayOrder => _displayOrder;
 
@@ -32,6 +34,26 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source {
         public int UpdateInterval => _updateInterval;
 
         public string TextData => _textData;
+
+        /// <summary>
+        /// The timeline's key: the Name of its Timeline row.
+        /// </summary>
+        public string Key => _displayName;
+
+        public int? ParentId { get; set; }
+
+        public string Kind { get; set; }
+
+        public string AppKey { get; set; }
+
+        public string UploadedFrom { get; set; }
+
+        public long Size { get; set; }
+
+        public DateTime LastChangeDateUtc { get; set; }
+
+        public SourceTimeline() {
+        }
 
         /// <summary>
         /// Parameter order matters: several adjacent string parameters could be swapped without a

@@ -1,3 +1,5 @@
+using System;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.QuickBooksExport
 {
     public class SourceQuickBooksExportSettings
@@ -24,5 +26,18 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.QuickBooksExport
         /// Billable is an integer code, beside its BillableItem text.
         /// </summary>
         public int Billable { get; set; }
+        public bool Enabled { get; set; }
+        public string ExportFolder { get; set; }
+        public string EmployeeName { get; set; }
+        public int CustomerTagLevel { get; set; }
+        public int ServiceItemTagLevel { get; set; }
+        public int PayrollItemTagLevel { get; set; }
+        public int ClassTagLevel { get; set; }
+        public string BillableTag { get; set; }
+        public bool ExportNotes { get; set; }
+        public int RoundToMinutes { get; set; }
+        public int MinimumDuration { get; set; }
+        public bool GroupByDay { get; set; }
+        public DateTime? LastExportDate { get; set; }
     }
 }

@@ -14,5 +14,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Server
         /// Decides how tags synced from this server get approved.
         /// </summary>
         public ApproveServerTagsType ApproveServerTagsType { get; set; }
+        public string JsonProperties { get; set; }
+        public string Uri { get; set; }
+        public string FileSystemName { get; set; }
+        public bool? IsCurrentServer { get; set; }
     }
 }

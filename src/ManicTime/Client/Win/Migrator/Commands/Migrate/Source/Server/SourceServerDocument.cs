@@ -7,5 +7,6 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Server
         /// Pause state per server, keyed by SourceServer.ServerId.
         /// </summary>
         public int ServerId { get; set; }
+        public int ServerDocumentId { get; set; }
     }
 }

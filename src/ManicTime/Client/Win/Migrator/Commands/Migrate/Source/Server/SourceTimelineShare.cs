@@ -10,5 +10,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Server
         /// </summary>
         public string ServerTimelineId { get; set; }
         public string UpdateStateKey { get; set; }
+        public int ServerDocumentId { get; set; }
+        public string JsonProperties { get; set; }
+        public string TimelineKey { get; set; }
     }
 }

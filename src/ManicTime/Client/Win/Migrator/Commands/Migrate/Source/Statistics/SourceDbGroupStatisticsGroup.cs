@@ -1,3 +1,5 @@
+using System;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
 {
     public class SourceDbGroupStatisticsGroup
@@ -12,5 +14,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
         /// </summary>
         public int? GroupId { get; set; }
         public int? FolderId { get; set; }
+        public string Name { get; set; }
+        public string GroupKey { get; set; }
+        public string GroupListKey { get; set; }
+        public string Identity { get; set; }
+        public long DescriptionId { get; set; }
+        public DateTime Created { get; set; }
+        public DateTime Modified { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
 {
     public class SourceDbStatistics
@@ -15,5 +17,17 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
         /// </summary>
         public int StatisticsGroupId { get; set; }
         public int? TimelineId { get; set; }
+        public string StatisticsUnionKey { get; set; }
+        public string ItemKey { get; set; }
+        public int Year { get; set; }
+        public int Version { get; set; }
+        public string Identity { get; set; }
+        public long PluginGroupDescriptionId { get; set; }
+        public string AnchorData { get; set; }
+        public long GroupDescriptionId { get; set; }
+        public bool Enabled { get; set; }
+        public string PluginParameters { get; set; }
+        public long PluginId { get; set; }
+        public DateTime Created { get; set; }
     }
 }

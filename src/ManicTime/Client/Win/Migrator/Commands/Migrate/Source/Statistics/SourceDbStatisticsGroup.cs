@@ -16,5 +16,6 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
         /// </summary>
         public int UpdatedTimestamp { get; set; }
         public int? TimelineId { get; set; }
+        public string StatisticsUnionKey { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
 {
     public class SourceDbTopStatistics
@@ -9,5 +11,13 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Statistics
         /// Null FolderId means the top list is not tied to a folder.
         /// </summary>
         public int? FolderId { get; set; }
+        public string ItemKey { get; set; }
+        public int Type { get; set; }
+        public DateTime AddDate { get; set; }
+        public string Identity { get; set; }
+        public int GroupId { get; set; }
+        public int TextDataHash { get; set; }
+        public string LastModified { get; set; }
+        public DateTime? MergedRecordId { get; set; }
     }
 }

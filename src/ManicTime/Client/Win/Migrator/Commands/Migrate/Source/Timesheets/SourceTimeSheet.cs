@@ -22,5 +22,16 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Timesheets
         /// Name and its translation key are both kept; either may be empty.
         /// </summary>
         public string NameTranslationKey { get; set; }
+        public int Id { get; set; }
+        public string Identity { get; set; }
+        public int GridBelowSelectedRecordsMode { get; set; }
+        /// <summary>
+        /// A Timesheet row holds no view or filter settings, so empty ones stand in.
+        /// </summary>
+        public SourceTimeSheetViewSettings ViewSettings { get; set; } = new SourceTimeSheetViewSettings();
+        public SourceTimeSheetFilterSettings FilterSettings { get; set; } = new SourceTimeSheetFilterSettings();
+        public bool ShowAllRecords { get; set; }
+        public int DisplayOrder { get; set; }
+        public string Notes { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.ActiveTag {
 	/// Writes the migrated stopwatch, focus-session and timer-duration state into the document
 	/// database, one document type per method.
 	/// </summary>
-	public class LastActiveTagDatabase
+	public class LastActiveTagDatabase : ILastActiveTagDatabase
 	{
 		private readonly DocumentDatabase documentDatabase;
 

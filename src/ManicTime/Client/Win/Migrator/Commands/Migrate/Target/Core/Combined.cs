@@ -6,7 +6,6 @@ using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.OutlookCalen
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.Moves;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.GoogleCalendar;
-using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ServerTimeline;
 using Oblatix.ManicTime.Shared.Extensions;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ExchangeConversationHistoryCalls.Dto;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.ExchangeConversationHistoryCalls;
@@ -131,10 +130,10 @@ public static class ServerTimelineHelper
     if (!int.TryParse(strArray[0], out serverId))
       return false;
     string str;
-    if (!migrationInfo.Servers.TryGetValue(serverId, out str))
+    if (!migrationInfo.SourceServerIdToTargetServerIdMap.TryGetValue(serverId, out str))
       return false;
     matcher.expectedKey = strArray[1];
-    List<ViewTimeline> list = migrationInfo.ServerTimelines.ToList();
+    List<ViewTimeline> list = migrationInfo.SourceTimelineIdToTargetTimelineMap.Values.ToList();
     // Matching uses ordinal string equality, so a key that differs only in case is not found and
     // the timeline is rejected.
     if (!list.Any<ViewTimeline>(new Func<ViewTimeline, bool>(matcher.Matches)))
@@ -217,7 +216,7 @@ public static class TimelinePluginsHelper
   /// </summary>
   public static bool MigrateTargetValues(SourceTimeline sourceTimeline, string timelineKey, MigrationInfo migrationInfo, out string viewTimelineKey, out string sourceAddress, out string schemaName, out Dictionary<string, object> properties)
   {
-    string sourceType = sourceTimeline.SourceType;
+    string sourceType = sourceTimeline.SourceTypeName;
     viewTimelineKey = timelineKey;
     schemaName = sourceTimeline.GetSchemaNameByTimelineKey();
     sourceAddress = sourceTimeline.SourceAddress;

@@ -1,4 +1,5 @@
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Plugins;
 using ManicTime.Client.Win.Migrator.Infrastructure;
 using Newtonsoft.Json;
 using Shared.Storage.DocumentDb;
@@ -6,16 +7,72 @@ using Shared.Storage.Databases;
 using Shared.Storage.Databases.Sql.Timelines;
 using Shared.Storage.Databases.Sql.Timelines.Dto;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
 {
-    public partial class TargetCoreDatabase
+    public partial class TargetCoreDatabase : ITargetCoreDatabase
     {
         private readonly SqlDocumentDatabase sqlDocumentDatabase;
         private readonly ISqlTimelineDatabaseProvider sqlTimelineDatabaseProvider;
+
+        public TargetCoreDatabase(SqlDocumentDatabase sqlDocumentDatabase, ISqlTimelineDatabaseProvider sqlTimelineDatabaseProvider)
+        {
+            this.sqlDocumentDatabase = sqlDocumentDatabase;
+            this.sqlTimelineDatabaseProvider = sqlTimelineDatabaseProvider;
+            // A created view timeline gets its document id and timestamp.
+            sqlDocumentDatabase.Configure(DocumentConfiguration.Create<ViewTimeline>()
+                .WithIdProperty(x => x.TimelineId)
+                .WithTimestampProperty(x => x.Timestamp));
+        }
+
+        /// <summary>
+        /// Source settings JSON, read from the source database.
+        /// </summary>
+        public const string SelectJsonFromUserTag = "SELECT TOP(1) ValueString from 'CollectorSetting' WHERE Business = 0 AND SettingKey = 'LastPomodoroTagJSONData'";
+        public const string SelectJsonFromUserSearch = "SELECT TOP(1) ValueString from 'CollectorSetting' WHERE Business = 0 AND SettingKey = 'RecentSearchesJSONData'";
+
+        public Task<SqlChangeLog> ReadChangeLogAsync(IDatabaseTransaction transaction, int timelineId, CancellationToken cancellationToken)
+        {
+            return GetChangeLogAsync(transaction, SqlTimelineTableNames.GetChangeLogTableName(timelineId), cancellationToken);
+        }
+
+        public Task ExecuteAsync(IDatabaseTransaction transaction, string sql, int changeCount, CancellationToken cancellationToken)
+        {
+            return transaction.WriteAsync(sql, new[] { DbQueryParameter.Create("changeCount", changeCount) }, cancellationToken);
+        }
+
+        /// <summary>
+        /// The change's content is the row of the change id.
+        /// </summary>
+        public Task SaveChangesAsync(IDatabaseTransaction transaction, string timelineName, int changeId, byte[] data, CancellationToken cancellationToken)
+        {
+            return CreateContentRowAsync(transaction, timelineName, changeId, data, cancellationToken);
+        }
+
+        /// <summary>
+        /// Appends the change row of the change id and keeps the id as the change log's last one.
+        /// </summary>
+        public async Task UpdateLastChangeAsync(IDatabaseTransaction transaction, string timelineName, long ticks, int changeId, CancellationToken cancellationToken)
+        {
+            await CreateChangeRowAsync(transaction, timelineName, changeId, changeId, cancellationToken).ConfigureAwait(false);
+            await SetSequenceAsync(transaction, timelineName, changeId, cancellationToken).ConfigureAwait(false);
+        }
+
+        public async Task SaveSourceSettingsAsync(IDatabaseTransaction transaction, IReadOnlyDictionary<string, string> values, CancellationToken cancellationToken)
+        {
+            foreach (var value in values)
+            {
+                await transaction.WriteAsync("insert or replace into SourceSettings (Key, Value) values (@Key, @Value)", new[]
+                {
+                    DbQueryParameter.Create("Key", value.Key),
+                    DbQueryParameter.Create("Value", value.Value),
+                }, cancellationToken).ConfigureAwait(false);
+            }
+        }
 
         public async Task<SqlChangeLog> GetChangeLogAsync(IDatabaseTransaction transaction, string changeLogKey, CancellationToken cancellationToken)
         {
@@ -40,7 +97,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
         {
             var document = new TextPair
             {
-                EnvironmentId = environmentId,
+                First = environmentId,
             };
 
             return this.sqlDocumentDatabase.CreateAsync(transaction, document, cancellationToken);
@@ -50,23 +107,23 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
         {
             // Timelines that should not be carried over yield a null result and nothing is
             // written. Callers must skip the follow-on content and change rows for them.
-            if (!IsTimelineToBeMigrated(sourceTimeline, timelineKey, migrationInfo, out var color, out var contentKey, out var name, out var timelineData))
+            if (!TimelinePluginsHelper.MigrateTargetValues(sourceTimeline, timelineKey, migrationInfo, out var viewTimelineKey, out var sourceAddress, out var schemaName, out var timelineData))
             {
                 return Task.FromResult<ViewTimeline>(null);
             }
 
             var viewTimeline = new ViewTimeline()
             {
-                Key = sourceTimeline.Key,
-                Color = color,
-                Name = name,
-                Kind = sourceTimeline.Kind,
-                AppKey = string.IsNullOrEmpty(sourceTimeline.AppKey) ? null : sourceTimeline.AppKey,
-                UploadedFrom = sourceTimeline.UploadedFrom,
-                Size = sourceTimeline.Size,
-                ContentKey = contentKey,
-                LastWriteTimeUtc = sourceTimeline.LastChangeDateUtc,
-                CustomOptions = timelineData
+                TimelineKey = viewTimelineKey,
+                SourceAddress = sourceAddress,
+                DisplayName = sourceTimeline.DisplayName,
+                SchemaName = schemaName,
+                SourceType = string.IsNullOrEmpty(sourceTimeline.SourceTypeName) ? null : sourceTimeline.SourceTypeName,
+                DisplayOrder = sourceTimeline.DisplayOrder,
+                UpdateInterval = sourceTimeline.UpdateInterval,
+                BaseSchemaName = schemaName,
+                UpdatedUtcTime = DateTime.UtcNow,
+                Properties = timelineData
             };
             return this.sqlDocumentDatabase.CreateAsync(transaction, viewTimeline, cancellationToken);
         }

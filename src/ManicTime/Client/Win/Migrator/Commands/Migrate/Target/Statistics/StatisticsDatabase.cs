@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Statistics
 {
-    public class StatisticsDatabase
+    public class StatisticsDatabase : IStatisticsDatabase
     {
         private readonly DocumentDatabase documentDatabase;
 

@@ -62,7 +62,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
         }
     }
 
-    public class TagCombinationListDatabase
+    public class TagCombinationListDatabase : ITagCombinationListDatabase
     {
         readonly DocumentDatabase _documentDatabase;
 

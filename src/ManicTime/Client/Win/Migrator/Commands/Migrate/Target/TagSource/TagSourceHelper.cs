@@ -8,6 +8,8 @@ using System.Threading;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.TagSource;
 using ManicTime.Client.Win.Migrator.Infrastructure;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshBooks;
+using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.ServerTags;
 
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
 {
@@ -18,13 +20,13 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
         {
             // The conversion is lazy, so the source reader is consumed only when ToArray runs
             // below.
-            var query = sourceDatabaseReader.GetTagSourceInstances(cancellationToken)
+            var query = sourceDatabaseReader.GetTagSourceInstanceDocuments(cancellationToken)
                 .ConvertToTagSourceInstanceDocuments(sourceDatabaseReader, migrationInfo, cancellationToken);
 
             // Each result pairs the instance's old id with its new document so callers can build
             // the old-to-new id map used for caches.
             return query
-                .Select(i => Tuple.Create(i.Id, CreateTagSourceInstanceDocument(i)))
+                .Select(i => Tuple.Create(i.DocumentId, CreateTagSourceInstanceDocument(i)))
                 .ToArray();
         }
 
@@ -36,7 +38,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
             {
                 // Calendar and developer-plugin instances go through their own converters, which
                 // may return null to drop the instance; every other code passes through unchanged.
-                switch (sourceTagSourceInstanceDocument.TagSourceInfoCode)
+                switch (sourceTagSourceInstanceDocument.ServiceProviderId)
                 {
                     default:
                         yield return sourceTagSourceInstanceDocument;
@@ -44,7 +46,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
 
                     case "GoogleCalendar":
                         {
-                            var result = sourceTagSourceInstanceDocument.ConvertToTagSourceInstanceDocument(migrationInfo);
+                            var result = ServerTagsHelper.MigrateDocument(sourceTagSourceInstanceDocument, migrationInfo);
                             if (result != null)
                             {
                                 yield return result;
@@ -54,7 +56,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
                     case "CyveTor.DevPlugin":
                         {
                             var result =
-                                sourceTagSourceInstanceDocument.ConvertToDevChangesTagSourceInstanceDocument(sourceDatabaseReader, cancellationToken);
+                                FreshBooksHelper.MigrateDocument(sourceTagSourceInstanceDocument, sourceDatabaseReader, cancellationToken);
                             if (result != null)
                             {
                                 yield return result;
@@ -69,11 +71,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
         {
             return new TagSourceInstanceDocument
             {
-                TagSourceInfoCode = sourceTagSourceInstanceDocument.TagSourceInfoCode,
-                Disabled = sourceTagSourceInstanceDocument.Disabled,
-                Remote = sourceTagSourceInstanceDocument.Remote,
-                LastUpdateTimeUtc = sourceTagSourceInstanceDocument.LastUpdateTimeUtc,
-                Properties = JsonConvert.DeserializeObject<ExpandoObject>(sourceTagSourceInstanceDocument.Properties ?? string.Empty, JsonSettingsProvider.GetSettings())
+                ServiceProviderId = sourceTagSourceInstanceDocument.ServiceProviderId,
+                Name = sourceTagSourceInstanceDocument.Name,
+                StartingTags = sourceTagSourceInstanceDocument.StartingTags,
+                IsApprovedTagSource = sourceTagSourceInstanceDocument.IsApprovedTagSource,
+                Settings = JsonConvert.DeserializeObject<ExpandoObject>(sourceTagSourceInstanceDocument.SerializedSettings ?? string.Empty, JsonSettingsProvider.Settings)
             };
         }
 
@@ -82,12 +84,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
             // Cache rows are read once into an array so each instance lookup scans memory rather
             // than querying again; lookup is linear per instance, so total work is instances times
             // cache rows.
-            var sourceTagSourceInstanceCacheDocuments = sourceDatabaseReader.GetTagSourceInstanceCaches(cancellationToken).ToArray();
+            var sourceTagSourceInstanceCacheDocuments = sourceDatabaseReader.GetTagSourceInstanceCacheDocuments(cancellationToken).ToArray();
             // Only instances present in the id map get a cache document, keyed by the new id; an
             // instance with no cache row yields null and is dropped, and if several rows share an
             // instance id only the first is used.
             return migratedTagSourceInstanceIdMap
-                .Select(kvp => CreateTagSourceInstanceCacheDocument(sourceTagSourceInstanceCacheDocuments.FirstOrDefault(i => i.InstanceId == kvp.Key), kvp.Value))
+                .Select(kvp => CreateTagSourceInstanceCacheDocument(sourceTagSourceInstanceCacheDocuments.FirstOrDefault(i => i.TagSourceInstanceId == kvp.Key), kvp.Value))
                 .Where(d => d != null)
                 .ToArray();
         }
@@ -101,10 +103,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
 
             return new TagCombinationListDto
             {
-                TagSourceInstanceId = instanceId,
-                TagSourceCombinations =
-                    sourceTagSourceInstanceCacheDocument.TagSourceCombinations.Select(i => new TagCombinationDto(i.Tags, i.LastUpdateTimeUtc)).ToArray(),
-                LastUpdateTimeUtc = sourceTagSourceInstanceCacheDocument.LastUpdateTimeUtc
+                TagCombinationListId = instanceId,
+                TagCombinations =
+                    sourceTagSourceInstanceCacheDocument.Tags.Select(i => new TagCombinationDto(i.Tags, i.Notes)).ToArray(),
+                CacheTimestamp = sourceTagSourceInstanceCacheDocument.Timestamp
             };
         }
     }

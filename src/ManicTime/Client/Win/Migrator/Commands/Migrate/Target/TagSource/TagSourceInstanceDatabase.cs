@@ -11,7 +11,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
     /// Registers how tag source instance documents are stored in the target document database and
     /// writes new ones there during migration.
     /// </summary>
-    public class TagSourceInstanceDatabase
+    public class TagSourceInstanceDatabase : ITagSourceInstanceDatabase
     {
         private readonly DocumentDatabase documentDatabase;
 
@@ -20,33 +20,33 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
             this.documentDatabase = documentDatabase;
             // The collection name comes from a string lookup, so the same collection is used
             // wherever that lookup entry is read.
-            DocumentConfiguration<TagSourceInstanceDocument> configuration = CollectionNameSetter.Set(DocumentConfiguration.Create<TagSourceInstanceDocument>(), StringLookup.Get(24890));
+            DocumentConfiguration<TagSourceInstanceDocument> configuration = DocumentConfiguration.Create<TagSourceInstanceDocument>().Name(StringLookup.Get(24890));
             // The id comes from TagSourceInstanceId, which has no setter. It can only be set
             // through the full constructor or the mapper below.
-            configuration = IdPropertySetter.Set(configuration, d => d.TagSourceInstanceId, false);
+            configuration = configuration.WithIdProperty(d => d.TagSourceInstanceId);
             // Keys are read from a document and decoded back from stored text, so the two
             // conversions must stay inverse to each other for lookups to work.
-            configuration = KeyConverterSetter.Set(
-                configuration,
-                d => TagSourceInstanceKeyReader.Read(d),
-                key => TextDecoder.Decode(ByteConverter.Convert(TextConverter.Convert(key))));
+            configuration = configuration.WithPropertyUnique(
+                d => d.Name,
+                key => key,
+                key => UniqueKeyHelper.UniquifyString(key));
             // Timestamp and UpdatedUtcTime are read-only on the document. They are filled from
             // stored metadata through the mapper, not from the JSON body.
-            configuration = TimestampPropertySetter.Set(configuration, d => d.Timestamp);
-            configuration = UpdatedTimePropertySetter.Set(configuration, d => d.UpdatedUtcTime, false);
+            configuration = configuration.WithTimestampProperty(d => d.Timestamp);
+            configuration = configuration.OverrideModificationTimeWith(metadata => metadata.ModificationTimeUtc);
             // The mapper rebuilds each document from its body fields plus metadata, because the
             // id, update time and timestamp cannot be assigned after construction.
-            this.documentDatabase.Configure<TagSourceInstanceDocument>(DocumentMapperSetter.Set(
-                configuration,
+            this.documentDatabase.Configure<TagSourceInstanceDocument>(configuration.DataTransformer(
+                forRead:
                 (d, metadata) => new TagSourceInstanceDocument(
-                    MetadataTimestampReader.Read(MetadataIdReader.Read(metadata)),
+                    metadata.DocumentId,
                     d.ServiceProviderId,
                     d.Name,
                     d.StartingTags,
                     d.IsApprovedTagSource,
                     d.Settings,
-                    MetadataFlagReader.Read(metadata),
-                    MetadataTimestampReader2.Read(metadata))));
+                    metadata.ModificationTimeUtc,
+                    metadata.Timestamp)));
         }
 
         /// <summary>
@@ -71,6 +71,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
         private string[] startingTags;
         private bool isApprovedTagSource;
         private ExpandoObject settings;
+        private bool disabled;
+        private bool remote;
         private readonly DateTime updatedUtcTime;
         private readonly string timestamp;
         public int TagSourceInstanceId
@@ -138,6 +140,30 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
             set
             {
                 settings = value;
+            }
+        }
+
+        public bool Disabled
+        {
+            get
+            {
+                return disabled;
+            }
+            set
+            {
+                disabled = value;
+            }
+        }
+
+        public bool Remote
+        {
+            get
+            {
+                return remote;
+            }
+            set
+            {
+                remote = value;
             }
         }
 

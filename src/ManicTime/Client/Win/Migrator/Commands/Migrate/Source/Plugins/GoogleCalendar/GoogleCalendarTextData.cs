@@ -11,5 +11,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.GoogleCa
         /// Calendars to show are listed by string identifier.
         /// </summary>
         public string[] CalendarsToShow { get; set; }
+        public string Title { get; set; }
+        public string Location { get; set; }
     }
 }

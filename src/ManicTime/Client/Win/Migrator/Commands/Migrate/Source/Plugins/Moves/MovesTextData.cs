@@ -10,5 +10,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.Moves
         /// </summary>
         public string Credential { get; set; }
         public string MovesData { get; set; }
+        public string SubTimelineDisplayName { get; set; }
+        public string Tag { get; set; }
     }
 }

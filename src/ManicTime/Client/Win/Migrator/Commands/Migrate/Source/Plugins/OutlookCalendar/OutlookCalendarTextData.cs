@@ -11,5 +11,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.OutlookC
         /// Nullable: null means the setting was never saved.
         /// </summary>
         public bool? UseCategories { get; set; }
+        public string Subject { get; set; }
+        public string Organizer { get; set; }
     }
 }

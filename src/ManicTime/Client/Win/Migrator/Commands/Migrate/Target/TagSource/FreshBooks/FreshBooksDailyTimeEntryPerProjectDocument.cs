@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Plugins.FreshBooks;
 
 
@@ -46,7 +47,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
             string indexText = Index;
             char[] separators = new char[1];
             separators[0] = (char)ConstantProvider.Get(19);
-            return IndexDateParser.Parse(indexText.Split(separators)[0]);
+            return DateTime.Parse(indexText.Split(separators)[0], CultureInfo.InvariantCulture);
         }
 
         public int GetProjectId()
@@ -54,7 +55,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
             string indexText = Index;
             char[] separators = new char[1];
             separators[0] = (char)ConstantProvider.Get(19);
-            return IndexProjectIdParser.Parse(indexText.Split(separators)[1]);
+            return int.Parse(indexText.Split(separators)[1], CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -63,7 +64,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
         /// </summary>
         public static string CreateIndex(string projectId, DateTime date)
         {
-            return MessageFormatter.Format(date.ToString(StringLookup.Get(24872), FormatProviderSource.Get()), StringLookup.Get(28264), projectId);
+            return MessageFormatter.Format(date.ToString(StringLookup.Get(24872), CultureInfo.InvariantCulture), StringLookup.Get(28264), projectId);
         }
 
         public static FreshBooksDailyTimeEntryPerProjectDocument CreateNew(string projectId, DateTime date)

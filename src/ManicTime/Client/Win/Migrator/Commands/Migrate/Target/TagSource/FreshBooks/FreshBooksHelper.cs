@@ -16,7 +16,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
         public static SourceTagSourceInstanceDocument MigrateDocument(SourceTagSourceInstanceDocument document, SourceDatabaseReader sourceDatabaseReader, CancellationToken cancellationToken)
         {
             SourceFreshBooksTagSourceSettings sourceFreshBooksTagSourceSettings =
-                (SourceFreshBooksTagSourceSettings)SettingsDeserializer.Deserialize(document.Settings, typeof(SourceFreshBooksTagSourceSettings));
+                (SourceFreshBooksTagSourceSettings)SettingsDeserializer.Deserialize(document.SerializedSettings, typeof(SourceFreshBooksTagSourceSettings));
 
             // Reads every daily document in the source store, not only those tied to this
             // instance. Each migrated instance of this kind therefore receives the full set.
@@ -42,12 +42,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
                 .Select(sourceDocument => new FreshBooksDailyTimeEntryPerProjectDocument
                 {
                     PluginOwnedTimeEntryIds = sourceDocument.PluginOwnedTimeEntryIds,
-                    Index = MessageFormatter.Format(sourceDocument.Date, StringLookup.Get(28264), sourceDocument.ProjectId)
+                    Index = MessageFormatter.Format(sourceDocument.Index1, StringLookup.Get(28264), sourceDocument.Index2)
                 })
                 .ToArray();
             // The source instance is changed in place and returned. Its old settings are fully
             // replaced by the serialized target settings.
-            document.Settings = SettingsSerializer.Serialize(freshBooksTagSourceSettings2, JsonSettingsProvider.GetSettings());
+            document.SerializedSettings = SettingsSerializer.Serialize(freshBooksTagSourceSettings2, JsonSettingsProvider.Settings);
             return document;
         }
     }

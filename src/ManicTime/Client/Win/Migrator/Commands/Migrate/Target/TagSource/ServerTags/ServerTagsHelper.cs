@@ -10,11 +10,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.Server
         public static SourceTagSourceInstanceDocument MigrateDocument(SourceTagSourceInstanceDocument document, MigrationInfo migrationInfo)
         {
             SourceServerTagSourceSettings sourceServerTagSourceSettings = 
-                (SourceServerTagSourceSettings)SettingsDeserializer.Deserialize(document.Settings, typeof(SourceServerTagSourceSettings));
+                (SourceServerTagSourceSettings)SettingsDeserializer.Deserialize(document.SerializedSettings, typeof(SourceServerTagSourceSettings));
 
             // A null result means the instance is dropped. Only sources whose settings version
             // equals the migration's version number are kept.
-            if (migrationInfo.VersionNumber != sourceServerTagSourceSettings.VersionNumber)
+            if (migrationInfo.PrimarySourceServerId != sourceServerTagSourceSettings.ServerId)
             {
                 return null;
             }
@@ -22,7 +22,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.Server
             // The new settings are built from an empty string, so nothing from the old settings is
             // carried over.
             ServerTagSourceSettings serverTagSourceSettings = new ServerTagSourceSettings(string.Empty);
-            document.Settings = SettingsSerializer.Serialize(serverTagSourceSettings, JsonSettingsProvider.GetSettings());
+            document.SerializedSettings = SettingsSerializer.Serialize(serverTagSourceSettings, JsonSettingsProvider.Settings);
 
             return document;
         }

@@ -1,0 +1,7 @@
+namespace FileLogger
+{
+    public interface ILogDirectoryProvider
+    {
+        string GetLogDirectory();
+    }
+}

@@ -1,0 +1,9 @@
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.ActiveTag
+{
+    /// <summary>
+    /// The LastStopwatchTagJSONData setting.
+    /// </summary>
+    public class SourceLastStopwatchTag : SourceTagNoteCombination
+    {
+    }
+}

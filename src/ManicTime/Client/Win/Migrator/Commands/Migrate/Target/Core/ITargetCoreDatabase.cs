@@ -1,0 +1,6 @@
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
+{
+    public interface ITargetCoreDatabase
+    {
+    }
+}

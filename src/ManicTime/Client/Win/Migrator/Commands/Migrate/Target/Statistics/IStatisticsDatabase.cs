@@ -1,0 +1,6 @@
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Statistics
+{
+    public interface IStatisticsDatabase
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Oblatix.ManicTime.Shared.StartupServices
+{
+    public interface IStartupService
+    {
+        Task<StartupServiceStartResult> StartAsync(CancellationToken cancellationToken);
+
+        Task StopAsync(CancellationToken cancellationToken);
+    }
+}

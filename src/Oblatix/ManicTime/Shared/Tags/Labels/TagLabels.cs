@@ -1,0 +1,7 @@
+namespace Oblatix.ManicTime.Shared.Tags.Labels
+{
+    public static class TagLabels
+    {
+        public const string Billable = "billable";
+    }
+}

@@ -1,0 +1,9 @@
+namespace Oblatix.ManicTime.Shared.TimeSheet
+{
+    public enum RoundingOption
+    {
+        Nearest,
+        Up,
+        Down
+    }
+}

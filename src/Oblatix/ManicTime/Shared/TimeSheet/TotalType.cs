@@ -1,0 +1,11 @@
+namespace Oblatix.ManicTime.Shared.TimeSheet
+{
+    public enum TotalType
+    {
+        None,
+        Day,
+        Week,
+        Month,
+        Year
+    }
+}

@@ -1,0 +1,10 @@
+namespace Shared.Storage.Timelines.ChangeLogs
+{
+    public enum EntityTypes
+    {
+        Activity,
+        Group,
+        GroupList,
+        Folder
+    }
+}
