@@ -408,8 +408,8 @@ internal partial class MigrationStartupService : IStartupService
         {
             { "DeviceId", deviceId },
             { "Name", sourceActivity.DisplayName },
-            { "StartTime", sourceActivity.StartTime },
-            { "EndTime", sourceActivity.EndTime },
+            { "StartTime", sourceActivity.StartTimeKey },
+            { "EndTime", sourceActivity.EndTimeKey },
             { "GroupId", sourceActivity.GroupId.HasValue ? groupIds[sourceActivity.GroupId.Value] : (int?)null },
             { "GroupListId", sourceActivity.GroupListId.HasValue ? groupListIds[sourceActivity.GroupListId.Value] : (int?)null }
         };

@@ -72,6 +72,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
             return new TagSourceInstanceDocument
             {
                 ServiceProviderId = sourceTagSourceInstanceDocument.ServiceProviderId,
+                Disabled = sourceTagSourceInstanceDocument.Disabled,
+                Remote = sourceTagSourceInstanceDocument.Remote,
                 Name = sourceTagSourceInstanceDocument.Name,
                 StartingTags = sourceTagSourceInstanceDocument.StartingTags,
                 IsApprovedTagSource = sourceTagSourceInstanceDocument.IsApprovedTagSource,
