@@ -40,10 +40,10 @@ FROM
                         {
                             ServerId = ChicoReader.ReadNumber(row[0]),
                             JsonProperties = ChicoReader.ReadStringOrNull(row[1]),
-                            Uri = ChicoReader.ReadStringOrNull(row[2]),
-                            FileSystemName = ChicoReader.ReadStringOrNull(row[3]),
-                            IsCurrentServer = ChicoReader.ReadBooleanOrNull(row[4]),
-                            ApproveServerTagsType = (ApproveServerTagsType)ChicoReader.ReadNumber(row[5])
+                            Uri = ChicoReader.ReadStringOrNull(row[3]),
+                            FileSystemName = ChicoReader.ReadStringOrNull(row[4]),
+                            IsCurrentServer = ChicoReader.ReadBooleanOrNull(row[7]),
+                            ApproveServerTagsType = (ApproveServerTagsType)ChicoReader.ReadNumber(row[6])
                         };
                     }
                 }

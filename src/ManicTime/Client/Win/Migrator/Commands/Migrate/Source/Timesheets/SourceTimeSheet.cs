@@ -10,7 +10,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Timesheets
         /// </summary>
         public TotalType TotalByViewSave { get; set; }
         public SourceColumnsViewSave ColumnsViewSave { get; set; }
-        public SourceTimelineSelectViewSave TimelineSelectViewSave { get; set; }
+        public SourceTimelineSelectViewSave TimelineSelectViewSave { get; set; } = new SourceTimelineSelectViewSave();
         /// <summary>
         /// Nested view settings may each be null when an older save lacks them.
         /// </summary>

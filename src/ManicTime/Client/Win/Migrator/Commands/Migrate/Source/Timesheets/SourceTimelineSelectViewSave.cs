@@ -5,6 +5,6 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Timesheets
         /// <summary>
         /// Timeline identifiers chosen in a saved timesheet view; may be null or empty.
         /// </summary>
-        public string[] SelectedTimelines { get; set; }
+        public string[] SelectedTimelines { get; set; } = new string[0];
     }
 }
