@@ -8,7 +8,7 @@ INSERT INTO CollectorSetting VALUES ('LastActiveTagJSONData', '{"Name":"Client A
 INSERT INTO CollectorSetting VALUES ('LastStopwatchTagJSONData', '{"Tags":["Client A","Project X"],"Notes":"stopwatch note"}', 0);
 INSERT INTO CollectorSetting VALUES ('LastTimerDurationsData', '{"DurationList":[{"Key":"Short","Value":"00:05:00"},{"Key":"Long","Value":"00:25:00"}]}', 0);
 INSERT INTO CollectorSetting VALUES ('LastPomodoroTagJSONData', '{"workTag":{"tags":["Focus"],"notes":"work"},"breakTag":{"tags":["Break"],"notes":"rest"}}', 0);
-INSERT INTO CollectorSetting VALUES ('RecentSearchesJSONData', '{"searches":[{"searchText":"report","timelineId":1},{"searchText":"invoice","timelineId":2}]}', 0);
+INSERT INTO CollectorSetting VALUES ('RecentSearchesJSONData', '{"searches":[{"searchText":"report","timelineId":1},{"searchText":"invoice","timelineId":2},{"searchText":"gone","timelineId":9}]}', 0);
 
 CREATE TABLE Timeline (Id INT NOT NULL, Name NVARCHAR(200) NOT NULL);
 INSERT INTO Timeline VALUES (1, 'Applications');

@@ -1,0 +1,96 @@
+using System;
+using Xunit;
+
+namespace Migrator.Tests
+{
+    /// <summary>
+    /// One import of the sample source database; each test checks what one job left behind.
+    /// </summary>
+    public class ImportTests : IClassFixture<ImportTests.Imported>
+    {
+        public sealed class Imported : IDisposable
+        {
+            public MigratorRun Run { get; } = new MigratorRun().Import();
+            public void Dispose() => Run.Dispose();
+        }
+
+        private readonly MigratorRun run;
+
+        public ImportTests(Imported imported)
+        {
+            run = imported.Run;
+            Assert.True(run.ExitCode == 0, run.Output);
+        }
+
+        [Fact]
+        public void CopiesTheOldDatabaseIntoTheWorkingCopyWithProgress()
+        {
+            Assert.Contains("Progress: ", run.Output);
+            Assert.Equal(3L, run.Scalar(System.IO.Path.Combine(run.TargetFolder, "old.tmp.db"), "select count(*) from Timeline"));
+        }
+
+        [Fact]
+        public void CarriesOverTheOldSettings()
+        {
+            Assert.Equal("en", run.Scalar(run.TargetDatabase, "select Value from SourceSettings where Key = 'Language'"));
+            Assert.Equal(2L, run.Count("select count(*) from SourceSettings"));
+        }
+
+        [Fact]
+        public void MigratesTimelinesAndTheirChanges()
+        {
+            Assert.Equal(3L, run.Count("select count(*) from Timelines"));
+            Assert.Equal(3L, run.Count("select count(*) from Documents where Collection = 'ViewTimeline'"));
+            // Computer usage: the four state groups and the activity; documents: both folders and the activity.
+            Assert.Equal(5L, run.Count("select count(*) from ChangeLog2_Content"));
+            Assert.Equal(3L, run.Count("select count(*) from ChangeLog3_Content"));
+            Assert.Equal(4L, run.Count("select count(*) from EntityKeyIndex where EntityType = 'Group'"));
+            Assert.Equal(2L, run.Count("select count(*) from EntityKeyIndex where EntityType = 'Folder'"));
+        }
+
+        [Fact]
+        public void MigratesTimesheets()
+        {
+            Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'Timesheet' and (Body like '%\"Name\":\"Weekly\"%' or Body like '%\"Name\":\"Monthly\"%')"));
+        }
+
+        [Fact]
+        public void MigratesTheActiveTagState()
+        {
+            Assert.Equal(4L, run.Count("select count(*) from Documents where Collection in ('LastActiveTagController', 'LastStopwatchTag', 'LastTimerDurations', 'LastPomodoroTag')"));
+            Assert.Contains("\"Focus\"", (string)run.Scalar(run.TargetDatabase, "select Body from Documents where Collection = 'LastPomodoroTag'"));
+        }
+
+        [Fact]
+        public void MigratesStatisticsGroups()
+        {
+            Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'StatisticsGroups'"));
+        }
+
+        [Fact]
+        public void MigratesTagSourcesAndTheirCaches()
+        {
+            Assert.Equal(2L, run.Count("select count(*) from Documents where Key in ('Server tags', 'CSV tags')"));
+            Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'TagCombinationListDto' and Body like '%TagCombinations\":[{%'"));
+        }
+
+        [Fact]
+        public void MigratesSettings()
+        {
+            Assert.Equal(5L, run.Count("select count(*) from Settings where Key in ('TagShortcuts', 'PinnedTags', 'Server/GoogleCalendarReproductionId', 'Server/RescueTimeLastEvaluatedId', 'CoreMigrator/SourceChangeLogLastEvaluatedId')"));
+            Assert.Equal(1L, run.Count("select count(*) from Documents where Collection = 'QuickBooksSettings' and Body like '%\"EmployeeName\":\"Alice\"%'"));
+            // The search whose timeline was not migrated is dropped.
+            var searches = (string)run.Scalar(run.TargetDatabase, "select Body from Documents where Collection = 'RecentSearches'");
+            Assert.Contains("report", searches);
+            Assert.DoesNotContain("gone", searches);
+        }
+
+        [Fact]
+        public void FinishesByMovingTheStashAndKeepingTheSource()
+        {
+            Assert.EndsWith("Migration finished", run.Output.Trim());
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.SourceFolder, "ActivityStash.db")));
+            Assert.True(System.IO.File.Exists(run.SourceDatabase));
+        }
+    }
+}
