@@ -1,20 +1,9 @@
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 {
     /// <summary>
-    /// One FolderCustomField row as read.
+    /// One FolderCustomField row as read; it holds the same columns as the model it is copied into.
     /// </summary>
-    public class FolderCustomFields
+    public class FolderCustomFields : SourceFolderCustomField
     {
-        public long Id { get; set; }
-
-        public int FolderId { get; set; }
-
-        public string Name { get; set; }
-
-        public string Value { get; set; }
-
-        public byte[] Checksum { get; set; }
-
-        public long? StatisticsOffsetMilliseconds { get; set; }
     }
 }
