@@ -65,13 +65,20 @@ namespace Migrator.Tests
         public void MigratesStatisticsGroups()
         {
             Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'StatisticsGroups'"));
+            // Each group carries the statistics of its union key: two for Daily, one (hidden) for Weekly.
+            var daily = (string)run.Scalar(run.TargetDatabase, "select Body from Documents where Collection = 'StatisticsGroups' and Body like '%\"Name\":\"Daily\"%'");
+            Assert.Equal(2, daily.Split(new[] { "\"IsVisible\":true" }, StringSplitOptions.None).Length - 1);
+            Assert.Equal(1L, run.Count("select count(*) from Documents where Collection = 'StatisticsGroups' and Body like '%\"Name\":\"Weekly\"%\"IsVisible\":false}]}'"));
         }
 
         [Fact]
         public void MigratesTagSourcesAndTheirCaches()
         {
-            Assert.Equal(2L, run.Count("select count(*) from Documents where Key in ('Server tags', 'CSV tags')"));
+            Assert.Equal(3L, run.Count("select count(*) from Documents where Key in ('Server tags', 'CSV tags', 'Project tags')"));
             Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'TagCombinationListDto' and Body like '%TagCombinations\":[{%'"));
+            // Each cache is stored under its own tag source's new id; the first source has no cache.
+            Assert.Equal(2L, run.Count("select count(*) from Documents c join Documents s on s.Id = c.Id and s.Collection <> c.Collection " +
+                "where c.Collection = 'TagCombinationListDto' and ((s.Key = 'CSV tags' and c.Body like '%Imported%') or (s.Key = 'Project tags' and c.Body like '%from csv%'))"));
         }
 
         [Fact]

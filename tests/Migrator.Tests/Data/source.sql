@@ -59,8 +59,10 @@ INSERT INTO QUICK_BOOKS_CONNECTION_SETTINGS VALUES ('{"enabled":true,"exportFold
 CREATE TABLE TagSourceInstance (Data NTEXT NOT NULL, ParameterData NTEXT NOT NULL, Status INT NOT NULL, StatusTime DATETIME, LastUpdatedTime DATETIME, LastAvailableTime DATETIME, LastSuccessTime DATETIME, FetchedFromTimestamp DATETIME, FetchedToTimestamp DATETIME, OccupiedFromTimestamp DATETIME, OccupiedToTimestamp DATETIME, DateTimeFromTimestamp DATETIME, DateTimeToTimestamp DATETIME);
 INSERT INTO TagSourceInstance VALUES ('{"DocumentId":1,"ServiceProviderId":"ServerTags","Name":"Server tags","StartingTags":[],"IsApprovedTagSource":true,"Disabled":false,"Remote":true}', '{"ServerId":1}', 0, '2024-01-02 08:00:00', '2024-01-02 08:00:00', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL);
 INSERT INTO TagSourceInstance VALUES ('{"DocumentId":2,"ServiceProviderId":"Csv","Name":"CSV tags","StartingTags":["Imported"],"IsApprovedTagSource":false,"Disabled":true,"Remote":false}', '{}', 1, NULL, '2024-01-03 08:00:00', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL);
+INSERT INTO TagSourceInstance VALUES ('{"DocumentId":3,"ServiceProviderId":"Csv","Name":"Project tags","StartingTags":[],"IsApprovedTagSource":false,"Disabled":false,"Remote":false}', '{}', 0, NULL, '2024-01-04 08:00:00', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL);
+-- The first tag source has no cache; the caches come in another order than their sources.
 CREATE TABLE TagSourceInstanceCache (StatusTime DATETIME, LastAvailableTime DATETIME, LastUpdatedTime DATETIME, LastSuccessTime DATETIME, Data NTEXT NOT NULL);
-INSERT INTO TagSourceInstanceCache VALUES (NULL, NULL, '2024-01-02 08:00:00', NULL, '{"TagSourceInstanceId":1,"Timestamp":"2024-01-02T08:00:00Z","Tags":[{"Tags":["Client A","Project X"],"Notes":"from server"}]}');
+INSERT INTO TagSourceInstanceCache VALUES (NULL, NULL, '2024-01-04 08:00:00', NULL, '{"TagSourceInstanceId":3,"Timestamp":"2024-01-04T08:00:00Z","Tags":[{"Tags":["Project X"],"Notes":"from csv"}]}');
 INSERT INTO TagSourceInstanceCache VALUES (NULL, NULL, '2024-01-03 08:00:00', NULL, '{"TagSourceInstanceId":2,"Timestamp":"2024-01-03T08:00:00Z","Tags":[{"Tags":["Imported"],"Notes":null}]}');
 CREATE TABLE Plugin_FreshBooks_DailyTimeEntryPerProjectEntry (Date DATETIME NOT NULL, DailyDurationSpentOnTimeEntriesAssignedToProject FLOAT NOT NULL);
 INSERT INTO Plugin_FreshBooks_DailyTimeEntryPerProjectEntry VALUES ('2024-01-02 00:00:00', 3.5);
@@ -76,6 +78,7 @@ INSERT INTO [StatStatisticsGroup] VALUES (2, 'Weekly', 'union-2');
 CREATE TABLE [StatStatistics] (Id INT NOT NULL, ItemKey NVARCHAR(200), StatisticsUnionKey NVARCHAR(200), Year INT, IsActive BIT NOT NULL, Version INT, Identity NVARCHAR(100));
 INSERT INTO [StatStatistics] VALUES (1, 'item-1', 'union-1', 2024, 1, 1, 'stat-1');
 INSERT INTO [StatStatistics] VALUES (2, 'item-2', 'union-2', 2024, 0, 1, 'stat-2');
+INSERT INTO [StatStatistics] VALUES (3, 'item-3', 'union-1', 2024, 1, 1, 'stat-3');
 
 CREATE TABLE sequence_table (sequence_name NVARCHAR(100) NOT NULL, value INT NOT NULL);
 INSERT INTO sequence_table VALUES ('CoreMigrator/SourceChangeLogLastEvaluatedId', 5);

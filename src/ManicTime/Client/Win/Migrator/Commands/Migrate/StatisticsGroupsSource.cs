@@ -22,7 +22,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
                     group.GraphType,
                     group.GroupBy,
                     statistics
-                        .Where(s => s.StatisticsGroupId == group.StatisticsGroupId)
+                        .Where(s => s.StatisticsUnionKey == group.StatisticsUnionKey)
                         .Select(s => StatisticsDto.CreateGroupStatisticsDto(null, s.Name, s.Color, null, s.StatisticsType, new StatisticsGroupKeyDto[0], new string[0], null, s.IsVisible))
                         .ToArray()))
                 .ToArray();

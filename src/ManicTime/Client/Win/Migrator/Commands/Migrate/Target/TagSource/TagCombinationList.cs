@@ -82,13 +82,14 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
         }
 
         /// <summary>
-        /// Creates a new document; returns the DTO as the store reports it after create.
+        /// Stores the document under the id it holds (its tag source's id); returns the DTO as the
+        /// store reports it after the write.
         /// </summary>
         public async Task<TagCombinationListDto> SaveTagCombinationListAsync(TagCombinationListDto tagCombinationListDto,
         CancellationToken cancellationToken)
         {
             return await _documentDatabase
-                .CreateAsync(tagCombinationListDto, cancellationToken)
+                .UpdateAsync(tagCombinationListDto, cancellationToken)
                 .ConfigureAwait(false);
         }
     }
