@@ -17,7 +17,7 @@ static class TimesheetConverter
   public static Timesheet[] ConvertTimesheets(SourceDatabaseReader sourceDatabaseReader, MigrationInfo info, CancellationToken cancellationToken)
   {
     return sourceDatabaseReader
-      .GetTimesheets(cancellationToken).Select(timesheet
+      .GetTimeSheets(cancellationToken).Select(timesheet
         => ConvertTimesheet(timesheet,
           info)).ToArray();
   }

@@ -52,6 +52,11 @@ namespace Migrator.Tests
         public void MigratesTimesheets()
         {
             Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'Timesheet' and (Body like '%\"Name\":\"Weekly\"%' or Body like '%\"Name\":\"Monthly\"%')"));
+            // Range, search text and the timeline reports of the migrated timelines (9 is dropped).
+            var weekly = (string)run.Scalar(run.TargetDatabase, "select Body from Documents where Collection = 'Timesheet' and Body like '%\"Name\":\"Weekly\"%'");
+            Assert.Contains("\"InitialSearchRange\":1,\"InitialRangeLength\":\"-7\",\"InitialRangeOffset\":\"0\"", weekly);
+            Assert.Contains("\"TimelineRaports\":\"<timeline-prefix>1\",\"SearchText\":\"report\"", weekly);
+            Assert.Equal(1L, run.Count("select count(*) from Documents where Collection = 'Timesheet' and Body like '%\"TimelineRaports\":\"<timeline-prefix>3|<timeline-prefix>Applications<timeline-separator>Custom apps\",\"SearchText\":\"invoice\"%'"));
         }
 
         [Fact]
@@ -85,6 +90,8 @@ namespace Migrator.Tests
         public void MigratesSettings()
         {
             Assert.Equal(5L, run.Count("select count(*) from Settings where Key in ('TagShortcuts', 'PinnedTags', 'Server/GoogleCalendarReproductionId', 'Server/RescueTimeLastEvaluatedId', 'CoreMigrator/SourceChangeLogLastEvaluatedId')"));
+            Assert.Equal("[{\"Tags\":[\"Client A\",\"Project X\"],\"Notes\":\"client work\",\"Key\":\"C\"},{\"Tags\":[\"Internal\"],\"Notes\":null,\"Key\":\"I\"}]",
+                run.Scalar(run.TargetDatabase, "select Value from Settings where Key = 'TagShortcuts'"));
             Assert.Equal(1L, run.Count("select count(*) from Documents where Collection = 'QuickBooksSettings' and Body like '%\"EmployeeName\":\"Alice\"%'"));
             // The search whose timeline was not migrated is dropped.
             var searches = (string)run.Scalar(run.TargetDatabase, "select Body from Documents where Collection = 'RecentSearches'");

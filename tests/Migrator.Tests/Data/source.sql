@@ -45,13 +45,15 @@ INSERT INTO Activity VALUES (1001, 1, '2024-01-02T09:30:00+01:00', 0, '2024-01-0
 INSERT INTO Activity VALUES (1003, 3, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:10:00+01:00', 0, 10, 20, 0);
 INSERT INTO Activity VALUES (1002, 2, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T12:00:00+01:00', 0, 10, 20, 0);
 
-CREATE TABLE "[TagShortcut]" (Id INT NOT NULL, TagKey NVARCHAR(400), [Index] INT NOT NULL, Identity NVARCHAR(100));
-INSERT INTO "[TagShortcut]" VALUES (1, 'Client A, Project X', 1, 'ts-1');
-INSERT INTO "[TagShortcut]" VALUES (2, 'Internal', 2, 'ts-2');
+-- Tag shortcuts and timesheets: a plain row each, with the whole item as JSON in Data.
+CREATE TABLE "[TagShortcut]" (Id INT NOT NULL, TagKey NVARCHAR(400), [Index] INT NOT NULL, Identity NVARCHAR(100), Data NTEXT);
+INSERT INTO "[TagShortcut]" VALUES (1, 'Client A, Project X', 1, 'ts-1', '{"TagGroups":["Client A","Project X"],"Notes":"client work","Key":"C"}');
+INSERT INTO "[TagShortcut]" VALUES (2, 'Internal', 2, 'ts-2', '{"TagGroups":["Internal"],"Notes":null,"Key":"I"}');
 
-CREATE TABLE Timesheet (Id INT NOT NULL, Name NVARCHAR(200), Identity NVARCHAR(100));
-INSERT INTO Timesheet VALUES (1, 'Weekly', 'sheet-1');
-INSERT INTO Timesheet VALUES (2, 'Monthly', 'sheet-2');
+-- Selected timelines: "1" and "1|Custom apps" map, "9" was not migrated and is dropped.
+CREATE TABLE Timesheet (Id INT NOT NULL, Name NVARCHAR(200), Identity NVARCHAR(100), Data NTEXT);
+INSERT INTO Timesheet VALUES (1, 'Weekly', 'sheet-1', '{"Name":"Weekly","DateRangeViewSave":{"DateRangeType":"Week","From":-7,"To":0},"TimelineSelectViewSave":{"SelectedTimelines":["1","9"]},"Filter":"report","FilterSettings":{"FilteringTags":"Client A","FilteringTagsDisplayMode":1,"ExcludedTags":"Internal"},"ViewSettings":{"AppManagerTreeMode":1,"GridShowingDetailsMode":2,"GridDetailOptions":[1,4]},"ShowAllRecords":false,"DisplayOrder":1,"Notes":"weekly note"}');
+INSERT INTO Timesheet VALUES (2, 'Monthly', 'sheet-2', '{"Name":"Monthly","DateRangeViewSave":{"DateRangeType":"Month","From":-1,"To":1},"TimelineSelectViewSave":{"SelectedTimelines":["3","1|Custom apps"]},"Filter":"invoice","ShowAllRecords":true,"DisplayOrder":2}');
 
 CREATE TABLE QUICK_BOOKS_CONNECTION_SETTINGS (Value NTEXT);
 INSERT INTO QUICK_BOOKS_CONNECTION_SETTINGS VALUES ('{"enabled":true,"exportFolder":"C:\\Export","employeeName":"Alice","customerTagLevel":1,"serviceItemTagLevel":2,"payrollItemTagLevel":0,"classTagLevel":0,"billableTag":"billable","exportNotes":true,"roundToMinutes":15,"minimumDuration":5,"groupByDay":true,"lastExportDate":"2024-01-01T00:00:00"}');

@@ -12,10 +12,11 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 {
     public partial class SourceDatabaseReader
     {
-        // The timesheet query text is not known here; its name stands in for it, so no job
-        // runs through GetTimeSheets (the timesheets job reads GetTimesheets).
+        // Each query returns one JSON column per row: a whole timesheet or tag shortcut.
         private const string TimeSheetsScopeName = nameof(GetTimeSheets);
-        private const string GetTimeSheetsCommands = nameof(GetTimeSheetsCommands);
+        private const string GetTimeSheetsCommands = "SELECT Data FROM 'Timesheet'";
+        private const string TagShortcutsScopeName = nameof(GetTagShortcuts);
+        private const string GetTagShortcutsCommands = "SELECT Data FROM '[TagShortcut]'";
 
         public IEnumerable<SourceTimeSheet> GetTimeSheets(CancellationToken cancellationToken)
         {
@@ -30,6 +31,23 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     var sourceTimeSheetData = JsonConvert.DeserializeObject<SourceTimeSheet>(
                         Convert.ToString(row[0], null), JsonSettingsProvider.Settings);
                     yield return sourceTimeSheetData;
+                }
+            }
+        }
+
+        public IEnumerable<SourceTagShortcut> GetTagShortcuts(CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            using (DisposableFactory.Create(TagShortcutsScopeName, null))
+            using (var connection = OpenConnection(cancellationToken))
+            {
+                foreach (var row in connection.ExecuteQuery(GetTagShortcutsCommands))
+                {
+                    // Each row's first column is deserialized into one tag shortcut with the same
+                    // JSON settings used for timesheets.
+                    var tagShortcut = JsonConvert.DeserializeObject<SourceTagShortcut>(
+                        Convert.ToString(row[0], null), JsonSettingsProvider.Settings);
+                    yield return tagShortcut;
                 }
             }
         }

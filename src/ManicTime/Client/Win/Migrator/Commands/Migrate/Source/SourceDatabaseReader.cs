@@ -455,7 +455,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 				}
 		}
 
-		public IEnumerable<SourceTagShortcut> GetTagShortcuts(CancellationToken cancellationToken)
+		public IEnumerable<SourceTagShortcut> GetTagShortcutRows(CancellationToken cancellationToken)
 		{
 			// The quoted name holds brackets, and Index is bracketed because it is a reserved
 			// word.

@@ -26,7 +26,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Timesheets
         public string Identity { get; set; }
         public int GridBelowSelectedRecordsMode { get; set; }
         /// <summary>
-        /// A Timesheet row holds no view or filter settings, so empty ones stand in.
+        /// A timesheet saved without view or filter settings gets empty ones.
         /// </summary>
         public SourceTimeSheetViewSettings ViewSettings { get; set; } = new SourceTimeSheetViewSettings();
         public SourceTimeSheetFilterSettings FilterSettings { get; set; } = new SourceTimeSheetFilterSettings();
