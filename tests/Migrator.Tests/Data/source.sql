@@ -24,8 +24,9 @@ INSERT INTO FolderCustomField VALUES (100, 10, 'Color', 'Blue', X'01', NULL);
 INSERT INTO FolderCustomField VALUES (101, 11, 'Color', 'Red', X'02', 3600000);
 
 CREATE TABLE [Group] (Id INT NOT NULL, Name NVARCHAR(200), GroupKey NVARCHAR(200), FolderId INT NOT NULL, Guid UNIQUEIDENTIFIER, StartTime DATETIME, EndTime DATETIME, ExternalComponentId NVARCHAR(200), ExternalComponentInfo NVARCHAR(200), Type INT NOT NULL DEFAULT 0, Version INT);
-INSERT INTO [Group] VALUES (20, 'chrome.exe', 'group-chrome', 10, '6f1c2b9e-0000-4000-8000-000000000020', '2024-01-02 09:00:00', NULL, NULL, NULL, 0, 1);
-INSERT INTO [Group] VALUES (21, 'winword.exe', 'group-word', 11, '6f1c2b9e-0000-4000-8000-000000000021', '2024-01-02 09:00:00', NULL, NULL, NULL, 0, 1);
+INSERT INTO [Group] VALUES (20, 'chrome.exe', 'group-chrome', 12, '6f1c2b9e-0000-4000-8000-000000000020', '2024-01-02 09:00:00', NULL, NULL, NULL, 0, 1);
+INSERT INTO [Group] VALUES (21, 'winword.exe', 'group-word', 12, '6f1c2b9e-0000-4000-8000-000000000021', '2024-01-02 09:00:00', NULL, NULL, NULL, 0, 1);
+INSERT INTO [Group] VALUES (26, 'report.docx', 'group-report', 11, '6f1c2b9e-0000-4000-8000-000000000026', '2024-01-02 09:00:00', NULL, NULL, NULL, 0, 1);
 -- The four computer-usage groups, under the keys the migrator looks them up by.
 INSERT INTO [Group] VALUES (22, 'Active', 'ManicTime/Active', 12, NULL, NULL, NULL, NULL, NULL, 0, 1);
 INSERT INTO [Group] VALUES (23, 'Away', 'ManicTime/Away', 12, NULL, NULL, NULL, NULL, NULL, 0, 1);
@@ -39,11 +40,14 @@ INSERT INTO GroupListGroup VALUES (30, 20);
 INSERT INTO GroupListGroup VALUES (30, 21);
 INSERT INTO GroupListGroup VALUES (31, 21);
 
-CREATE TABLE Activity (Id INT NOT NULL, TimelineId INT NOT NULL, StartTime NVARCHAR(50), StartIndex INT NOT NULL, EndTime NVARCHAR(50), EndIndex INT NOT NULL, FolderId INT NOT NULL, ChangeDataId INT NOT NULL, ChangeType INT NOT NULL);
-INSERT INTO Activity VALUES (1000, 1, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:30:00+01:00', 0, 10, 20, 0);
-INSERT INTO Activity VALUES (1001, 1, '2024-01-02T09:30:00+01:00', 0, '2024-01-02T10:00:00+01:00', 0, 11, 21, 0);
-INSERT INTO Activity VALUES (1003, 3, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:10:00+01:00', 0, 10, 20, 0);
-INSERT INTO Activity VALUES (1002, 2, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T12:00:00+01:00', 0, 10, 20, 0);
+-- Both application activities use group list 30, which is written once; the second names the
+-- first as its related activity. The document activity's group is in a folder the documents
+-- timeline already migrated, the computer-usage activity's group is one of the four state groups.
+CREATE TABLE Activity (Id INT NOT NULL, TimelineId INT NOT NULL, Name NVARCHAR(200), GroupId INT, GroupListId INT, StartTime NVARCHAR(50), StartIndex INT NOT NULL, EndTime NVARCHAR(50), EndIndex INT NOT NULL, TextData NTEXT, FolderId INT NOT NULL, ChangeDataId INT NOT NULL, ChangeType INT NOT NULL);
+INSERT INTO Activity VALUES (1000, 1, 'Inbox - Chrome', 20, 30, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:30:00+01:00', 0, '<TextData><Url>https://mail.example</Url></TextData>', 12, 20, 0);
+INSERT INTO Activity VALUES (1001, 1, 'Report - Word', 21, 30, '2024-01-02T09:30:00+01:00', 0, '2024-01-02T10:00:00+01:00', 1, '<TextData><Path>report.docx</Path><RelatedActivityId>1000</RelatedActivityId></TextData>', 12, 21, 0);
+INSERT INTO Activity VALUES (1003, 3, 'report.docx', 26, NULL, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:10:00+01:00', 0, NULL, 11, 26, 0);
+INSERT INTO Activity VALUES (1002, 2, 'Active', 22, NULL, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T12:00:00+01:00', 0, NULL, 12, 22, 0);
 
 -- Tag shortcuts and timesheets: a plain row each, with the whole item as JSON in Data.
 CREATE TABLE "[TagShortcut]" (Id INT NOT NULL, TagKey NVARCHAR(400), [Index] INT NOT NULL, Identity NVARCHAR(100), Data NTEXT);

@@ -92,7 +92,7 @@ partial class MigrationStartupService : IStartupService
             {
                 // Activities are read in batches of 500; each batch's changes are built while the
                 // previous batch's import is still running in the background.
-                foreach (SourceActivity[] activities in sourceReader.GetActivities(sourceTimeline.TimelineId, cancellationToken).Batch(500))
+                foreach (SourceActivity[] activities in sourceReader.ReadActivities(sourceTimeline.TimelineId, cancellationToken).Batch(500))
                 {
                     // The "Read changes" timer covers only the wait for the next batch, so it is
                     // stopped here and restarted once the import task has been started.

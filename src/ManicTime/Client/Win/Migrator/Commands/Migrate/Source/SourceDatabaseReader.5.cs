@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Oblatix.ManicTime.Shared.Database;
@@ -47,6 +48,40 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 						Convert.ToBoolean(countGet[1]),
 						countGet[2] is DBNull ? (int?)null : Convert.ToInt32(countGet[2]),
 						groupedTags[Convert.ToInt32(countGet[0])]);
+				}
+			}
+		}
+
+		public IEnumerable<SourceActivity> ReadActivities(
+			int activityCount,
+			CancellationToken token = default
+			)
+		{
+			var sql = SourceQueries.ReadActivityForGroups(groupWhere:
+				$"G.GroupId = {activityCount}");
+
+			using (var connection = OpenConnection(token))
+			{
+				token.ThrowIfCancellationRequested();
+
+				foreach (var countGet in connection.ExecuteQuery(sql))
+				{
+					token.ThrowIfCancellationRequested();
+
+					// Start and end are read as times, and kept as stored, with their index, for
+					// the activity change.
+					yield return new SourceActivity(
+						Convert.ToInt32(countGet[0]),
+						Convert.ToString(countGet[1], null),
+						countGet[2] is DBNull ? (int?)null : Convert.ToInt32(countGet[2]),
+						countGet[3] is DBNull ? (int?)null : Convert.ToInt32(countGet[3]),
+						DateTimeOffset.Parse(Convert.ToString(countGet[4], null), CultureInfo.InvariantCulture),
+						DateTimeOffset.Parse(Convert.ToString(countGet[6], null), CultureInfo.InvariantCulture),
+						Convert.ToString(countGet[8], null))
+					{
+						StartTimeKey = new DateTimeKeyValue { ZonedDateTime = Convert.ToString(countGet[4], null), Index = Convert.ToInt32(countGet[5]) },
+						EndTimeKey = new DateTimeKeyValue { ZonedDateTime = Convert.ToString(countGet[6], null), Index = Convert.ToInt32(countGet[7]) }
+					};
 				}
 			}
 		}

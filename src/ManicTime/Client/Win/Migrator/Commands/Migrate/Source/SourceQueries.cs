@@ -1,8 +1,9 @@
 namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 {
     /// <summary>
-    /// Group-list queries. In both, G.GroupId is the group list's id, so the where text (e.g.
-    /// "G.GroupId IN(1,2)") selects group lists.
+    /// Group-list and activity queries. G.GroupId is the group list's id in the first two, so the
+    /// where text (e.g. "G.GroupId IN(1,2)") selects group lists, and the activity's timeline id in
+    /// the last.
     /// </summary>
     public static class SourceQueries
     {
@@ -17,5 +18,14 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         /// </summary>
         public static string ReadGroups(string whereGroups) =>
             $"SELECT G.GroupId, G.DeleteWhenNotUsed, G.Color FROM (SELECT Id AS GroupId, DeleteWhenNotUsed, Color FROM 'GroupList') G WHERE {whereGroups}";
+
+        /// <summary>
+        /// Rows of (activity id, Name, group id, group list id, StartTime, StartIndex, EndTime,
+        /// EndIndex, TextData), in the order GetActivities reads them.
+        /// </summary>
+        public static string ReadActivityForGroups(string groupWhere) =>
+            "SELECT G.Id, G.Name, G.ActivityGroupId, G.GroupListId, G.StartTime, G.StartIndex, G.EndTime, G.EndIndex, G.TextData FROM " +
+            "(SELECT Id, Name, GroupId AS ActivityGroupId, GroupListId, StartTime, StartIndex, EndTime, EndIndex, TextData, TimelineId AS GroupId FROM 'Activity') G " +
+            $"WHERE {groupWhere} ORDER BY G.EndTime, G.EndIndex, G.Id";
     }
 }
