@@ -96,9 +96,9 @@ static class TimesheetConverter
     var timeLineName = parts[1];
     result = timeLineName;
 
-    // A name that matches an existing timeline is refused, so the input falls through to the index
+    // A name that matches no existing timeline is refused, so the input falls through to the index
     // lookup, where a pipe-joined value never parses.
-    if (info.SourceTimelineIdToTargetTimelineMap.Values.Any(tl => string.Equals(tl.DisplayName, timeLineName)))
+    if (!info.SourceTimelineIdToTargetTimelineMap.Values.Any(tl => string.Equals(tl.DisplayName, timeLineName)))
       return false;
 
     result = "<timeline-prefix>" + timeLineSystem.TimelineKey + "<timeline-separator>" + result;

@@ -41,13 +41,13 @@ namespace Migrator.Tests
         {
             Assert.Equal(3L, run.Count("select count(*) from Timelines"));
             Assert.Equal(3L, run.Count("select count(*) from Documents where Collection = 'ViewTimeline'"));
-            // Computer usage: the four state groups and the activity; documents: both folders, the group and the activity.
+            // Computer usage: the four state groups and the activity; documents: both folders, the group, the empty group list and the activity.
             Assert.Equal(5L, run.Count("select count(*) from ChangeLog2_Content"));
-            Assert.Equal(4L, run.Count("select count(*) from ChangeLog3_Content"));
+            Assert.Equal(5L, run.Count("select count(*) from ChangeLog3_Content"));
             // Applications: the folder, both groups and their group list once each, then the two activities.
             Assert.Equal(6L, run.Count("select count(*) from ChangeLog1_Content"));
             Assert.Equal("Folder Group Group GroupList", run.Scalar(run.TargetDatabase, "select group_concat(EntityType, ' ') from (select EntityType from EntityKeyIndex where ChangeLogName = 'ChangeLog1' order by EntityId)"));
-            // The activity values: source name, new group (3) and group list (4) ids, text data with the related activity's new id (5).
+            // The activity values: source name, new group (3) and group list (4) ids, text data (stored in a comment) with the related activity's new id (5).
             Assert.Equal(1L, run.Count("select count(*) from ChangeLog1_Content where cast(Content as text) like '%\"Name\":\"Report - Word\",%\"GroupId\":3,\"GroupListId\":4,\"Path\":\"report.docx\",\"RelatedActivityId\":5}%'"));
         }
 
@@ -55,11 +55,11 @@ namespace Migrator.Tests
         public void MigratesTimesheets()
         {
             Assert.Equal(2L, run.Count("select count(*) from Documents where Collection = 'Timesheet' and (Body like '%\"Name\":\"Weekly\"%' or Body like '%\"Name\":\"Monthly\"%')"));
-            // Range, search text and the timeline reports of the migrated timelines (9 is dropped).
+            // Range, search text and the timeline reports of the migrated timelines (9, and the name no timeline has, are dropped).
             var weekly = (string)run.Scalar(run.TargetDatabase, "select Body from Documents where Collection = 'Timesheet' and Body like '%\"Name\":\"Weekly\"%'");
             Assert.Contains("\"InitialSearchRange\":1,\"InitialRangeLength\":\"-7\",\"InitialRangeOffset\":\"0\"", weekly);
             Assert.Contains("\"TimelineRaports\":\"<timeline-prefix>1\",\"SearchText\":\"report\"", weekly);
-            Assert.Equal(1L, run.Count("select count(*) from Documents where Collection = 'Timesheet' and Body like '%\"TimelineRaports\":\"<timeline-prefix>3|<timeline-prefix>Applications<timeline-separator>Custom apps\",\"SearchText\":\"invoice\"%'"));
+            Assert.Equal(1L, run.Count("select count(*) from Documents where Collection = 'Timesheet' and Body like '%\"TimelineRaports\":\"<timeline-prefix>3|<timeline-prefix>Applications<timeline-separator>Documents\",\"SearchText\":\"invoice\"%'"));
         }
 
         [Fact]

@@ -35,29 +35,31 @@ INSERT INTO [Group] VALUES (25, 'Off', 'ManicTime/PowerOff', 12, NULL, NULL, NUL
 CREATE TABLE GroupList (Id INT NOT NULL, Name NVARCHAR(200), GroupListKey NVARCHAR(200), DeleteWhenNotUsed BIT NOT NULL DEFAULT 0, Color INT);
 INSERT INTO GroupList VALUES (30, 'chrome+word', 'grouplist-30', 0, 255);
 INSERT INTO GroupList VALUES (31, 'word', 'grouplist-31', 1, NULL);
+INSERT INTO GroupList VALUES (32, 'empty', 'grouplist-32', 0, NULL);
 CREATE TABLE GroupListGroup (GroupListId INT NOT NULL, GroupId INT NOT NULL);
 INSERT INTO GroupListGroup VALUES (30, 20);
 INSERT INTO GroupListGroup VALUES (30, 21);
 INSERT INTO GroupListGroup VALUES (31, 21);
 
 -- Both application activities use group list 30, which is written once; the second names the
--- first as its related activity. The document activity's group is in a folder the documents
--- timeline already migrated, the computer-usage activity's group is one of the four state groups.
+-- first as its related activity, in text data wrapped in a comment. The document activity's group
+-- is in a folder the documents timeline already migrated, and its group list 32 holds no group; the
+-- computer-usage activity's group is one of the four state groups.
 CREATE TABLE Activity (Id INT NOT NULL, TimelineId INT NOT NULL, Name NVARCHAR(200), GroupId INT, GroupListId INT, StartTime NVARCHAR(50), StartIndex INT NOT NULL, EndTime NVARCHAR(50), EndIndex INT NOT NULL, TextData NTEXT, FolderId INT NOT NULL, ChangeDataId INT NOT NULL, ChangeType INT NOT NULL);
 INSERT INTO Activity VALUES (1000, 1, 'Inbox - Chrome', 20, 30, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:30:00+01:00', 0, '<TextData><Url>https://mail.example</Url></TextData>', 12, 20, 0);
-INSERT INTO Activity VALUES (1001, 1, 'Report - Word', 21, 30, '2024-01-02T09:30:00+01:00', 0, '2024-01-02T10:00:00+01:00', 1, '<TextData><Path>report.docx</Path><RelatedActivityId>1000</RelatedActivityId></TextData>', 12, 21, 0);
-INSERT INTO Activity VALUES (1003, 3, 'report.docx', 26, NULL, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:10:00+01:00', 0, NULL, 11, 26, 0);
+INSERT INTO Activity VALUES (1001, 1, 'Report - Word', 21, 30, '2024-01-02T09:30:00+01:00', 0, '2024-01-02T10:00:00+01:00', 1, '<!--<TextData><Path>report.docx</Path><RelatedActivityId>1000</RelatedActivityId></TextData>-->', 12, 21, 0);
+INSERT INTO Activity VALUES (1003, 3, 'report.docx', 26, 32, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T09:10:00+01:00', 0, NULL, 11, 26, 0);
 INSERT INTO Activity VALUES (1002, 2, 'Active', 22, NULL, '2024-01-02T09:00:00+01:00', 0, '2024-01-02T12:00:00+01:00', 0, NULL, 12, 22, 0);
 
 -- Tag shortcuts and timesheets: a plain row each, with the whole item as JSON in Data.
-CREATE TABLE "[TagShortcut]" (Id INT NOT NULL, TagKey NVARCHAR(400), [Index] INT NOT NULL, Identity NVARCHAR(100), Data NTEXT);
-INSERT INTO "[TagShortcut]" VALUES (1, 'Client A, Project X', 1, 'ts-1', '{"TagGroups":["Client A","Project X"],"Notes":"client work","Key":"C"}');
-INSERT INTO "[TagShortcut]" VALUES (2, 'Internal', 2, 'ts-2', '{"TagGroups":["Internal"],"Notes":null,"Key":"I"}');
+CREATE TABLE TagShortcut (Id INT NOT NULL, TagKey NVARCHAR(400), [Index] INT NOT NULL, Identity NVARCHAR(100), Data NTEXT);
+INSERT INTO TagShortcut VALUES (1, 'Client A, Project X', 1, 'ts-1', '{"TagGroups":["Client A","Project X"],"Notes":"client work","Key":"C"}');
+INSERT INTO TagShortcut VALUES (2, 'Internal', 2, 'ts-2', '{"TagGroups":["Internal"],"Notes":null,"Key":"I"}');
 
 -- Selected timelines: "1" and "1|Custom apps" map, "9" was not migrated and is dropped.
 CREATE TABLE Timesheet (Id INT NOT NULL, Name NVARCHAR(200), Identity NVARCHAR(100), Data NTEXT);
 INSERT INTO Timesheet VALUES (1, 'Weekly', 'sheet-1', '{"Name":"Weekly","DateRangeViewSave":{"DateRangeType":"Week","From":-7,"To":0},"TimelineSelectViewSave":{"SelectedTimelines":["1","9"]},"Filter":"report","FilterSettings":{"FilteringTags":"Client A","FilteringTagsDisplayMode":1,"ExcludedTags":"Internal"},"ViewSettings":{"AppManagerTreeMode":1,"GridShowingDetailsMode":2,"GridDetailOptions":[1,4]},"ShowAllRecords":false,"DisplayOrder":1,"Notes":"weekly note"}');
-INSERT INTO Timesheet VALUES (2, 'Monthly', 'sheet-2', '{"Name":"Monthly","DateRangeViewSave":{"DateRangeType":"Month","From":-1,"To":1},"TimelineSelectViewSave":{"SelectedTimelines":["3","1|Custom apps"]},"Filter":"invoice","ShowAllRecords":true,"DisplayOrder":2}');
+INSERT INTO Timesheet VALUES (2, 'Monthly', 'sheet-2', '{"Name":"Monthly","DateRangeViewSave":{"DateRangeType":"Month","From":-1,"To":1},"TimelineSelectViewSave":{"SelectedTimelines":["3","1|Documents","1|Custom apps"]},"Filter":"invoice","ShowAllRecords":true,"DisplayOrder":2}');
 
 CREATE TABLE QUICK_BOOKS_CONNECTION_SETTINGS (Value NTEXT);
 INSERT INTO QUICK_BOOKS_CONNECTION_SETTINGS VALUES ('{"enabled":true,"exportFolder":"C:\\Export","employeeName":"Alice","customerTagLevel":1,"serviceItemTagLevel":2,"payrollItemTagLevel":0,"classTagLevel":0,"billableTag":"billable","exportNotes":true,"roundToMinutes":15,"minimumDuration":5,"groupByDay":true,"lastExportDate":"2024-01-01T00:00:00"}');

@@ -21,7 +21,7 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
             cancellationToken.ThrowIfCancellationRequested();
             try
             {
-                source = File.Open(sourceFileName, FileMode.Open);
+                source = File.Open(sourceFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 cancellationToken.ThrowIfCancellationRequested();
 
                 try

@@ -135,21 +135,28 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
         /// </summary>
         public Task StopAsync(CancellationToken cancellationToken)
         {
-            if (!Environment.HasShutdownStarted)
+            try
             {
-                var globalAppSettingsSnapshot = appSettings.Get();
-                MigratorConsoleWriter.Write(new ConsoleEntry.Info("Moving activity stash database"));
-                File.Move(targetActivityStashDatabasePath, sourceActivityStashDatabasePath);
-                // The source database is deleted only when no server folder path was configured.
-                if (string.IsNullOrEmpty((string)globalAppSettingsSnapshot.ServerData?.FolderPath))
+                if (!Environment.HasShutdownStarted)
                 {
-                    MigratorConsoleWriter.Write(new ConsoleEntry.Info("Deleting source database"));
-                    File.Delete(sourceDatabasePath);
+                    var globalAppSettingsSnapshot = appSettings.Get();
+                    MigratorConsoleWriter.Write(new ConsoleEntry.Info("Moving activity stash database"));
+                    File.Move(targetActivityStashDatabasePath, sourceActivityStashDatabasePath);
+                    // The source database is deleted only when no server folder path was configured.
+                    if (string.IsNullOrEmpty((string)globalAppSettingsSnapshot.ServerData?.FolderPath))
+                    {
+                        MigratorConsoleWriter.Write(new ConsoleEntry.Info("Deleting source database"));
+                        File.Delete(sourceDatabasePath);
+                    }
+                    MigratorConsoleWriter.Write(new ConsoleEntry.Info("Migration finished"));
                 }
-                MigratorConsoleWriter.Write(new ConsoleEntry.Info("Migration finished"));
             }
-            // Progress reporting is disposed on every stop, including during shutdown.
-            progressReport.Dispose();
+            finally
+            {
+                // Progress reporting is disposed on every stop, including during shutdown or a
+                // failed move.
+                progressReport.Dispose();
+            }
 
             return Task.FromResult(true);
         }

@@ -58,11 +58,11 @@ partial class MigrationStartupService : IStartupService
             }
 
             // The user name is carried over only when it is set and either marked as not the
-            // default, or the default flag is absent and it equals the current Windows account
-            // name.
+            // default, or the default flag is absent and it differs from the current Windows
+            // account name.
             if (!string.IsNullOrEmpty(settings.InstanceName) &&
                 (settings.IsDefaultInstanceName == false ||
-                 (!settings.IsDefaultInstanceName.HasValue && string.Equals(settings.InstanceName, WindowsIdentity.GetCurrent().Name))))
+                 (!settings.IsDefaultInstanceName.HasValue && !string.Equals(settings.InstanceName, WindowsIdentity.GetCurrent().Name))))
             {
                 using (var settingsUpdater = await globalAppSettings.BeginUpdateAsync(cancellationToken).ConfigureAwait(false))
                 {

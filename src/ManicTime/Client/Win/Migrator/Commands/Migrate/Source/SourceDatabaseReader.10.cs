@@ -69,8 +69,8 @@ FROM
                         var row = rows.Current;
                         // Each row is turned into a new document object before its id is set, so
                         // every yielded document is a separate instance.
-                        var document = JsonConvert.DeserializeObject<SourceServerDocument>(ChicoReader.ReadString(row[0]), JsonSettingsProvider.Settings);
-                        document.ServerDocumentId = ChicoReader.ReadNumber(row[1]);
+                        var document = JsonConvert.DeserializeObject<SourceServerDocument>(ChicoReader.ReadString(row[2]), JsonSettingsProvider.Settings);
+                        document.ServerDocumentId = ChicoReader.ReadNumber(row[0]);
                         yield return document;
                     }
                 }
@@ -87,7 +87,7 @@ FROM
                 cancellationToken.ThrowIfCancellationRequested();
                 using (var connection = this.OpenConnection(cancellationToken))
                 using (var rows = connection.ExecuteQuery(@"SELECT
-	[serverId], [serverDocumentId], [timelineId], [jsonProperties]
+	[serverId], [serverDocumentId], [timelineId], [jsonProperties], [timelineKey]
 FROM
 	[tblTimelineHasServerDocumentV11]").GetEnumerator())
                 {

@@ -247,7 +247,15 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 var connection = new SqlCeConnection(connectionString);
-                connection.Open();
+                try
+                {
+                    connection.Open();
+                }
+                catch
+                {
+                    connection.Dispose();
+                    throw;
+                }
                 return connection;
             }
         }

@@ -41,13 +41,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 				{
 					token.ThrowIfCancellationRequested();
 
-					// A group with no tag rows has no key in groupedTags, so this lookup throws
-					// KeyNotFoundException instead of yielding an empty tag list.
+					// A group with no tag rows has no key in groupedTags and gets an empty tag list.
 					yield return new SourceGroupList(
 						Convert.ToInt32(countGet[0]),
 						Convert.ToBoolean(countGet[1]),
 						countGet[2] is DBNull ? (int?)null : Convert.ToInt32(countGet[2]),
-						groupedTags[Convert.ToInt32(countGet[0])]);
+						groupedTags.TryGetValue(Convert.ToInt32(countGet[0]), out var tagIds) ? tagIds : Array.Empty<int>());
 				}
 			}
 		}

@@ -36,10 +36,10 @@ public partial class SourceDatabaseReader
             "SELECT " +
             	"GS.GroupId, " +
             	"CASE WHEN Day.Date IS NULL THEN 0 " +
-            	"ELSE (SELECT MAX(LastModificationUniversalTime) FROM Activity WHERE LocalStartTime >= Day.Date + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400. AND LocalStartTime < Day.Date + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400.) " +
+            	"ELSE (SELECT MAX(LastModificationUniversalTime) FROM Activity WHERE LocalStartTime >= Day.Date + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400. AND LocalStartTime < Day.Date + 1 + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400.) " +
             	"END AS LastModified, " +
             	"CASE WHEN Day.Date IS NULL THEN 0 " +
-            	"ELSE (SELECT COUNT(*) FROM Activity WHERE LocalStartTime >= Day.Date + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400. AND LocalStartTime < Day.Date + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400.) " +
+            	"ELSE (SELECT COUNT(*) FROM Activity WHERE LocalStartTime >= Day.Date + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400. AND LocalStartTime < Day.Date + 1 + (SELECT Seconds FROM StretchyTimeDayOffset) / 86400.) " +
             	"END AS Count " +
             "FROM " +
             	"GroupStatistics GS " +

@@ -58,7 +58,7 @@ ORDER BY
 						yield return new SourceDbGroupStatisticsGroup
 						{
 							DescriptionId = Convert.ToInt64(row[0]),
-							GroupId = Convert.ToInt32(row[1]),
+							GroupId = Convert.ToInt32(row[4]),
 							Created = Convert.ToDateTime(row[2]),
 							Modified = Convert.ToDateTime(row[3])
 						};
@@ -68,9 +68,9 @@ ORDER BY
 		}
 
 		/// <summary>
-		/// Lazy like the groups reader. Only rows flagged as targets are read.
+		/// Lazy like the groups reader. Only the given plugin's rows flagged as targets are read.
 		/// </summary>
-		public IEnumerable<SourceDbStatistics> LegacyGetStatisticsForTarget(CancellationToken cancellationToken)
+		public IEnumerable<SourceDbStatistics> LegacyGetStatisticsForTarget(long pluginId, CancellationToken cancellationToken)
 		{
 			cancellationToken.ThrowIfCancellationRequested();
 
@@ -94,7 +94,7 @@ FROM
 WHERE
 	plugin_group_description.plugin_id = @plugin_id AND
 	plugin_group_description.is_target = 1
-"))
+", new KeyValuePair<string, object>("plugin_id", pluginId)))
 					{
 						// A cancel mid-read throws here, and the using blocks then release the
 						// connection and the profiler scope.
@@ -103,11 +103,11 @@ WHERE
 						yield return new SourceDbStatistics
 						{
 							PluginGroupDescriptionId = Convert.ToInt64(row[0]),
-							AnchorData = Convert.ToString(row[1], null),
-							GroupDescriptionId = Convert.ToInt64(row[2]),
-							Enabled = Convert.ToBoolean(row[3]),
-							PluginParameters = Convert.ToString(row[4], null),
-							PluginId = Convert.ToInt64(row[5]),
+							AnchorData = Convert.ToString(row[3], null),
+							GroupDescriptionId = Convert.ToInt64(row[5]),
+							Enabled = Convert.ToBoolean(row[1]),
+							PluginParameters = Convert.ToString(row[6], null),
+							PluginId = pluginId,
 							Created = Convert.ToDateTime(row[6])
 						};
 					}

@@ -16,7 +16,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         private const string TimeSheetsScopeName = nameof(GetTimeSheets);
         private const string GetTimeSheetsCommands = "SELECT Data FROM 'Timesheet'";
         private const string TagShortcutsScopeName = nameof(GetTagShortcuts);
-        private const string GetTagShortcutsCommands = "SELECT Data FROM '[TagShortcut]'";
+        private const string GetTagShortcutsCommands = "SELECT Data FROM 'TagShortcut'";
 
         public IEnumerable<SourceTimeSheet> GetTimeSheets(CancellationToken cancellationToken)
         {

@@ -89,7 +89,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 						FolderId = reader.Read<int>("FolderId"),
 						Name = reader.Read<string>("Name"),
 						Value = reader.Read<string>("Value"),
-						Checksum = (byte[])reader["Checksum"]
+						Checksum = (byte[])reader["Checksum"],
+						StatisticsOffsetMilliseconds = reader.Read<long?>("StatisticsOffsetMilliseconds")
 					}).ToArray();
 
 			const string sql = "SELECT Id, Name, FolderKey, HasStatisticsOffset from 'Folder' WHERE TimelineId = @TimelineId";
@@ -142,7 +143,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                         FolderId = reader.Read<int>("FolderId"),
                         Name = reader.Read<string>("Name"),
                         Value = reader.Read<string>("Value"),
-                        Checksum = (byte[])reader["Checksum"]
+                        Checksum = (byte[])reader["Checksum"],
+                        StatisticsOffsetMilliseconds = reader.Read<long?>("StatisticsOffsetMilliseconds")
                     }).ToArray();
 
             // This runs after the custom fields are read, so an empty id list still costs one full
@@ -457,9 +459,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
 		public IEnumerable<SourceTagShortcut> GetTagShortcutRows(CancellationToken cancellationToken)
 		{
-			// The quoted name holds brackets, and Index is bracketed because it is a reserved
-			// word.
-			const string sql = "SELECT Id, TagKey, [Index], Identity FROM '[TagShortcut]'";
+			// Index is bracketed because it is a reserved word.
+			const string sql = "SELECT Id, TagKey, [Index], Identity FROM 'TagShortcut'";
 			using (var connection = OpenConnection(cancellationToken))
 				foreach (var reader in connection.Select(cancellationToken, sql, Array.Empty<KeyValuePair<string, object>>()))
 				{

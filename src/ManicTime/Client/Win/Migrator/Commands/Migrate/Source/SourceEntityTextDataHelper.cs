@@ -16,11 +16,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         {
             if (!string.IsNullOrWhiteSpace(textData))
             {
-                // Only the four opening characters are removed; any closing marker stays in the
-                // text passed to the parser.
+                // The opening marker is removed, and the closing marker with it when present.
                 if (textData.StartsWith("<!--"))
                 {
                     textData = textData.Substring(4);
+                    if (textData.EndsWith("-->"))
+                        textData = textData.Substring(0, textData.Length - 3);
                 }
 
                 var xElement = !string.IsNullOrWhiteSpace(textData) ? XElement.Parse(textData) : null;
