@@ -170,13 +170,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Statistics
             int? chartType,
             int? groupBy,
             IReadOnlyList<StatisticsDto> statistics)
+            : this(0, name, statisticsGroupType, displayOrder, chartType, groupBy, null, default, statistics)
         {
-            Name = name;
-            StatisticsGroupType = statisticsGroupType;
-            DisplayOrder = displayOrder;
-            ChartType = chartType;
-            GroupBy = groupBy;
-            Statistics = statistics;
         }
 
         /// <summary>
