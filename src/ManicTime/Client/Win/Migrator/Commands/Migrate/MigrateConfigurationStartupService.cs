@@ -47,7 +47,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
             var globalAppSettingsSnapshot = appSettings.Get();
 
             const string defaultFolderPathIfNotExists = "%USERPROFILE%\\AppData\\Local\\Finkit\\ManicTimeServer\\";
-            var folderPath = globalAppSettingsSnapshot.ServerData?.FolderPath?.ToString();
+            var folderPath = globalAppSettingsSnapshot.ServerData?.FolderPath;
             // Falls back to the default folder when the settings give no server folder path.
             if (folderPath == null)
             {
@@ -60,7 +60,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
             targetDatabasePath = Path.Combine(globalAppSettingsSnapshot.TargetDataFolder, GetTargetFileName(folderPath));
             sourceActivityStashDatabasePath = Path.Combine(globalAppSettingsSnapshot.SourceDataFolder, "ActivityStash.db");
             targetActivityStashDatabasePath = Path.Combine(globalAppSettingsSnapshot.TargetDataFolder, GetTargetFileName("ActivityStash.db"));
-            databasePassword = globalAppSettingsSnapshot.ServerData?.ServerConnectionSettings?.Password?.ToString();
+            databasePassword = globalAppSettingsSnapshot.ServerData?.ServerConnectionSettings?.Password;
 
             if (File.Exists(sourceDatabasePath) == false)
             {
@@ -143,7 +143,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
                     MigratorConsoleWriter.Write(new ConsoleEntry.Info("Moving activity stash database"));
                     File.Move(targetActivityStashDatabasePath, sourceActivityStashDatabasePath);
                     // The source database is deleted only when no server folder path was configured.
-                    if (string.IsNullOrEmpty((string)globalAppSettingsSnapshot.ServerData?.FolderPath))
+                    if (string.IsNullOrEmpty(globalAppSettingsSnapshot.ServerData?.FolderPath))
                     {
                         MigratorConsoleWriter.Write(new ConsoleEntry.Info("Deleting source database"));
                         File.Delete(sourceDatabasePath);

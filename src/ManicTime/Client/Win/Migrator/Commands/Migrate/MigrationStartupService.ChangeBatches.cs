@@ -23,7 +23,7 @@ partial class MigrationStartupService : IStartupService
     /// Encodes and saves pending changes in batches, each under the next change number after
     /// startCount. Returns the last number used and how many ItemCreated changes were saved.
     /// </summary>
-    private async Task<Tuple<int, int>> GetIndividualItemsCount(
+    private async Task<Tuple<int, int>> SaveChangeBatchesAsync(
         int startCount,
         ConcurrentQueue<Change> pendingChanges,
         int batchSize,
@@ -34,20 +34,20 @@ partial class MigrationStartupService : IStartupService
     {
         var nextChangeId = startCount;
 
-        var encodedChanges = new List<Change[]>();
+        var batches = new List<Change[]>();
 
-        var individualCount = 0;
+        var createdCount = 0;
 
         // Without drainAll, fewer than batchSize leftovers stay queued for a later call. With
         // drainAll the queue is emptied, leftovers going one change per batch.
         while (pendingChanges.Count >= (drainAll ? 1 : batchSize))
         {
-            encodedChanges.Add(pendingChanges.DequeueRange(pendingChanges.Count >= batchSize ? batchSize : 1).ToArray());
+            batches.Add(pendingChanges.DequeueRange(pendingChanges.Count >= batchSize ? batchSize : 1).ToArray());
         }
 
         // Encoding runs in parallel, so the original index is kept and sorted on to save batches
         // in queue order.
-        var encodedChangesArray = encodedChanges
+        var encodedBatches = batches
             .Select((a, index) => new { Index = index, Changes = a })
             .AsParallel()
             .Select(a =>
@@ -55,9 +55,9 @@ partial class MigrationStartupService : IStartupService
             .OrderBy(a => a.Index)
             .ToArray();
 
-        for (var i = 0; i < encodedChangesArray.Length; i++)
+        for (var i = 0; i < encodedBatches.Length; i++)
         {
-            var changeRequest = encodedChangesArray[i];
+            var batch = encodedBatches[i];
 
             // Numbers are consecutive, one per batch: startCount 10 with three batches saves 11,
             // 12 and 13 and returns 13.
@@ -67,7 +67,7 @@ partial class MigrationStartupService : IStartupService
                 transaction,
                 timelineName,
                 nextChangeId,
-                changeRequest.Data,
+                batch.Data,
                 cancellationToken).ConfigureAwait(false);
 
             // Records the last batch's final timestamp with its number after each save, so the
@@ -75,13 +75,13 @@ partial class MigrationStartupService : IStartupService
             await targetCoreDatabase.UpdateLastChangeAsync(
                 transaction,
                 timelineName,
-                changeRequest.Changes.Last().Timestamp.Ticks,
+                batch.Changes.Last().Timestamp.Ticks,
                 nextChangeId,
                 cancellationToken).ConfigureAwait(false);
 
-            individualCount += changeRequest.Changes.Count(a => a.Type == Change.ChangeTypeEnum.ItemCreated);
+            createdCount += batch.Changes.Count(a => a.Type == Change.ChangeTypeEnum.ItemCreated);
         }
 
-        return Tuple.Create(nextChangeId, individualCount);
+        return Tuple.Create(nextChangeId, createdCount);
     }
 }

@@ -38,7 +38,7 @@ internal partial class MigrationStartupService : IStartupService
     {
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
-        var getSettingsResult = GetServerAppDynamicSettings(this.sourceReader, this.startupContext, migrationInfo, cancellationToken);
+        var getSettingsResult = GetServerAppDynamicSettings(this.sourceReader, this.migrationTarget, migrationInfo, cancellationToken);
 
         var lastEvaluatedId = getSettingsResult.Item1;
         var serverAppSettings = getSettingsResult.Item2;
@@ -52,23 +52,23 @@ internal partial class MigrationStartupService : IStartupService
         migrationInfo.SetServerSettingsLastEvaluatedId(lastEvaluatedId);
 
         // First throws when no element matches, even though the list is not empty.
-        var item = serverAppSettings.First(s => s.ServerId == migrationInfo.PrimarySourceServerId);
+        var primaryServer = serverAppSettings.First(s => s.ServerId == migrationInfo.PrimarySourceServerId);
         // Except works as a set difference, so duplicates of the chosen item and repeated entries
         // are dropped too. For example, [a, b, b, a] minus a gives [b].
-        var items = serverAppSettings.Except(new[] { item }).ToArray();
+        var otherServers = serverAppSettings.Except(new[] { primaryServer }).ToArray();
 
-        serverSettings = serverSettings.With(DynamicSettingKeys.ServerGoogleCalendarReproductionId, item);
-        serverSettings = serverSettings.With(DynamicSettingKeys.ServerRescueTimeLastEvaluatedId, items);
+        serverSettings = serverSettings.With(DynamicSettingKeys.ServerGoogleCalendarReproductionId, primaryServer);
+        serverSettings = serverSettings.With(DynamicSettingKeys.ServerRescueTimeLastEvaluatedId, otherServers);
     }
 
     /// <summary>
     /// Only the document and computer-usage schemas produce changes. Any other schema name gives an
     /// empty array.
     /// </summary>
-    private Change[] ReadChangeLogsBySchema(string schemaName, ChangeLogSchema changeLogSchema, Dictionary<int, int> migratedIdsCore, Dictionary<int, int> migratedIdsCoreHistory, Dictionary<int, string> namesById, Dictionary<string, int> idsByName, CancellationToken cancellationToken)
+    private Change[] ReadChangeLogsBySchema(string schemaName, ChangeLogSchema changeLogSchema, Dictionary<int, int> folderIds, Dictionary<int, int> groupIds, Dictionary<int, string> namesById, Dictionary<string, int> idsByName, CancellationToken cancellationToken)
     {
         var context = new ChangeLogContext();
-        context.knownIds = migratedIdsCore;
+        context.knownIds = folderIds;
 
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
@@ -81,7 +81,7 @@ internal partial class MigrationStartupService : IStartupService
             folderContext.folders = this.sourceReader.GetFolders(folderKeys, cancellationToken).ToDictionary(f => f.FolderId);
 
             var nonExistingFolders = folderKeys
-                .Where(folderContext.AllFoldersNamed)
+                .Where(folderContext.IsFolderMissing)
                 .Select(DocumentFolderKeys.GetDisplayKeyFromKeyHash)
                 .ToArray();
 
@@ -95,7 +95,7 @@ internal partial class MigrationStartupService : IStartupService
             // The random sequence starts as null and the counter as zero. Both are passed by ref,
             // so each folder call continues from the values left by the previous one.
             RandomSequence random = null;
-            var processedProcessesIdsCount = 0;
+            var changeId = 0;
 
             foreach (var sourceFolder in folderKeys.Select(folderContext.FindFolder))
             {
@@ -112,7 +112,7 @@ internal partial class MigrationStartupService : IStartupService
 
                     ref random,
 
-                    ref processedProcessesIdsCount
+                    ref changeId
                 );
             }
 
@@ -128,7 +128,7 @@ internal partial class MigrationStartupService : IStartupService
             groupContext.Groups = this.sourceReader.GetGroups(groupKeys, cancellationToken).ToDictionary(g => g.GroupId);
 
             var nonExistingGroups = groupKeys
-                .Where(groupContext.AllGroupsNamed)
+                .Where(groupContext.IsGroupMissing)
                 .Select(ComputerUsageKeys.GetDisplayKeyFromKeyHash)
                 .ToArray();
 
@@ -139,7 +139,7 @@ internal partial class MigrationStartupService : IStartupService
             var changes = new List<Change>();
 
             RandomSequence random = null;
-            var processedProcessesIdsCount = 0;
+            var changeId = 0;
 
             // Only distinct folder ids already present in the known id mapping are loaded, so each
             // is read once.
@@ -156,7 +156,7 @@ internal partial class MigrationStartupService : IStartupService
             if (cachedSourceFolderIds.Any())
                 cachedSourceFolders.AddRange(this.sourceReader.GetFolders(cachedSourceFolderIds, cancellationToken).ToDictionary(f => f.FolderId));
 
-            foreach (var sourceGroup in groupKeys.Select(groupContext.FindGroupByName))
+            foreach (var sourceGroup in groupKeys.Select(groupContext.FindGroup))
             {
                 TryMigrateGroup(
                     schemaName,
@@ -167,7 +167,7 @@ internal partial class MigrationStartupService : IStartupService
 
                     context.knownIds,
 
-                    migratedIdsCoreHistory,
+                    groupIds,
 
                     namesById,
 
@@ -181,7 +181,7 @@ internal partial class MigrationStartupService : IStartupService
 
                     ref random,
 
-                    ref processedProcessesIdsCount
+                    ref changeId
                 );
             }
 
@@ -192,18 +192,18 @@ internal partial class MigrationStartupService : IStartupService
     }
 
     /// <summary>
-    /// The random sequence and count arrive by value. Updates made through ref inside this method
+    /// The random sequence and change id arrive by value. Updates made through ref inside this method
     /// stay local and never reach the caller.
     /// </summary>
-    private Change[] ReadChangeLogsByFolder(string timelineHash, int lastEvaluatedChangeLogId, Dictionary<int, int> evaluatedObjectIdMapping, RandomSequence random, int processedProcessesIdsCount, CancellationToken cancellationToken)
+    private Change[] ReadChangeLogsByFolder(string timelineKey, int timelineId, Dictionary<int, int> folderIds, RandomSequence random, int changeId, CancellationToken cancellationToken)
     {
         var folderContext = new FolderContext();
-        folderContext.KeysById = evaluatedObjectIdMapping;
+        folderContext.FolderIds = folderIds;
 
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
         var changeContext = new FolderChangeContext();
-        var sourceFolders = this.sourceReader.GetFolders(lastEvaluatedChangeLogId, cancellationToken).ToArray();
+        var sourceFolders = this.sourceReader.GetFolders(timelineId, cancellationToken).ToArray();
 
         changeContext.FolderIds = sourceFolders
             .Select(f => f.FolderId)
@@ -220,11 +220,11 @@ internal partial class MigrationStartupService : IStartupService
         foreach (var sourceFolder in sourceFolders)
         {
             TryMigrateFolder(
-                timelineHash,
+                timelineKey,
 
                 sourceFolder.FolderId,
 
-                folderContext.KeysById,
+                folderContext.FolderIds,
 
                 sourceFolders.Where(changeContext.IsFolderIncluded).ToDictionary(f => f.FolderId),
 
@@ -232,7 +232,7 @@ internal partial class MigrationStartupService : IStartupService
 
                 ref random,
 
-                ref processedProcessesIdsCount
+                ref changeId
             );
         }
 
@@ -266,7 +266,7 @@ internal partial class MigrationStartupService : IStartupService
         /// <summary>
         /// True when no loaded folder has the key.
         /// </summary>
-        public bool AllFoldersNamed(string key) => !folders.Values.Any(f => f.Key == key);
+        public bool IsFolderMissing(string key) => !folders.Values.Any(f => f.Key == key);
 
         public SourceFolder FindFolder(string key) => folders.Values.First(f => f.Key == key);
     }
@@ -278,16 +278,16 @@ internal partial class MigrationStartupService : IStartupService
         /// <summary>
         /// True when no loaded group has the key.
         /// </summary>
-        public bool AllGroupsNamed(string key) => !Groups.Values.Any(g => g.Key == key);
+        public bool IsGroupMissing(string key) => !Groups.Values.Any(g => g.Key == key);
 
-        public SourceGroup FindGroupByName(string key) => Groups.Values.First(g => g.Key == key);
+        public SourceGroup FindGroup(string key) => Groups.Values.First(g => g.Key == key);
     }
 
     private sealed class FolderContext
     {
-        public Dictionary<int, int> KeysById;
+        public Dictionary<int, int> FolderIds;
 
-        public bool ContainsKey(int id) => KeysById.ContainsKey(id);
+        public bool ContainsKey(int id) => FolderIds.ContainsKey(id);
     }
 
     private sealed class FolderChangeContext

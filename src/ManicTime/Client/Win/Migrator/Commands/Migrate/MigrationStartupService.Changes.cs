@@ -142,7 +142,7 @@ internal partial class MigrationStartupService : IStartupService
             var groupListId = sourceActivity.GroupListId;
             if (groupListId.HasValue)
             {
-                if (!TryMigrateActivity(
+                if (!TryMigrateGroupList(
                     deviceId,
                     schema,
                     groupListId.Value,
@@ -197,7 +197,7 @@ internal partial class MigrationStartupService : IStartupService
         return changeLogs.ToArray();
     }
 
-    private bool TryMigrateActivity(
+    private bool TryMigrateGroupList(
         string deviceId,
         ChangeLogSchema schema,
         int groupListId,

@@ -40,8 +40,7 @@ internal partial class MigrationStartupService : IStartupService {
             // An empty array saves nothing and the step completes normally.
             var items = StatisticsGroupsSource.Read(sourceReader, token);
             for (var i = 0; i < items.Length; i++) {
-                var item = items[i];
-                await statisticsDatabase.SaveAsync(item, token).ConfigureAwait(false);
+                await statisticsDatabase.SaveAsync(items[i], token).ConfigureAwait(false);
             }
         }
     }
@@ -56,8 +55,7 @@ internal partial class MigrationStartupService : IStartupService {
             // Items are saved one at a time in source order; a failure partway leaves the earlier
             // timesheets already saved in the target.
             for (var i = 0; i < timesheets.Length; i++) {
-                var timesheet = timesheets[i];
-                await timesheetDatabase.SaveAsync(timesheet, token).ConfigureAwait(false);
+                await timesheetDatabase.SaveAsync(timesheets[i], token).ConfigureAwait(false);
             }
         }
     }
@@ -68,23 +66,23 @@ internal partial class MigrationStartupService : IStartupService {
 
             // Each of the four reads below may return null, meaning nothing is stored for that
             // feature; the matching save is then skipped.
-            var timesheetController = LastTagMapper.GetLastActiveTag(sourceReader, token);
-            if (timesheetController != null) {
+            var lastActiveTagController = LastTagMapper.GetLastActiveTag(sourceReader, token);
+            if (lastActiveTagController != null) {
                 // All four values go to the same lastActiveTagDatabase, through a different target
                 // writer each.
-                await lastActiveTagDatabase.UpdateLastActiveTagControllerAsync(timesheetController, token)
+                await lastActiveTagDatabase.UpdateLastActiveTagControllerAsync(lastActiveTagController, token)
                     .ConfigureAwait(false);
             }
 
-            var stopwatchTimesheet = LastTagMapper.GetLastStopwatchTag(sourceReader, token);
-            if (stopwatchTimesheet != null) {
-                await lastActiveTagDatabase.UpdateLastStopwatchTagAsync(stopwatchTimesheet, token)
+            var stopwatchTag = LastTagMapper.GetLastStopwatchTag(sourceReader, token);
+            if (stopwatchTag != null) {
+                await lastActiveTagDatabase.UpdateLastStopwatchTagAsync(stopwatchTag, token)
                     .ConfigureAwait(false);
             }
 
-            var timerDuration = LastTagMapper.GetLastTimerDurations(sourceReader, token);
-            if (timerDuration != null) {
-                await lastActiveTagDatabase.UpdateLastTimerDurationsAsync(timerDuration, token)
+            var timerDurations = LastTagMapper.GetLastTimerDurations(sourceReader, token);
+            if (timerDurations != null) {
+                await lastActiveTagDatabase.UpdateLastTimerDurationsAsync(timerDurations, token)
                     .ConfigureAwait(false);
             }
 

@@ -41,7 +41,7 @@ partial class MigrationStartupService : IStartupService
 
         SetMigrationCompleted(true);
 
-        return default;
+        return StartupServiceStartResult.Succeeded;
     }
 
     private async Task InitializeAsync(CancellationToken cancellationToken)
@@ -131,13 +131,13 @@ partial class MigrationStartupService : IStartupService
         var totalCount = batchCounts.Sum();
         // Source activity ids are mapped across all timelines, so related activities in later
         // timelines find their new ids.
-        var changeIdMap = new Dictionary<int, int>();
+        var activityIdMap = new Dictionary<int, int>();
 
         for (var i = 0; i < migrationInfo.Timelines.Count; i++)
         {
             using (var transaction = await sqlDatabase.BeginTransactionAsync(cancellationToken).ConfigureAwait(false))
             {
-                var result = await MigrateTimelineAsync(migrationInfo.Timelines[i].Item2, transaction, migrationInfo.Timelines[i].Item1, changeIdMap, batchCounts[i], totalCount, cancellationToken).ConfigureAwait(false);
+                var result = await MigrateTimelineAsync(migrationInfo.Timelines[i].Item2, transaction, migrationInfo.Timelines[i].Item1, activityIdMap, batchCounts[i], totalCount, cancellationToken).ConfigureAwait(false);
                 if (result != null)
                     await changeLogEntityKeyIndex.SaveAsync(transaction, result.Item1.Name, result.Item2, cancellationToken).ConfigureAwait(false);
                 transaction.Commit();

@@ -23,7 +23,7 @@ partial class MigrationStartupService : IStartupService
 {
     async Task<Tuple<ChangeLog, EntityKeyItem[]>> MigrateTimelineAsync(Timeline timeline,
         IDatabaseTransaction transaction, SourceTimeline sourceTimeline,
-        Dictionary<int, int> changeIdMap, int batchCount, int totalCount,
+        Dictionary<int, int> activityIdMap, int batchCount, int totalCount,
         CancellationToken cancellationToken)
     {
         MigrationArgs args = new MigrationArgs
@@ -37,7 +37,7 @@ partial class MigrationStartupService : IStartupService
         using (NLogPerformanceLogger.Time("Migrate timelines"))
         {
             ChangeLogWriteContext context = new ChangeLogWriteContext();
-            context.context = args;
+            context.args = args;
             MigratorLogger.Logger.Info("Migrating change log {0}", timeline.TimelineKey.Value.ToString());
 
             // A timeline with no batches returns null before the change log is read, so callers
@@ -49,17 +49,16 @@ partial class MigrationStartupService : IStartupService
             // batches, e.g. 5 of 20 batches gives 25.
             context.progress = progressReport.CreateChild(batchCount, 100 * batchCount / totalCount);
 
-            SqlChangeLog sqlChangeLog = await targetCoreDatabase.ReadChangeLogAsync(transaction, timeline.Id, cancellationToken).ConfigureAwait(false);
-            context.changeLog = sqlChangeLog;
+            context.changeLog = await targetCoreDatabase.ReadChangeLogAsync(transaction, timeline.Id, cancellationToken).ConfigureAwait(false);
 
-            Dictionary<int, int> activityIdMap = new Dictionary<int, int>();
-            Dictionary<int, int> activityIdMap2 = new Dictionary<int, int>();
-            Dictionary<int, int> entityIdMap = new Dictionary<int, int>();
+            Dictionary<int, int> folderIdMap = new Dictionary<int, int>();
+            Dictionary<int, int> groupIdMap = new Dictionary<int, int>();
+            Dictionary<int, int> groupListIdMap = new Dictionary<int, int>();
             Dictionary<int, string> entityNameMap = new Dictionary<int, string>();
             context.changes = new ConcurrentQueue<Change>();
             // Entity keys are matched case-insensitively.
-            Dictionary<string, int> entityKeyMap = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-            Dictionary<string, int> entityKeyIndex = new Dictionary<string, int>();
+            Dictionary<string, int> groupKeyMap = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, int> groupListKeyMap = new Dictionary<string, int>();
             context.changeCount = 0;
             context.totalBytes = 0;
             context.entityKeys = new List<EntityKeyItem>();
@@ -70,21 +69,21 @@ partial class MigrationStartupService : IStartupService
             context.schema = schema;
             Action<Change> addChange = context.EnqueueChange;
 
-            Change[] tagTaggings = ReadChangeLogsBySchema(schema.Name, schema,
-                activityIdMap, activityIdMap2, entityNameMap, entityKeyMap, cancellationToken);
-            RandomSequence startSequence = tagTaggings.FirstOrDefault()?.Sequence;
-            RandomSequence endSequence = tagTaggings.LastOrDefault()?.Sequence;
-            int maxChangeId = tagTaggings.Any() ? tagTaggings.Max(x => x.ChangeId) : 0;
-            tagTaggings.Each(addChange);
+            Change[] schemaChanges = ReadChangeLogsBySchema(schema.Name, schema,
+                folderIdMap, groupIdMap, entityNameMap, groupKeyMap, cancellationToken);
+            RandomSequence startSequence = schemaChanges.FirstOrDefault()?.Sequence;
+            RandomSequence endSequence = schemaChanges.LastOrDefault()?.Sequence;
+            int maxChangeId = schemaChanges.Any() ? schemaChanges.Max(x => x.ChangeId) : 0;
+            schemaChanges.Each(addChange);
 
-            // The activity-tagging changes continue from the tag-tagging changes, so they receive
+            // The folder changes continue from the schema changes, so they receive
             // the current end sequence and highest change id.
-            Change[] activityTaggings = ReadChangeLogsByFolder(sourceTimeline.Key, sourceTimeline.TimelineId, activityIdMap,
+            Change[] folderChanges = ReadChangeLogsByFolder(sourceTimeline.Key, sourceTimeline.TimelineId, folderIdMap,
                 endSequence, maxChangeId, cancellationToken);
-            startSequence = startSequence ?? activityTaggings.FirstOrDefault()?.Sequence;
-            endSequence = activityTaggings.LastOrDefault()?.Sequence ?? endSequence;
-            maxChangeId = activityTaggings.Any() ? activityTaggings.Max(x => x.ChangeId) : maxChangeId;
-            activityTaggings.Each(addChange);
+            startSequence = startSequence ?? folderChanges.FirstOrDefault()?.Sequence;
+            endSequence = folderChanges.LastOrDefault()?.Sequence ?? endSequence;
+            maxChangeId = folderChanges.Any() ? folderChanges.Max(x => x.ChangeId) : maxChangeId;
+            folderChanges.Each(addChange);
 
             IDisposable readScope = NLogPerformanceLogger.Time("Read changes");
             Task importTask = null;
@@ -101,16 +100,16 @@ partial class MigrationStartupService : IStartupService
 
                     using (NLogPerformanceLogger.Time("Migrate activities"))
                     {
-                        Change[] dayChanges = BuildChanges(sourceTimeline.Key, schema, activities,
-                            activityIdMap, activityIdMap2, entityIdMap, entityNameMap, entityKeyMap, entityKeyIndex,
-                            changeIdMap, endSequence, maxChangeId, cancellationToken);
+                        Change[] batchChanges = BuildChanges(sourceTimeline.Key, schema, activities,
+                            folderIdMap, groupIdMap, groupListIdMap, entityNameMap, groupKeyMap, groupListKeyMap,
+                            activityIdMap, endSequence, maxChangeId, cancellationToken);
 
                         // The start sequence is taken from the first change produced by any
                         // source; later batches only move the end sequence forward.
-                        startSequence = startSequence ?? dayChanges.First().Sequence;
-                        endSequence = dayChanges.Last().Sequence;
-                        maxChangeId = dayChanges.Max(x => x.ChangeId);
-                        dayChanges.Each(addChange);
+                        startSequence = startSequence ?? batchChanges.First().Sequence;
+                        endSequence = batchChanges.Last().Sequence;
+                        maxChangeId = batchChanges.Max(x => x.ChangeId);
+                        batchChanges.Each(addChange);
                     }
 
                     using (NLogPerformanceLogger.Time("Wait for import"))
@@ -145,7 +144,7 @@ partial class MigrationStartupService : IStartupService
 
             using (NLogPerformanceLogger.Time("Save changes"))
             {
-                Tuple<int, int> result = await GetIndividualItemsCount(context.changeCount, context.changes,
+                Tuple<int, int> result = await SaveChangeBatchesAsync(context.changeCount, context.changes,
                     ChangeLogWriteContext.BatchSize, true, transaction, context.changeLog.ChangeLog.Name, cancellationToken).ConfigureAwait(false);
                 context.changeCount = result.Item1;
             }
@@ -192,7 +191,7 @@ partial class MigrationStartupService : IStartupService
     {
         public const int BatchSize = 500;
 
-        public MigrationArgs context;
+        public MigrationArgs args;
         public IProgress<int> progress;
         public SqlChangeLog changeLog;
         public ConcurrentQueue<Change> changes;
@@ -215,8 +214,8 @@ partial class MigrationStartupService : IStartupService
         /// </summary>
         public async Task ImportChangesAsync()
         {
-            Tuple<int, int> result = await context.owner.GetIndividualItemsCount(changeCount, changes, BatchSize, false,
-                context.transaction, changeLog.ChangeLog.Name, context.cancelToken).ConfigureAwait(false);
+            Tuple<int, int> result = await args.owner.SaveChangeBatchesAsync(changeCount, changes, BatchSize, false,
+                args.transaction, changeLog.ChangeLog.Name, args.cancelToken).ConfigureAwait(false);
             changeCount = result.Item1;
             progress.Report(++importCount);
         }

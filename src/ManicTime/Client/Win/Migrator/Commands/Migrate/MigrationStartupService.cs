@@ -49,11 +49,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
     private readonly SettingsDatabase settingsDatabase;
     private readonly TagSourceInstanceDatabase tagSourceInstanceDatabase;
     private readonly TagCombinationListDatabase tagCombinationListDatabase;
-    /// <summary>
-    /// Stored under a different name than the constructor parameter; both refer to the same
-    /// migration target.
-    /// </summary>
-    private readonly MigrationTarget startupContext;
+    private readonly MigrationTarget migrationTarget;
     private readonly SourceDatabaseReader sourceReader;
 
     public MigrationStartupService(
@@ -96,7 +92,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
       this.settingsDatabase = settingsDatabase;
       this.tagSourceInstanceDatabase = tagSourceInstanceDatabase;
       this.tagCombinationListDatabase = tagCombinationListDatabase;
-      this.startupContext = migrationTarget;
+      this.migrationTarget = migrationTarget;
 
       // The source reader is built from the configured source directory, while the SQL database
       // above is opened under the data folder; the two paths are resolved independently and need
@@ -112,7 +108,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
     {
       // The timing scope is disposed at the end of the method, so the measured time covers the
       // source read and the settings update.
-      using var ms = new TimingScope(nameof(this.LoadTagShortcuts), null);
+      using var timingScope = new TimingScope(nameof(this.LoadTagShortcuts), null);
       var migratingTagShortcuts = TagShortcutConverter.ConvertTagShortcuts(this.sourceReader, cancellationToken);
       if (migratingTagShortcuts.Any())
       {
@@ -128,7 +124,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
     /// </summary>
     private void LoadPinnedTags(ref DynamicSettings dynamicSettings, CancellationToken cancellationToken)
     {
-      using var ms = new TimingScope(nameof(this.LoadPinnedTags), null);
+      using var timingScope = new TimingScope(nameof(this.LoadPinnedTags), null);
       var migratingPinnedTags = PinnedTagMapper.GetPinnedTags(this.sourceReader, cancellationToken);
       if (migratingPinnedTags != null)
       {

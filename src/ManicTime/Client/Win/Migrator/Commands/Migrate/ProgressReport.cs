@@ -8,7 +8,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
     public class ProgressReport : IProgressReport
     {
         readonly List<ProgressItem> itemList = new List<ProgressItem>();
-        int itemCount;
+        int lastReportedPercent;
 
         /// <summary>
         /// Each reporter owns a totalPct share of 100. A value of 50 against totalValue 200 with
@@ -58,7 +58,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
         public void Dispose()
         {
             itemList.Clear();
-            itemCount = 0;
+            lastReportedPercent = 0;
         }
 
         public void ReportCompleted()
@@ -67,14 +67,14 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
         }
 
         private void ReportCompleted(
-            int itemCount)
+            int percent)
         {
             // Prints only when the whole percentage changes, so repeated reports stay quiet.
-            if (this.itemCount != itemCount)
+            if (this.lastReportedPercent != percent)
             {
-                this.itemCount = itemCount;
+                this.lastReportedPercent = percent;
 
-                MigratorConsoleWriter.Write(new ConsoleEntry.Progress(itemCount));
+                MigratorConsoleWriter.Write(new ConsoleEntry.Progress(percent));
             }
         }
 
