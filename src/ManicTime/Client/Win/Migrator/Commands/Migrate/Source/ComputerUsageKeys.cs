@@ -22,8 +22,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         public static readonly string SessionLocked;
         public static readonly string PowerOff;
 
-        private static readonly Dictionary<string, string> DisplayNamesByKey;
-        private static readonly Dictionary<string, string> NamesToKeys;
+        private static readonly Dictionary<string, string> TokensByKey;
+        private static readonly Dictionary<string, string> DisplayNamesByToken;
         private static readonly Dictionary<string, string> DisplayKeysByKeyHash;
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             SessionLocked = Keys.Encode(SessionLockedToken);
             PowerOff = Keys.Encode(PowerOffToken);
 
-            DisplayNamesByKey = new Dictionary<string, string>
+            TokensByKey = new Dictionary<string, string>
             {
                 { Active, ActiveToken },
                 { Away, AwayToken },
@@ -45,7 +45,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                 { PowerOff, PowerOffToken },
             };
 
-            NamesToKeys = new Dictionary<string, string>
+            DisplayNamesByToken = new Dictionary<string, string>
             {
                 { ActiveToken, Keys.DisplayNameFromKey(ActiveToken) },
                 { AwayToken, Keys.DisplayNameFromKey(AwayToken) },
@@ -55,7 +55,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
             // Hashes are computed from the encoded keys, not the raw tokens, so callers must hash
             // the same encoded form to get a match.
-            DisplayKeysByKeyHash = DisplayNamesByKey.ToDictionary(x => KeyHashHelper.ComputeHashFor(x.Key), y => y.Value);
+            DisplayKeysByKeyHash = TokensByKey.ToDictionary(x => KeyHashHelper.ComputeHashFor(x.Key), y => y.Value);
         }
 
         /// <summary>
@@ -75,10 +75,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         /// </summary>
         public static string GetDisplayNameFromKeyHash(string keyHash)
         {
-            var key = Keys.DecodeToken(keyHash);
-            if (key != null)
+            var token = Keys.DecodeToken(keyHash);
+            if (token != null)
             {
-                return NamesToKeys.TryGetValue(key, out var name) ? name : null;
+                return DisplayNamesByToken.TryGetValue(token, out var name) ? name : null;
             }
 
             return null;

@@ -16,8 +16,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         public static readonly string WebSites;
         public static readonly string Files;
 
-        private static readonly Dictionary<string, string> DisplayNamesByKey;
-        private static readonly Dictionary<string, string> NamesToKeys;
+        private static readonly Dictionary<string, string> TokensByKey;
+        private static readonly Dictionary<string, string> DisplayNamesByToken;
         private static readonly Dictionary<string, string> DisplayKeysByKeyHash;
 
         /// <summary>
@@ -28,13 +28,13 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             WebSites = Keys.Encode(WebSitesToken);
             Files = Keys.Encode(FilesToken);
 
-            DisplayNamesByKey = new Dictionary<string, string>
+            TokensByKey = new Dictionary<string, string>
             {
                 { WebSites, WebSitesToken },
                 { Files, FilesToken },
             };
 
-            NamesToKeys = new Dictionary<string, string>
+            DisplayNamesByToken = new Dictionary<string, string>
             {
                 { WebSitesToken, Keys.DisplayNameFromKey(WebSitesToken) },
                 { FilesToken, Keys.DisplayNameFromKey(FilesToken) },
@@ -42,7 +42,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
             // Hashing the encoded key means an unencoded folder name hashes to a different value
             // and finds nothing.
-            DisplayKeysByKeyHash = DisplayNamesByKey.ToDictionary(x => KeyHashHelper.ComputeHashFor(x.Key), y => y.Value);
+            DisplayKeysByKeyHash = TokensByKey.ToDictionary(x => KeyHashHelper.ComputeHashFor(x.Key), y => y.Value);
         }
 
         /// <summary>
@@ -61,10 +61,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         /// </summary>
         public static string GetDisplayNameFromKeyHash(string keyHash)
         {
-            var key = Keys.DecodeToken(keyHash);
-            if (key != null)
+            var token = Keys.DecodeToken(keyHash);
+            if (token != null)
             {
-                return NamesToKeys.TryGetValue(key, out var name) ? name : null;
+                return DisplayNamesByToken.TryGetValue(token, out var name) ? name : null;
             }
 
             return null;

@@ -25,61 +25,61 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
 				var whereGroups = $"G.GroupId IN({string.Join(",", ids)})";
 
-				// Tag rows are read fully into a dictionary before the group rows are streamed, so
-				// each group can look up its tag ids.
-				var groupedTags = connection.ExecuteQuery(
-					SourceQueries.ReadGroupTagIdsByGroupId(
+				// Group rows are read fully into a dictionary before the group list rows are
+				// streamed, so each group list can look up its group ids.
+				var groupIdsByGroupListId = connection.ExecuteQuery(
+					SourceQueries.ReadGroupIdsByGroupListId(
 						whereGroups: whereGroups))
-					.Select(get => new { groupId = Convert.ToInt32(get[0]), tagId = Convert.ToInt32(get[1]) })
-					.GroupBy(get => get.groupId)
-					.ToDictionary(k => k.Key, v => v.Select(get => get.tagId).ToArray());
+					.Select(row => new { groupListId = Convert.ToInt32(row[0]), groupId = Convert.ToInt32(row[1]) })
+					.GroupBy(row => row.groupListId)
+					.ToDictionary(k => k.Key, v => v.Select(row => row.groupId).ToArray());
 
 				token.ThrowIfCancellationRequested();
 
-				foreach (var countGet in connection.ExecuteQuery(
-					SourceQueries.ReadGroups(whereGroups: whereGroups)))
+				foreach (var row in connection.ExecuteQuery(
+					SourceQueries.ReadGroupLists(whereGroups: whereGroups)))
 				{
 					token.ThrowIfCancellationRequested();
 
-					// A group with no tag rows has no key in groupedTags and gets an empty tag list.
+					// A list with no group rows has no key in groupIdsByGroupListId and gets an empty array.
 					yield return new SourceGroupList(
-						Convert.ToInt32(countGet[0]),
-						Convert.ToBoolean(countGet[1]),
-						countGet[2] is DBNull ? (int?)null : Convert.ToInt32(countGet[2]),
-						groupedTags.TryGetValue(Convert.ToInt32(countGet[0]), out var tagIds) ? tagIds : Array.Empty<int>());
+						Convert.ToInt32(row[0]),
+						Convert.ToBoolean(row[1]),
+						row[2] is DBNull ? (int?)null : Convert.ToInt32(row[2]),
+						groupIdsByGroupListId.TryGetValue(Convert.ToInt32(row[0]), out var groupIds) ? groupIds : Array.Empty<int>());
 				}
 			}
 		}
 
 		public IEnumerable<SourceActivity> ReadActivities(
-			int activityCount,
+			int timelineId,
 			CancellationToken token = default
 			)
 		{
-			var sql = SourceQueries.ReadActivityForGroups(groupWhere:
-				$"G.GroupId = {activityCount}");
+			var sql = SourceQueries.ReadActivitiesForTimeline(groupWhere:
+				$"G.GroupId = {timelineId}");
 
 			using (var connection = OpenConnection(token))
 			{
 				token.ThrowIfCancellationRequested();
 
-				foreach (var countGet in connection.ExecuteQuery(sql))
+				foreach (var row in connection.ExecuteQuery(sql))
 				{
 					token.ThrowIfCancellationRequested();
 
 					// Start and end are read as times, and kept as stored, with their index, for
 					// the activity change.
 					yield return new SourceActivity(
-						Convert.ToInt32(countGet[0]),
-						Convert.ToString(countGet[1], null),
-						countGet[2] is DBNull ? (int?)null : Convert.ToInt32(countGet[2]),
-						countGet[3] is DBNull ? (int?)null : Convert.ToInt32(countGet[3]),
-						DateTimeOffset.Parse(Convert.ToString(countGet[4], null), CultureInfo.InvariantCulture),
-						DateTimeOffset.Parse(Convert.ToString(countGet[6], null), CultureInfo.InvariantCulture),
-						Convert.ToString(countGet[8], null))
+						Convert.ToInt32(row[0]),
+						Convert.ToString(row[1], null),
+						row[2] is DBNull ? (int?)null : Convert.ToInt32(row[2]),
+						row[3] is DBNull ? (int?)null : Convert.ToInt32(row[3]),
+						DateTimeOffset.Parse(Convert.ToString(row[4], null), CultureInfo.InvariantCulture),
+						DateTimeOffset.Parse(Convert.ToString(row[6], null), CultureInfo.InvariantCulture),
+						Convert.ToString(row[8], null))
 					{
-						StartTimeKey = new DateTimeKeyValue { ZonedDateTime = Convert.ToString(countGet[4], null), Index = Convert.ToInt32(countGet[5]) },
-						EndTimeKey = new DateTimeKeyValue { ZonedDateTime = Convert.ToString(countGet[6], null), Index = Convert.ToInt32(countGet[7]) }
+						StartTimeKey = new DateTimeKeyValue { ZonedDateTime = Convert.ToString(row[4], null), Index = Convert.ToInt32(row[5]) },
+						EndTimeKey = new DateTimeKeyValue { ZonedDateTime = Convert.ToString(row[6], null), Index = Convert.ToInt32(row[7]) }
 					};
 				}
 			}

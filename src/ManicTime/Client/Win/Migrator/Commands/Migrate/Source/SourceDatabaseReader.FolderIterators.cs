@@ -111,7 +111,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                         // finally block then disposes the enumerator.
                         token.ThrowIfCancellationRequested();
                         // Each row is read as four columns. Columns 0 and 2 go through
-                        // ValueReader.gpm, and columns 1 and 3 go through JsonTextSource.gpo.
+                        // ValueReader.Read, and columns 1 and 3 go through JsonTextSource.Read.
                         current = new SourceFolder(
                             ValueReader.Read(values[0]),
                             JsonTextSource.Read(values[1], null),
@@ -411,13 +411,13 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         [Serializable]
         internal sealed class PathDelegateCache
         {
-            public static Func<string, string> LeftTextMapper;
-            public static Func<string, string> RightTextMapper;
+            public static Func<string, string> KeyTextMapper;
+            public static Func<string, string> ValueTextMapper;
             public static Func<object[], Trio<int, int, int>> TripleFromRowSelector;
             public static Func<Trio<int, int, int>, int> TripleIdSelector;
             public static Func<IGrouping<int, Trio<int, int, int>>, int> GroupCountSelector;
-            public static Func<Trio<int, int, int>, int> TripleFirstKeySelector;
             public static Func<Trio<int, int, int>, int> TripleSecondKeySelector;
+            public static Func<Trio<int, int, int>, int> TripleThirdKeySelector;
             public static Func<IGrouping<int, Trio<int, int, int>>, int[]> GroupIdsSelector;
             public static readonly PathDelegateCache Shared = new PathDelegateCache();
 
@@ -459,12 +459,12 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             {
                 // This lazy initialization is not synchronized. Two threads may each create a
                 // delegate, but the delegates are equivalent, so either one can win.
-                if (TripleFirstKeySelector == null)
-                    TripleFirstKeySelector = Shared.TripleSecondKey;
-                var ordered = group.OrderBy(TripleFirstKeySelector);
                 if (TripleSecondKeySelector == null)
-                    TripleSecondKeySelector = Shared.TripleThirdKey;
-                return ordered.Select(TripleSecondKeySelector).ToArray();
+                    TripleSecondKeySelector = Shared.TripleSecondKey;
+                var ordered = group.OrderBy(TripleSecondKeySelector);
+                if (TripleThirdKeySelector == null)
+                    TripleThirdKeySelector = Shared.TripleThirdKey;
+                return ordered.Select(TripleThirdKeySelector).ToArray();
             }
 
             internal int TripleSecondKey(Trio<int, int, int> triple)
@@ -488,7 +488,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             public CancellationToken ExternalCancellationToken;
             private string[] folderPaths;
             public string[] FolderPaths;
-            private IDisposable reader;
+            private IDisposable scope;
             private SqlCeConnection connection;
             private IEnumerator<object[]> rows;
 
@@ -503,8 +503,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             void IDisposable.Dispose()
             {
                 var currentState = state;
-                // Same state checks as the other iterators. Release goes through FolderStateReset,
-                // then FolderRelease, then FolderCompletion, and each later step runs even if an
+                // Same state checks as the other iterators. Release goes through ReleaseRows,
+                // then ReleaseConnection, then ReleaseScope, and each later step runs even if an
                 // earlier one throws.
                 if (currentState != -5 && currentState != -4 && currentState != -3 && currentState != 1)
                     return;
@@ -539,16 +539,16 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     {
                         case 0:
                             state = -1;
-                            reader = DisposableFactory.Create(StringLookup.Get(30733), null);
+                            scope = DisposableFactory.Create(StringLookup.Get(30733), null);
                             state = -3;
                             cancellationToken.ThrowIfCancellationRequested();
                             connection = Reader.OpenConnection(cancellationToken);
                             state = -4;
                             // The paths are quoted by NormalizeKeyText and joined into the query
                             // text in the order given, as the ids are in FoldersByIdsIterator.
-                            if (PathDelegateCache.LeftTextMapper == null)
-                                PathDelegateCache.LeftTextMapper = PathDelegateCache.Shared.NormalizeKeyText;
-                            var query = string.Concat(StringLookup.Get(31661), string.Join(StringLookup.Get(27786), folderPaths.Select(PathDelegateCache.LeftTextMapper)), StringLookup.Get(31696));
+                            if (PathDelegateCache.KeyTextMapper == null)
+                                PathDelegateCache.KeyTextMapper = PathDelegateCache.Shared.NormalizeKeyText;
+                            var query = string.Concat(StringLookup.Get(31661), string.Join(StringLookup.Get(27786), folderPaths.Select(PathDelegateCache.KeyTextMapper)), StringLookup.Get(31696));
                             rows = connection.ExecuteQuery(query, Array.Empty<KeyValuePair<string, object>>()).GetEnumerator();
                             state = -5;
                             break;
@@ -579,7 +579,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     ReleaseConnection();
                     connection = null;
                     ReleaseScope();
-                    reader = null;
+                    scope = null;
                     handled = true;
                     return false;
                 }
@@ -593,8 +593,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             private void ReleaseScope()
             {
                 state = -1;
-                if (reader != null)
-                    reader.Dispose();
+                if (scope != null)
+                    scope.Dispose();
             }
 
             private void ReleaseConnection()

@@ -85,8 +85,8 @@ public partial class SourceDatabaseReader
         const string query =
             @"SELECT TS.GroupID, TS.TextDataHash, TS.LastModified, TS.MergedRecordID, TS.WithTextData, TS.ExecutableName FROM TopStatistics TS";
 
-        // The gs indexes 0 to 3 match the first four columns in the SELECT.
-        foreach (var gs in
+        // The row indexes 0 to 3 match the first four columns in the SELECT.
+        foreach (var row in
             SqlCeExtensions
                 .ExecuteQuery(
                     connection,
@@ -99,13 +99,13 @@ public partial class SourceDatabaseReader
                 new()
                 {
                     GroupId = 
-                        ValueReader.Read(gs[0]),
+                        ValueReader.Read(row[0]),
                     TextDataHash = 
-                        ValueReader.Read(gs[1]),
+                        ValueReader.Read(row[1]),
                     LastModified = 
-                        JsonTextSource.Read(gs[2], null),
+                        JsonTextSource.Read(row[2], null),
                     MergedRecordId = 
-                        DateTimeConverter.FromValue(gs[3])
+                        DateTimeConverter.FromValue(row[3])
                 };
         }
     }

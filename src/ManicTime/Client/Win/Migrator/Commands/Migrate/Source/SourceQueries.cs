@@ -10,20 +10,20 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         /// <summary>
         /// Rows of (group list id, id of a group in the list).
         /// </summary>
-        public static string ReadGroupTagIdsByGroupId(string whereGroups) =>
+        public static string ReadGroupIdsByGroupListId(string whereGroups) =>
             $"SELECT G.GroupId, G.TagId FROM (SELECT GroupListId AS GroupId, GroupId AS TagId FROM GroupListGroup) G WHERE {whereGroups}";
 
         /// <summary>
         /// Rows of (group list id, DeleteWhenNotUsed, Color).
         /// </summary>
-        public static string ReadGroups(string whereGroups) =>
+        public static string ReadGroupLists(string whereGroups) =>
             $"SELECT G.GroupId, G.DeleteWhenNotUsed, G.Color FROM (SELECT Id AS GroupId, DeleteWhenNotUsed, Color FROM 'GroupList') G WHERE {whereGroups}";
 
         /// <summary>
         /// Rows of (activity id, Name, group id, group list id, StartTime, StartIndex, EndTime,
         /// EndIndex, TextData), in the order GetActivities reads them.
         /// </summary>
-        public static string ReadActivityForGroups(string groupWhere) =>
+        public static string ReadActivitiesForTimeline(string groupWhere) =>
             "SELECT G.Id, G.Name, G.ActivityGroupId, G.GroupListId, G.StartTime, G.StartIndex, G.EndTime, G.EndIndex, G.TextData FROM " +
             "(SELECT Id, Name, GroupId AS ActivityGroupId, GroupListId, StartTime, StartIndex, EndTime, EndIndex, TextData, TimelineId AS GroupId FROM 'Activity') G " +
             $"WHERE {groupWhere} ORDER BY G.EndTime, G.EndIndex, G.Id";
