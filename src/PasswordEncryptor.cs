@@ -30,8 +30,8 @@ internal class DpapiStringProtector : MigrationTarget
 
     public string Unprotect(string valueToDecrypt)
     {
-        var textBytes = Convert.FromBase64String(valueToDecrypt);
-        var decryptedBytes = System.Security.Cryptography.ProtectedData.Unprotect(textBytes, optionalEntropyToDpapi, DataProtectionScope.CurrentUser);
+        var encryptedBytes = Convert.FromBase64String(valueToDecrypt);
+        var decryptedBytes = System.Security.Cryptography.ProtectedData.Unprotect(encryptedBytes, optionalEntropyToDpapi, DataProtectionScope.CurrentUser);
 
         return System.Text.Encoding.Unicode.GetString(decryptedBytes);
     }
@@ -61,10 +61,10 @@ internal static class TripleDesCipher
     /// </summary>
     internal static string Encrypt(string valueToEncrypt)
     {
-        var myRc2 = new TripleDESCryptoServiceProvider();
+        var tripleDes = new TripleDESCryptoServiceProvider();
         var key = "ą4jU! #:$j@u".Select(c => (byte)c).ToArray();
         var IV = "ą4R4! #:$j@u".Select(c => (byte)c).ToArray();
-        var encryptor = myRc2.CreateEncryptor(key, IV);
+        var encryptor = tripleDes.CreateEncryptor(key, IV);
         byte[] bytes = Convert.FromBase64String(valueToEncrypt);
         var encryptedBytes = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
         return System.Text.Encoding.Unicode.GetString(encryptedBytes);
@@ -72,10 +72,10 @@ internal static class TripleDesCipher
 
     internal static string Decrypt(string valueToDecrypt)
     {
-        var myRc2 = new TripleDESCryptoServiceProvider();
+        var tripleDes = new TripleDESCryptoServiceProvider();
         var key = "ą4jU! #:$j@u".Select(c => (byte)c).ToArray();
         var IV = "ą4R4! #:$j@u".Select(c => (byte)c).ToArray();
-        var decryptor = myRc2.CreateDecryptor(key, IV);
+        var decryptor = tripleDes.CreateDecryptor(key, IV);
         // The UTF-16 encoding must match Encrypt so the ciphertext bytes come back unchanged.
         byte[] bytes = System.Text.Encoding.Unicode.GetBytes(valueToDecrypt);
         var decryptedBytes = decryptor.TransformFinalBlock(bytes, 0, bytes.Length);

@@ -33,7 +33,7 @@ internal class RecentSearchMigrator
     private static RecentSearch ConvertRecentSearch(SourceRecentSearch sourceRecentSearch,
         MigrationInfo migrationInfo)
     {
-        // A view id absent from ViewsById yields null, which marks the search for removal.
+        // A timeline id absent from SourceTimelineIdToTargetTimelineMap yields null, which marks the search for removal.
         var viewTimeline = migrationInfo.SourceTimelineIdToTargetTimelineMap.GetValueOrDefault(sourceRecentSearch.TimelineId);
 
         if (viewTimeline != null)

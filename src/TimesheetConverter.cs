@@ -22,7 +22,7 @@ static class TimesheetConverter
           info)).ToArray();
   }
 
-  static Timesheet ConvertTimesheet(SourceTimeSheet sourceTimeSheet, MigrationInfo mInfo)
+  static Timesheet ConvertTimesheet(SourceTimeSheet sourceTimeSheet, MigrationInfo info)
   {
     var ts = new Timesheet();
 
@@ -32,7 +32,7 @@ static class TimesheetConverter
     ts.InitialRangeLength = sourceTimeSheet.DateRangeViewSave?.From.ToString();
     ts.InitialRangeOffset = sourceTimeSheet.DateRangeViewSave?.To.ToString();
 
-    ts.GridBelowSelectedRecordsMode = (int)(sourceTimeSheet.GridBelowSelectedRecordsMode);
+    ts.GridBelowSelectedRecordsMode = sourceTimeSheet.GridBelowSelectedRecordsMode;
     ts.AppManagerTreeMode = sourceTimeSheet.ViewSettings.AppManagerTreeMode;
     ts.GridShowingDetailsMode = sourceTimeSheet.ViewSettings.GridShowingDetailsMode;
     // Detail options are stored as one pipe-joined string, e.g. 1, 4, 7 becomes "1|4|7"; an empty
@@ -40,14 +40,14 @@ static class TimesheetConverter
     ts.GridDetailOptions = string.Join<int>("|", sourceTimeSheet.ViewSettings.GridDetailOptions);
     // Report entries that resolve to no timeline are dropped here, so the result can hold fewer
     // entries than the source.
-    ts.TimelineRaports = string.Join("|", GetTimeRaportsMigrationMapping(sourceTimeSheet.TimelineSelectViewSave.SelectedTimelines, mInfo));
+    ts.TimelineRaports = string.Join("|", GetTimeRaportsMigrationMapping(sourceTimeSheet.TimelineSelectViewSave.SelectedTimelines, info));
 
     ts.SearchText = sourceTimeSheet.Filter;
     ts.FilteringTags = sourceTimeSheet.FilterSettings.FilteringTags;
-    ts.FilteringTagsDisplayMode = (int)(sourceTimeSheet.FilterSettings.FilteringTagsDisplayMode);
+    ts.FilteringTagsDisplayMode = sourceTimeSheet.FilterSettings.FilteringTagsDisplayMode;
     ts.ExcludedTags = sourceTimeSheet.FilterSettings.ExcludedTags;
 
-    ts.Name = (sourceTimeSheet.Name);
+    ts.Name = sourceTimeSheet.Name;
 
     ts.IsFilteringResults = !sourceTimeSheet.ShowAllRecords;
     ts.DisplayOrder = sourceTimeSheet.DisplayOrder;
@@ -90,7 +90,7 @@ static class TimesheetConverter
     if (!Int32.TryParse(parts[0], out var timeLineIndex))
       return false;
 
-    if (!info.SourceTimelineIdToTargetTimelineMap.TryGetValue(timeLineIndex, out var timeLineSystem))
+    if (!info.SourceTimelineIdToTargetTimelineMap.TryGetValue(timeLineIndex, out var timeLine))
       return false;
 
     var timeLineName = parts[1];
@@ -101,7 +101,7 @@ static class TimesheetConverter
     if (!info.SourceTimelineIdToTargetTimelineMap.Values.Any(tl => string.Equals(tl.DisplayName, timeLineName)))
       return false;
 
-    result = "<timeline-prefix>" + timeLineSystem.TimelineKey + "<timeline-separator>" + result;
+    result = "<timeline-prefix>" + timeLine.TimelineKey + "<timeline-separator>" + result;
     return true;
   }
 
@@ -109,7 +109,7 @@ static class TimesheetConverter
   {
     result = null;
 
-    // Accepts only a bare integer that is a key in TimeLines; anything else yields no mapping.
+    // Accepts only a bare integer that is a key in SourceTimelineIdToTargetTimelineMap; anything else yields no mapping.
     if (!Int32.TryParse(input, out var timeLineIndex))
       return false;
 

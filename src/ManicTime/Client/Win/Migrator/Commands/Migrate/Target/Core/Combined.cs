@@ -120,26 +120,26 @@ public static class ServerTimelineHelper
     sourceAddress = sourceTimeline.SourceAddress;
     // Expects "serverId\key\third". For example "3\abc\x" gives serverId 3 and key "abc". The
     // third part is required for the count check but is never read.
-    string[] strArray = sourceAddress.Split(new char[1]
+    string[] addressParts = sourceAddress.Split(new char[1]
     {
       '\\'
     });
-    if (strArray.Length != 3)
+    if (addressParts.Length != 3)
       return false;
     int serverId;
-    if (!int.TryParse(strArray[0], out serverId))
+    if (!int.TryParse(addressParts[0], out serverId))
       return false;
-    string str;
-    if (!migrationInfo.SourceServerIdToTargetServerIdMap.TryGetValue(serverId, out str))
+    string serverUri;
+    if (!migrationInfo.SourceServerIdToTargetServerIdMap.TryGetValue(serverId, out serverUri))
       return false;
-    matcher.expectedKey = strArray[1];
+    matcher.expectedKey = addressParts[1];
     List<ViewTimeline> list = migrationInfo.SourceTimelineIdToTargetTimelineMap.Values.ToList();
     // Matching uses ordinal string equality, so a key that differs only in case is not found and
     // the timeline is rejected.
     if (!list.Any<ViewTimeline>(new Func<ViewTimeline, bool>(matcher.Matches)))
       return false;
     timelineKey = matcher.expectedKey;
-    sourceAddress = str + "UserServer/Timeline/" + timelineKey;
+    sourceAddress = serverUri + "UserServer/Timeline/" + timelineKey;
     return true;
   }
 

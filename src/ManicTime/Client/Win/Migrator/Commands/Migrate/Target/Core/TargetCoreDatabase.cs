@@ -80,8 +80,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
                 .ConfigureAwait(false);
             // A key with no document gives null. More than one match throws rather than picking
             // one.
-            var changeLogDto = documents.SingleOrDefault();
-            return changeLogDto;
+            return documents.SingleOrDefault();
         }
 
         public async Task<SqlChangeLog> UpdateChangeLogAsync(IDatabaseTransaction transaction, SqlChangeLog changeLog, CancellationToken cancellationToken)

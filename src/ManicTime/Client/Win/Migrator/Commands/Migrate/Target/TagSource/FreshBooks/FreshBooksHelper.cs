@@ -26,19 +26,18 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
             // Copies the credentials, project list, sync window, rounding and grouping options one
             // by one. Any setting added to the source type must be copied here as well, or it is
             // lost.
-            FreshBooksTagSourceSettings freshBooksTagSourceSettings1 = new FreshBooksTagSourceSettings();
-            freshBooksTagSourceSettings1.FreshBooksOAuthCredentials = sourceFreshBooksTagSourceSettings.FreshBooksOAuthCredentials;
-            freshBooksTagSourceSettings1.ProjectModelItems = sourceFreshBooksTagSourceSettings.ProjectModelItems;
-            freshBooksTagSourceSettings1.LastWorkUpdateFrom = sourceFreshBooksTagSourceSettings.LastWorkUpdateFrom;
-            freshBooksTagSourceSettings1.LastWorkUpdateTo = sourceFreshBooksTagSourceSettings.LastWorkUpdateTo;
-            freshBooksTagSourceSettings1.EnableRounding = sourceFreshBooksTagSourceSettings.EnableRounding;
-            freshBooksTagSourceSettings1.NeverRoundToZero = sourceFreshBooksTagSourceSettings.NeverRoundToZero;
-            freshBooksTagSourceSettings1.RoundingPrecisionInMinutes = sourceFreshBooksTagSourceSettings.RoundingPrecisionInMinutes;
-            freshBooksTagSourceSettings1.RoundingOption = sourceFreshBooksTagSourceSettings.RoundingOption;
-            freshBooksTagSourceSettings1.GroupByOption = sourceFreshBooksTagSourceSettings.GroupByOption;
-            FreshBooksTagSourceSettings freshBooksTagSourceSettings2 = freshBooksTagSourceSettings1;
+            FreshBooksTagSourceSettings freshBooksTagSourceSettings = new FreshBooksTagSourceSettings();
+            freshBooksTagSourceSettings.FreshBooksOAuthCredentials = sourceFreshBooksTagSourceSettings.FreshBooksOAuthCredentials;
+            freshBooksTagSourceSettings.ProjectModelItems = sourceFreshBooksTagSourceSettings.ProjectModelItems;
+            freshBooksTagSourceSettings.LastWorkUpdateFrom = sourceFreshBooksTagSourceSettings.LastWorkUpdateFrom;
+            freshBooksTagSourceSettings.LastWorkUpdateTo = sourceFreshBooksTagSourceSettings.LastWorkUpdateTo;
+            freshBooksTagSourceSettings.EnableRounding = sourceFreshBooksTagSourceSettings.EnableRounding;
+            freshBooksTagSourceSettings.NeverRoundToZero = sourceFreshBooksTagSourceSettings.NeverRoundToZero;
+            freshBooksTagSourceSettings.RoundingPrecisionInMinutes = sourceFreshBooksTagSourceSettings.RoundingPrecisionInMinutes;
+            freshBooksTagSourceSettings.RoundingOption = sourceFreshBooksTagSourceSettings.RoundingOption;
+            freshBooksTagSourceSettings.GroupByOption = sourceFreshBooksTagSourceSettings.GroupByOption;
 
-            freshBooksTagSourceSettings2.Documents = sourceDocuments
+            freshBooksTagSourceSettings.Documents = sourceDocuments
                 .Select(sourceDocument => new FreshBooksDailyTimeEntryPerProjectDocument
                 {
                     PluginOwnedTimeEntryIds = sourceDocument.PluginOwnedTimeEntryIds,
@@ -47,7 +46,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
                 .ToArray();
             // The source instance is changed in place and returned. Its old settings are fully
             // replaced by the serialized target settings.
-            document.SerializedSettings = SettingsSerializer.Serialize(freshBooksTagSourceSettings2, JsonSettingsProvider.Settings);
+            document.SerializedSettings = SettingsSerializer.Serialize(freshBooksTagSourceSettings, JsonSettingsProvider.Settings);
             return document;
         }
     }

@@ -12,8 +12,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.Server
             SourceServerTagSourceSettings sourceServerTagSourceSettings = 
                 (SourceServerTagSourceSettings)SettingsDeserializer.Deserialize(document.SerializedSettings, typeof(SourceServerTagSourceSettings));
 
-            // A null result means the instance is dropped. Only sources whose settings version
-            // equals the migration's version number are kept.
+            // A null result means the instance is dropped. Only sources whose settings server id
+            // equals the migration's primary source server id are kept.
             if (migrationInfo.PrimarySourceServerId != sourceServerTagSourceSettings.ServerId)
             {
                 return null;
