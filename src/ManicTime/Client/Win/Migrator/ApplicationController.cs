@@ -34,7 +34,7 @@ namespace ManicTime.Client.Win.Migrator
       }
       else
       {
-        Logger.ForAssembly(typeof(StartupClientProxy)).Debug("Unrecognized command [{0}.", (object) this.commandLineParserResult.Command);
+        Logger.ForAssembly(typeof(StartupClientProxy)).Debug("Unrecognized command [{0}.", this.commandLineParserResult.Command);
         return 1;
       }
 

@@ -50,9 +50,9 @@ namespace ManicTime.Client.Win.Migrator
         }
     }
 
-    public class MigratorSettingsSourceSource : MemorySettingsSource, IDynamicSettingsSourceUpdater
+    public class MigratorSettingsSource : MemorySettingsSource, IDynamicSettingsSourceUpdater
     {
-        public MigratorSettingsSourceSource(DynamicSettings settings) : base(settings)
+        public MigratorSettingsSource(DynamicSettings settings) : base(settings)
         {
         }
 

@@ -23,7 +23,7 @@ namespace ManicTime.Client.Win.Migrator
                 var serviceLocator = new ApplicationConfigurator()
                     .WithAssembly(typeof(Program).Assembly)
                     .WithInstance(commandLine)
-                    .WithInstance(new MigratorSettingsSourceSource(commandLine.Settings), typeof(MemorySettingsSource), typeof(IDynamicSettingsSourceUpdater))
+                    .WithInstance(new MigratorSettingsSource(commandLine.Settings), typeof(MemorySettingsSource), typeof(IDynamicSettingsSourceUpdater))
                     .WithInstance(new StartupServiceRegistry(), typeof(IStartupServiceRegistry), typeof(StartupServiceRegistry))
                     .Configure();
                 return await serviceLocator.Resolve<IApplicationController>().RunAsync(cancellationToken).ConfigureAwait(false);

@@ -24,7 +24,7 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
     {
       // A duplicate assembly throws, so each assembly's modules are registered only once.
       if (this.assemblies.Contains(assembly))
-        throw new InvalidOperationException(string.Format("Cannot append assembly [{0}], because configurator is already built.", (object) assembly));
+        throw new InvalidOperationException(string.Format("Cannot append assembly [{0}], because configurator is already built.", assembly));
       this.assemblies.Add(assembly);
       return this;
     }
@@ -55,7 +55,7 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
         typeList = new List<Type>();
         this.instances.Add(instance, typeList);
       }
-      typeList.AddRange((IEnumerable<Type>) serviceTypes);
+      typeList.AddRange(serviceTypes);
       return this;
     }
 
@@ -68,12 +68,12 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
       ContainerBuilder builder = new ContainerBuilder();
       // Each instance is registered once under all service types gathered for it; repeated
       // WithInstance calls with the same object add types instead of adding registrations.
-      this.instances.Each<KeyValuePair<object, List<Type>>>((Action<KeyValuePair<object, List<Type>>>) (x => builder.RegisterInstance(x.Key).As(x.Value.ToArray())));
+      this.instances.Each(x => builder.RegisterInstance(x.Key).As(x.Value.ToArray()));
       // The lambda captures the local that is assigned after Build, so IContainer resolves to the
       // built container only once resolution happens after Configure has finished.
-      builder.Register<IContainer>((Func<IComponentContext, IContainer>) (c => container)).As<IContainer>();
+      builder.Register<IContainer>(c => container).As<IContainer>();
       builder.RegisterType<SqliteDatabaseProvider>().As<ISqliteDatabaseProvider>().AsSelf();
-      builder.RegisterInstance<ILogDirectoryProvider>((ILogDirectoryProvider) new FileSystemLogDirectoryProvider());
+      builder.RegisterInstance<ILogDirectoryProvider>(new FileSystemLogDirectoryProvider());
       this.RegisterAssemblies(builder);
       container = builder.Build(ContainerBuildOptions.None);
       this.isBuilt = true;

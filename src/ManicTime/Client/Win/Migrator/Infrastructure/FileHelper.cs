@@ -54,12 +54,12 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
         {
             var bytes = new byte[64 * 1024];
             var totalBytesCopied = 0L;
-            int fileHasMoreToRead;
+            int bytesRead;
             // A read of zero bytes means end of stream and ends the loop.
-            while ((fileHasMoreToRead = await source.ReadAsync(bytes, 0, bytes.Length, cancellationToken).ConfigureAwait(false)) > 0)
+            while ((bytesRead = await source.ReadAsync(bytes, 0, bytes.Length, cancellationToken).ConfigureAwait(false)) > 0)
             {
-                await destination.WriteAsync(bytes, 0, fileHasMoreToRead, cancellationToken).ConfigureAwait(false);
-                totalBytesCopied += fileHasMoreToRead;
+                await destination.WriteAsync(bytes, 0, bytesRead, cancellationToken).ConfigureAwait(false);
+                totalBytesCopied += bytesRead;
                 progress?.Invoke(totalBytesCopied);
             }
         }
