@@ -62,7 +62,7 @@ namespace Oblatix.ManicTime.Shared.Database
             return ConvertTo<T>(reader[name]);
         }
 
-        public static DateTime? GetDateTestOrNull(this SqlCeDataReader reader, int ordinal)
+        public static DateTime? GetDateTimeOrNull(this SqlCeDataReader reader, int ordinal)
         {
             return reader.IsDBNull(ordinal) ? (DateTime?)null : reader.GetDateTime(ordinal);
         }

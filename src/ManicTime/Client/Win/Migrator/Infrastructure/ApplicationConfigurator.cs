@@ -89,7 +89,7 @@ namespace ManicTime.Client.Win.Migrator.Infrastructure
     /// <summary>
     /// Times a read from the source database; the calling method's name goes to the log.
     /// </summary>
-    public static IDisposable SqlServerInfo([CallerMemberName] string caller = null)
+    public static IDisposable TimeSourceRead([CallerMemberName] string caller = null)
     {
       return new TimingScope(caller, null);
     }

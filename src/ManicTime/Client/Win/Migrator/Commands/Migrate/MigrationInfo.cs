@@ -19,7 +19,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate
         /// <summary>
         /// Map of source server id to target server id.
         /// </summary>
-        public Dictionary<int, string> SourceServerIdToTargetServerIdMap
+        public Dictionary<int, string> SourceServerIdToServerUriMap
         {
             get
             {

@@ -89,7 +89,7 @@ partial class MigrationStartupService : IStartupService
     {
         var servers = sourceReader.GetServers(cancellationToken).OrderBy(s => s.ServerId).ToArray();
         foreach (var server in servers)
-            migrationInfo.SourceServerIdToTargetServerIdMap[server.ServerId] = server.Uri;
+            migrationInfo.SourceServerIdToServerUriMap[server.ServerId] = server.Uri;
         migrationInfo.SetPrimaryServer(servers.FirstOrDefault()?.ServerId);
 
         var serverSettings = DynamicSettings.Empty;

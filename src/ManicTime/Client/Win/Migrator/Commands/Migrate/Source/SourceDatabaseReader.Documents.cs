@@ -26,7 +26,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             using (Logger.Performance("GetLastPomodoroTag"))
             {
                 SourceLastPomodoroTag result = null;
-                string sql = TargetCoreDatabase.SelectJsonFromUserTag;
+                string sql = TargetCoreDatabase.SelectLastPomodoroTagJson;
                 string json;
                 // The connection is disposed before deserializing, so JSON parsing never holds the
                 // database open.
@@ -54,7 +54,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
             using (Logger.Performance("GetRecentSearches"))
             {
                 SourceRecentSearches result = null;
-                string sql = TargetCoreDatabase.SelectJsonFromUserSearch;
+                string sql = TargetCoreDatabase.SelectRecentSearchesJson;
                 string json;
                 using (var connection = OpenConnection(cancellationToken))
                 {
@@ -138,16 +138,16 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                             data: reader.GetString(reader.GetOrdinal("Data")),
                             parameterData: reader.GetString(reader.GetOrdinal("ParameterData")),
                             status: reader.GetInt32(reader.GetOrdinal("Status")),
-                            statusTime: reader.GetDateTestOrNull(reader.GetOrdinal("StatusTime")),
-                            lastUpdatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastUpdatedTime")),
-                            lastAvailableTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastAvailableTime")),
-                            lastSuccessTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastSuccessTime")),
-                            fetchedFromTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("FetchedFromTimestamp")),
-                            fetchedToTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("FetchedToTimestamp")),
-                            occupiedFromTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("OccupiedFromTimestamp")),
-                            occupiedToTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("OccupiedToTimestamp")),
-                            dateTimeFromTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("DateTimeFromTimestamp")),
-                            dateTimeToTimestamp: reader.GetDateTestOrNull(reader.GetOrdinal("DateTimeToTimestamp")),
+                            statusTime: reader.GetDateTimeOrNull(reader.GetOrdinal("StatusTime")),
+                            lastUpdatedTime: reader.GetDateTimeOrNull(reader.GetOrdinal("LastUpdatedTime")),
+                            lastAvailableTime: reader.GetDateTimeOrNull(reader.GetOrdinal("LastAvailableTime")),
+                            lastSuccessTime: reader.GetDateTimeOrNull(reader.GetOrdinal("LastSuccessTime")),
+                            fetchedFromTimestamp: reader.GetDateTimeOrNull(reader.GetOrdinal("FetchedFromTimestamp")),
+                            fetchedToTimestamp: reader.GetDateTimeOrNull(reader.GetOrdinal("FetchedToTimestamp")),
+                            occupiedFromTimestamp: reader.GetDateTimeOrNull(reader.GetOrdinal("OccupiedFromTimestamp")),
+                            occupiedToTimestamp: reader.GetDateTimeOrNull(reader.GetOrdinal("OccupiedToTimestamp")),
+                            dateTimeFromTimestamp: reader.GetDateTimeOrNull(reader.GetOrdinal("DateTimeFromTimestamp")),
+                            dateTimeToTimestamp: reader.GetDateTimeOrNull(reader.GetOrdinal("DateTimeToTimestamp")),
                             manualEventDuration: reader.GetDoubleOrNull(reader.GetOrdinal("ManualEventDuration"))
                         );
                     }
@@ -179,10 +179,10 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
                     while (reader.Read())
                     {
                         yield return new SourceTagSourceInstanceCacheDocument(
-                            statusTime: reader.GetDateTestOrNull(reader.GetOrdinal("StatusTime")), 
-                            lastAvailableTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastAvailableTime")),
-                            lastUpdatedTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastUpdatedTime")), 
-                            lastSuccessTime: reader.GetDateTestOrNull(reader.GetOrdinal("LastSuccessTime")), 
+                            statusTime: reader.GetDateTimeOrNull(reader.GetOrdinal("StatusTime")), 
+                            lastAvailableTime: reader.GetDateTimeOrNull(reader.GetOrdinal("LastAvailableTime")),
+                            lastUpdatedTime: reader.GetDateTimeOrNull(reader.GetOrdinal("LastUpdatedTime")), 
+                            lastSuccessTime: reader.GetDateTimeOrNull(reader.GetOrdinal("LastSuccessTime")), 
                             data: reader.GetString(reader.GetOrdinal("Data"))
                         );
                     }

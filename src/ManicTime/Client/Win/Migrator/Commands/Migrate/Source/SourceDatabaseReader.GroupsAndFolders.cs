@@ -19,9 +19,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         /// </summary>
         public IEnumerable<SourceGroup> ReadGroupsByKeys(string[] groupKeys, CancellationToken cancellationToken)
         {
-            // The scope from SqlServerInfo stays open until enumeration finishes or the enumerator
+            // The scope from TimeSourceRead stays open until enumeration finishes or the enumerator
             // is disposed, because the iterator keeps it alive across each yield.
-            using (ApplicationConfigurator.SqlServerInfo())
+            using (ApplicationConfigurator.TimeSourceRead())
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 using (var connection = OpenConnection(cancellationToken))
@@ -59,7 +59,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
         
         public IEnumerable<SourceGroup> ReadGroupsWithStatements(int[] groupIds, CancellationToken cancellationToken)
         {
-            using (ApplicationConfigurator.SqlServerInfo())
+            using (ApplicationConfigurator.TimeSourceRead())
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 using (var connection = OpenConnection(cancellationToken))
@@ -95,7 +95,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 
         public IEnumerable<SourceFolder> ReadFolders(CancellationToken cancellationToken, string[] folderPaths)
         {
-            using (ApplicationConfigurator.SqlServerInfo())
+            using (ApplicationConfigurator.TimeSourceRead())
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 using (var connection = OpenConnection(cancellationToken))

@@ -38,12 +38,12 @@ FROM
                         var row = rows.Current;
                         yield return new SourceServer
                         {
-                            ServerId = ChicoReader.ReadNumber(row[0]),
-                            JsonProperties = ChicoReader.ReadStringOrNull(row[1]),
-                            Uri = ChicoReader.ReadStringOrNull(row[3]),
-                            FileSystemName = ChicoReader.ReadStringOrNull(row[4]),
-                            IsCurrentServer = ChicoReader.ReadBooleanOrNull(row[7]),
-                            ApproveServerTagsType = (ApproveServerTagsType)ChicoReader.ReadNumber(row[6])
+                            ServerId = RowValueReader.ReadNumber(row[0]),
+                            JsonProperties = RowValueReader.ReadStringOrNull(row[1]),
+                            Uri = RowValueReader.ReadStringOrNull(row[3]),
+                            FileSystemName = RowValueReader.ReadStringOrNull(row[4]),
+                            IsCurrentServer = RowValueReader.ReadBooleanOrNull(row[7]),
+                            ApproveServerTagsType = (ApproveServerTagsType)RowValueReader.ReadNumber(row[6])
                         };
                     }
                 }
@@ -69,8 +69,8 @@ FROM
                         var row = rows.Current;
                         // Each row is turned into a new document object before its id is set, so
                         // every yielded document is a separate instance.
-                        var document = JsonConvert.DeserializeObject<SourceServerDocument>(ChicoReader.ReadString(row[2]), JsonSettingsProvider.Settings);
-                        document.ServerDocumentId = ChicoReader.ReadNumber(row[0]);
+                        var document = JsonConvert.DeserializeObject<SourceServerDocument>(RowValueReader.ReadString(row[2]), JsonSettingsProvider.Settings);
+                        document.ServerDocumentId = RowValueReader.ReadNumber(row[0]);
                         yield return document;
                     }
                 }
@@ -96,11 +96,11 @@ FROM
                         var row = rows.Current;
                         yield return new SourceTimelineShare
                         {
-                            ServerId = ChicoReader.ReadNumber(row[0]),
-                            ServerDocumentId = ChicoReader.ReadNumber(row[1]),
-                            TimelineId = ChicoReader.ReadNumber(row[2]),
-                            JsonProperties = ChicoReader.ReadStringOrNull(row[3]),
-                            TimelineKey = ChicoReader.ReadStringOrNull(row[4]),
+                            ServerId = RowValueReader.ReadNumber(row[0]),
+                            ServerDocumentId = RowValueReader.ReadNumber(row[1]),
+                            TimelineId = RowValueReader.ReadNumber(row[2]),
+                            JsonProperties = RowValueReader.ReadStringOrNull(row[3]),
+                            TimelineKey = RowValueReader.ReadStringOrNull(row[4]),
                         };
                     }
                 }

@@ -130,7 +130,7 @@ public static class ServerTimelineHelper
     if (!int.TryParse(addressParts[0], out serverId))
       return false;
     string serverUri;
-    if (!migrationInfo.SourceServerIdToTargetServerIdMap.TryGetValue(serverId, out serverUri))
+    if (!migrationInfo.SourceServerIdToServerUriMap.TryGetValue(serverId, out serverUri))
       return false;
     matcher.expectedKey = addressParts[1];
     List<ViewTimeline> list = migrationInfo.SourceTimelineIdToTargetTimelineMap.Values.ToList();

@@ -32,8 +32,8 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
         /// <summary>
         /// Source settings JSON, read from the source database.
         /// </summary>
-        public const string SelectJsonFromUserTag = "SELECT TOP(1) ValueString from 'CollectorSetting' WHERE Business = 0 AND SettingKey = 'LastPomodoroTagJSONData'";
-        public const string SelectJsonFromUserSearch = "SELECT TOP(1) ValueString from 'CollectorSetting' WHERE Business = 0 AND SettingKey = 'RecentSearchesJSONData'";
+        public const string SelectLastPomodoroTagJson = "SELECT TOP(1) ValueString from 'CollectorSetting' WHERE Business = 0 AND SettingKey = 'LastPomodoroTagJSONData'";
+        public const string SelectRecentSearchesJson = "SELECT TOP(1) ValueString from 'CollectorSetting' WHERE Business = 0 AND SettingKey = 'RecentSearchesJSONData'";
 
         public Task<SqlChangeLog> ReadChangeLogAsync(IDatabaseTransaction transaction, int timelineId, CancellationToken cancellationToken)
         {

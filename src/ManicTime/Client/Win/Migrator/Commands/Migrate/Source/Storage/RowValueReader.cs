@@ -6,7 +6,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source.Storage
     /// <summary>
     /// Reads one column value of a row; NULL (DBNull) gives 0, null or false.
     /// </summary>
-    public static class ChicoReader
+    public static class RowValueReader
     {
         public static int ReadNumber(object value) => value is DBNull ? 0 : Convert.ToInt32(value, CultureInfo.InvariantCulture);
 
