@@ -67,21 +67,17 @@ internal partial class MigrationStartupService : IStartupService
     /// </summary>
     private Change[] ReadChangeLogsBySchema(string schemaName, ChangeLogSchema changeLogSchema, Dictionary<int, int> folderIds, Dictionary<int, int> groupIds, Dictionary<int, string> namesById, Dictionary<string, int> idsByName, CancellationToken cancellationToken)
     {
-        var context = new ChangeLogContext();
-        context.knownIds = folderIds;
-
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
         if (schemaName == ChangeLogSchemas.Document.Definition.Name)
         {
-            var folderContext = new DocumentFolderContext();
             var folderKeys = new[] { DocumentFolderKeys.WebSites, DocumentFolderKeys.Files };
 
             // ToDictionary throws if two source folders share the same key.
-            folderContext.folders = this.sourceReader.GetFolders(folderKeys, cancellationToken).ToDictionary(f => f.FolderId);
+            var folders = this.sourceReader.GetFolders(folderKeys, cancellationToken).ToDictionary(f => f.FolderId);
 
             var nonExistingFolders = folderKeys
-                .Where(folderContext.IsFolderMissing)
+                .Where(key => !folders.Values.Any(f => f.Key == key))
                 .Select(DocumentFolderKeys.GetDisplayKeyFromKeyHash)
                 .ToArray();
 
@@ -97,16 +93,16 @@ internal partial class MigrationStartupService : IStartupService
             RandomSequence random = null;
             var changeId = 0;
 
-            foreach (var sourceFolder in folderKeys.Select(folderContext.FindFolder))
+            foreach (var sourceFolder in folderKeys.Select(key => folders.Values.First(f => f.Key == key)))
             {
                 TryMigrateFolder(
                     schemaName,
 
                     sourceFolder.FolderId,
 
-                    context.knownIds,
+                    folderIds,
 
-                    folderContext.folders,
+                    folders,
 
                     changes,
 
@@ -121,14 +117,13 @@ internal partial class MigrationStartupService : IStartupService
 
         if (schemaName == ChangeLogSchemas.ComputerUsage.Definition.Name)
         {
-            var groupContext = new ComputerUsageContext();
             var groupKeys = new[] { ComputerUsageKeys.Active, ComputerUsageKeys.Away, ComputerUsageKeys.SessionLocked, ComputerUsageKeys.PowerOff };
 
             // ToDictionary throws if two source groups share the same key.
-            groupContext.Groups = this.sourceReader.GetGroups(groupKeys, cancellationToken).ToDictionary(g => g.GroupId);
+            var groups = this.sourceReader.GetGroups(groupKeys, cancellationToken).ToDictionary(g => g.GroupId);
 
             var nonExistingGroups = groupKeys
-                .Where(groupContext.IsGroupMissing)
+                .Where(key => !groups.Values.Any(g => g.Key == key))
                 .Select(ComputerUsageKeys.GetDisplayKeyFromKeyHash)
                 .ToArray();
 
@@ -143,11 +138,11 @@ internal partial class MigrationStartupService : IStartupService
 
             // Only distinct folder ids already present in the known id mapping are loaded, so each
             // is read once.
-            var cachedSourceFolderIds = groupContext.Groups.Values
+            var cachedSourceFolderIds = groups.Values
                 .Where(g => g.FolderId.HasValue)
                 .Select(g => g.FolderId.Value)
                 .Distinct()
-                .Where(context.ContainsId)
+                .Where(folderIds.ContainsKey)
                 .ToArray();
             var cachedSourceFolders = new Dictionary<int, SourceFolder>();
 
@@ -156,7 +151,7 @@ internal partial class MigrationStartupService : IStartupService
             if (cachedSourceFolderIds.Any())
                 cachedSourceFolders.AddRange(this.sourceReader.GetFolders(cachedSourceFolderIds, cancellationToken).ToDictionary(f => f.FolderId));
 
-            foreach (var sourceGroup in groupKeys.Select(groupContext.FindGroup))
+            foreach (var sourceGroup in groupKeys.Select(key => groups.Values.First(g => g.Key == key)))
             {
                 TryMigrateGroup(
                     schemaName,
@@ -165,13 +160,13 @@ internal partial class MigrationStartupService : IStartupService
 
                     sourceGroup.GroupId,
 
-                    context.knownIds,
+                    folderIds,
 
                     groupIds,
 
                     namesById,
 
-                    groupContext.Groups,
+                    groups,
 
                     cachedSourceFolders,
 
@@ -197,22 +192,18 @@ internal partial class MigrationStartupService : IStartupService
     /// </summary>
     private Change[] ReadChangeLogsByFolder(string timelineKey, int timelineId, Dictionary<int, int> folderIds, RandomSequence random, int changeId, CancellationToken cancellationToken)
     {
-        var folderContext = new FolderContext();
-        folderContext.FolderIds = folderIds;
-
         using var _ = ApplicationConfigurator.Log.LogOperation();
 
-        var changeContext = new FolderChangeContext();
         var sourceFolders = this.sourceReader.GetFolders(timelineId, cancellationToken).ToArray();
 
-        changeContext.FolderIds = sourceFolders
+        var mappedFolderIds = sourceFolders
             .Select(f => f.FolderId)
             .Distinct()
-            .Where(folderContext.ContainsKey)
+            .Where(folderIds.ContainsKey)
             .ToArray();
 
         // If none of the timeline's folders has a mapped id, nothing is migrated.
-        if (!changeContext.FolderIds.Any())
+        if (!mappedFolderIds.Any())
             return Array.Empty<Change>();
 
         var changes = new List<Change>();
@@ -224,9 +215,10 @@ internal partial class MigrationStartupService : IStartupService
 
                 sourceFolder.FolderId,
 
-                folderContext.FolderIds,
+                folderIds,
 
-                sourceFolders.Where(changeContext.IsFolderIncluded).ToDictionary(f => f.FolderId),
+                // Folders that already have a mapped id are left out, so each is added to the map once.
+                sourceFolders.Where(f => !mappedFolderIds.Contains(f.FolderId)).ToDictionary(f => f.FolderId),
 
                 changes,
 
@@ -250,53 +242,5 @@ internal partial class MigrationStartupService : IStartupService
             server.Password = string.IsNullOrEmpty(server.Password) ? server.Password : migrationTarget.Protect(server.Password);
 
         return Tuple.Create(servers.Any() ? servers.Max(s => s.ServerId) : (int?)null, servers);
-    }
-
-    private sealed class ChangeLogContext
-    {
-        public Dictionary<int, int> knownIds;
-
-        public bool ContainsId(int id) => knownIds.ContainsKey(id);
-    }
-
-    private sealed class DocumentFolderContext
-    {
-        public Dictionary<int, SourceFolder> folders;
-
-        /// <summary>
-        /// True when no loaded folder has the key.
-        /// </summary>
-        public bool IsFolderMissing(string key) => !folders.Values.Any(f => f.Key == key);
-
-        public SourceFolder FindFolder(string key) => folders.Values.First(f => f.Key == key);
-    }
-
-    private sealed class ComputerUsageContext
-    {
-        public Dictionary<int, SourceGroup> Groups;
-
-        /// <summary>
-        /// True when no loaded group has the key.
-        /// </summary>
-        public bool IsGroupMissing(string key) => !Groups.Values.Any(g => g.Key == key);
-
-        public SourceGroup FindGroup(string key) => Groups.Values.First(g => g.Key == key);
-    }
-
-    private sealed class FolderContext
-    {
-        public Dictionary<int, int> FolderIds;
-
-        public bool ContainsKey(int id) => FolderIds.ContainsKey(id);
-    }
-
-    private sealed class FolderChangeContext
-    {
-        public int[] FolderIds;
-
-        /// <summary>
-        /// Folders that already have a mapped id are left out, so each is added to the map once.
-        /// </summary>
-        public bool IsFolderIncluded(SourceFolder folder) => !FolderIds.Contains(folder.FolderId);
     }
 }
