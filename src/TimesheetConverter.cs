@@ -37,7 +37,7 @@ static class TimesheetConverter
     ts.GridShowingDetailsMode = sourceTimeSheet.ViewSettings.GridShowingDetailsMode;
     // Detail options are stored as one pipe-joined string, e.g. 1, 4, 7 becomes "1|4|7"; an empty
     // list gives an empty string.
-    ts.GridDetailOptions = string.Join<int>("|", sourceTimeSheet.ViewSettings.GridDetailOptions);
+    ts.GridDetailOptions = string.Join("|", sourceTimeSheet.ViewSettings.GridDetailOptions);
     // Report entries that resolve to no timeline are dropped here, so the result can hold fewer
     // entries than the source.
     ts.TimelineRaports = string.Join("|", GetTimeRaportsMigrationMapping(sourceTimeSheet.TimelineSelectViewSave.SelectedTimelines, info));

@@ -113,17 +113,13 @@ public static class ServerTimelineHelper
 {
   public static bool MigrateTargetValues(SourceTimeline sourceTimeline, out string timelineKey, out string sourceAddress, MigrationInfo migrationInfo)
   {
-    ServerTimelineHelper.TimelineMatcher matcher = new ServerTimelineHelper.TimelineMatcher();
     timelineKey = null;
     // Set before any check, so a caller that ignores a false result still sees the original
     // address, not null.
     sourceAddress = sourceTimeline.SourceAddress;
     // Expects "serverId\key\third". For example "3\abc\x" gives serverId 3 and key "abc". The
     // third part is required for the count check but is never read.
-    string[] addressParts = sourceAddress.Split(new char[1]
-    {
-      '\\'
-    });
+    string[] addressParts = sourceAddress.Split('\\');
     if (addressParts.Length != 3)
       return false;
     int serverId;
@@ -132,29 +128,15 @@ public static class ServerTimelineHelper
     string serverUri;
     if (!migrationInfo.SourceServerIdToServerUriMap.TryGetValue(serverId, out serverUri))
       return false;
-    matcher.expectedKey = addressParts[1];
+    var expectedKey = addressParts[1];
     List<ViewTimeline> list = migrationInfo.SourceTimelineIdToTargetTimelineMap.Values.ToList();
     // Matching uses ordinal string equality, so a key that differs only in case is not found and
     // the timeline is rejected.
-    if (!list.Any<ViewTimeline>(new Func<ViewTimeline, bool>(matcher.Matches)))
+    if (!list.Any(viewTimeline => viewTimeline.TimelineKey == expectedKey))
       return false;
-    timelineKey = matcher.expectedKey;
+    timelineKey = expectedKey;
     sourceAddress = serverUri + "UserServer/Timeline/" + timelineKey;
     return true;
-  }
-
-  /// <summary>
-  /// Holds the key being searched for, so the Any call can match it against each server timeline's
-  /// TimelineKey.
-  /// </summary>
-  internal sealed class TimelineMatcher
-  {
-    public string expectedKey;
-
-    internal bool Matches(ViewTimeline viewTimeline)
-    {
-      return viewTimeline.TimelineKey == expectedKey;
-    }
   }
 }
 }

@@ -73,7 +73,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource
             // Registers the document shape once per instance, before any save, so ids, unique keys
             // and timestamps are handled on create.
             _documentDatabase.Configure(
-                Shared.Storage.DocumentDb.DocumentConfiguration.Create<TagCombinationListDto>()
+                DocumentConfiguration.Create<TagCombinationListDto>()
                     .WithIdProperty(x => x.TagCombinationListId)
                     .WithPropertyUnique(x => x.CacheTimestamp, x => x, x => UniqueKeyHelper.UniquifyString(x))
                     .WithTimestampProperty(x => x.Timestamp)
