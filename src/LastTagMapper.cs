@@ -25,7 +25,7 @@ internal class LastTagMapper {
     }
 
     /// <summary>
-    /// Returns the last stopwatch tag with its name and duration, or null when none was saved.
+    /// Returns the last stopwatch tag with its tags and notes, or null when none was saved.
     /// </summary>
     public static LastStopwatchTag GetLastStopwatchTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
         SourceLastStopwatchTag lastStopwatchTag;

@@ -15,9 +15,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate;
 
 partial class MigrationStartupService : IStartupService
 {
-    private static System.Collections.Generic.IEnumerable<SourceTimeline> SortTimelines(System.Collections.Generic.IEnumerable<SourceTimeline> timelines)
+    private static IEnumerable<SourceTimeline> SortTimelines(IEnumerable<SourceTimeline> timelines)
     {
-        // Orders by timeline type id first, then by parent id, so timelines of the same type are
+        // Orders by timeline type name first, then by parent id, so timelines of the same type are
         // grouped and processed in a stable parent order.
         return timelines.OrderBy(x => x.TypeName).ThenBy(x => x.ParentId);
     }

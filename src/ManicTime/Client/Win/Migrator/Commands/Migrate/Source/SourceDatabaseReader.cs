@@ -79,7 +79,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 		{
 			// Every custom field row in the database is read into memory at once, whatever the
 			// timeline. The first connection is closed before the folder query opens a second one.
-			FolderCustomFields[] fields = Array.Empty<FolderCustomFields>();
+			FolderCustomFields[] fields;
 			const string sqlFields = "SELECT Id, FolderId, Name, Value, Checksum, StatisticsOffsetMilliseconds FROM 'FolderCustomField'";
 			using (var connection = OpenConnection(cancellationToken))
 				fields = connection.Select(cancellationToken, sqlFields, Array.Empty<KeyValuePair<string, object>>())
@@ -133,7 +133,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 		public IEnumerable<SourceFolder> GetFolders(int[] folderIds, CancellationToken cancellationToken)
 		{
            
-            FolderCustomFields[] fields = Array.Empty<FolderCustomFields>();
+            FolderCustomFields[] fields;
             const string sqlFields = "SELECT Id, FolderId, Name, Value, Checksum, StatisticsOffsetMilliseconds FROM 'FolderCustomField'";
             using (var connection = OpenConnection(cancellationToken))
                 fields = connection.Select(cancellationToken, sqlFields, Array.Empty<KeyValuePair<string, object>>())
@@ -188,7 +188,7 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Source
 		/// </summary>
 		public IEnumerable<SourceFolder> GetFolders(string[] folderKeys, CancellationToken cancellationToken)
 		{
-			FolderCustomFields[] fields = Array.Empty<FolderCustomFields>();
+			FolderCustomFields[] fields;
 			const string sqlFields = "SELECT Id, FolderId, Name, Value, Checksum FROM 'FolderCustomField'";
 			using (var connection = OpenConnection(cancellationToken))
 				fields = connection.Select(cancellationToken, sqlFields, Array.Empty<KeyValuePair<string, object>>())

@@ -145,9 +145,9 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core
         /// changes table named from the change log key. Sequence is the caller's running counter,
         /// so calling twice with the same values writes two rows.
         /// </summary>
-        public Task CreateChangeRowAsync(IDatabaseTransaction transaction, string changeLogkey, int lastSequence, int contentId, CancellationToken cancellationToken)
+        public Task CreateChangeRowAsync(IDatabaseTransaction transaction, string changeLogKey, int lastSequence, int contentId, CancellationToken cancellationToken)
         {
-            var query = $"insert into {SqlTimelineTableNames.GetChangesTableName(changeLogkey)} (Sequence, ContentId) values (@Sequence, @ContentId)";
+            var query = $"insert into {SqlTimelineTableNames.GetChangesTableName(changeLogKey)} (Sequence, ContentId) values (@Sequence, @ContentId)";
             return transaction.WriteAsync(query, new DbQueryParameter[]
             {
                 DbQueryParameter.Create("Sequence", lastSequence),
