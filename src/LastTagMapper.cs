@@ -10,13 +10,7 @@ using ManicTime.Client.Win.Migrator.Commands.Migrate.Target.ActiveTag;
 /// </summary>
 internal class LastTagMapper {
     public static LastActiveTagController GetLastActiveTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
-        SourceLastActiveTagController lastActiveTagController;
-
-        // The do-while(false) body runs exactly once; it only scopes the load.
-        do {
-            lastActiveTagController = sourceDatabaseReader.GetLastActiveTagController(ct);
-        }
-        while(false);
+        SourceLastActiveTagController lastActiveTagController = sourceDatabaseReader.GetLastActiveTagController(ct);
 
         // A missing source controller yields null rather than an empty controller.
         return lastActiveTagController != null ?
@@ -28,12 +22,7 @@ internal class LastTagMapper {
     /// Returns the last stopwatch tag with its tags and notes, or null when none was saved.
     /// </summary>
     public static LastStopwatchTag GetLastStopwatchTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
-        SourceLastStopwatchTag lastStopwatchTag;
-
-        do {
-            lastStopwatchTag = sourceDatabaseReader.GetLastStopwatchTag(ct);
-        }
-        while(false);
+        SourceLastStopwatchTag lastStopwatchTag = sourceDatabaseReader.GetLastStopwatchTag(ct);
 
         return lastStopwatchTag != null ?
             new LastStopwatchTag(
@@ -46,14 +35,7 @@ internal class LastTagMapper {
     /// Every stored key and value pair becomes one duration pair, keeping the source order.
     /// </summary>
     public static LastTimerDurations GetLastTimerDurations(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
-        SourceLastTimerDurations lastTimerDurations;
-
-        do {
-            lastTimerDurations = sourceDatabaseReader.GetLastTimerDurations(ct);
-        }
-        while(false);
-
-#pragma warning disable format
+        SourceLastTimerDurations lastTimerDurations = sourceDatabaseReader.GetLastTimerDurations(ct);
 
         // An empty pair list still builds a durations object; only a missing source record gives
         // null.
@@ -71,12 +53,7 @@ internal class LastTagMapper {
     /// The work tag and the break tag are each paired with their own value before building.
     /// </summary>
     public static LastPomodoroTag GetLastPomodoroTag(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
-        SourceLastPomodoroTag lastPomodoroTag;
-
-        do {
-            lastPomodoroTag = sourceDatabaseReader.GetLastPomodoroTag(ct);
-        }
-        while (false);
+        SourceLastPomodoroTag lastPomodoroTag = sourceDatabaseReader.GetLastPomodoroTag(ct);
 
         return lastPomodoroTag != null ?
             new LastPomodoroTag(

@@ -11,14 +11,7 @@ internal class PinnedTagMapper {
     /// Maps every saved pin in source order; null means no pins were stored, unlike an empty array.
     /// </summary>
     public static PinnedTag[] GetPinnedTags(SourceDatabaseReader sourceDatabaseReader, CancellationToken ct) {
-        SourcePinnedTag[] sourcePinnedTags;
-        
-        do {
-            sourcePinnedTags = sourceDatabaseReader.GetPinnedTags(ct);
-        }
-        while(false);
-
-#pragma warning disable format
+        SourcePinnedTag[] sourcePinnedTags = sourceDatabaseReader.GetPinnedTags(ct);
 
         return sourcePinnedTags != null ? sourcePinnedTags.Select(GetTarget).ToArray() : null;
     }
