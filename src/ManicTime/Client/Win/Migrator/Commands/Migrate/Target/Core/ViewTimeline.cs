@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.Core {
+/// <summary>
+/// One timeline as written in the target view, with plugin-specific values held in Properties keyed
+/// by property name.
+/// </summary>
+public class ViewTimeline
+{
+  public int TimelineId { get; set; }
+
+  public string TimelineKey { get; set; }
+
+  public string SchemaName { get; set; }
+
+  public string BaseSchemaName { get; set; }
+
+  public string DisplayName { get; set; }
+
+  public int DisplayOrder { get; set; }
+
+  public string SourceType { get; set; }
+
+  public string SourceAddress { get; set; }
+
+  public int UpdateInterval { get; set; }
+
+  public string Timestamp { get; set; }
+
+  public DateTime UpdatedUtcTime { get; set; }
+
+  public Dictionary<string, object> Properties { get; set; }
+}
+}
