@@ -44,18 +44,14 @@ namespace ManicTime.Client.Win.Migrator.Commands.Migrate.Target.TagSource.FreshB
         /// </summary>
         public DateTime GetDate()
         {
-            string indexText = Index;
-            char[] separators = new char[1];
-            separators[0] = (char)ConstantProvider.Get(19);
-            return DateTime.Parse(indexText.Split(separators)[0], CultureInfo.InvariantCulture);
+            char separator = (char)ConstantProvider.Get(19);
+            return DateTime.Parse(Index.Split(separator)[0], CultureInfo.InvariantCulture);
         }
 
         public int GetProjectId()
         {
-            string indexText = Index;
-            char[] separators = new char[1];
-            separators[0] = (char)ConstantProvider.Get(19);
-            return int.Parse(indexText.Split(separators)[1], CultureInfo.InvariantCulture);
+            char separator = (char)ConstantProvider.Get(19);
+            return int.Parse(Index.Split(separator)[1], CultureInfo.InvariantCulture);
         }
 
         /// <summary>
